@@ -1,0 +1,1301 @@
+using BasicData;
+using JWT;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+
+namespace DataLinkMesWork
+{
+    public partial class DataLink
+    {
+        public static string ExePROCEDURE_Type11_Bakup(string connType, JsonData json, out DataTable dt)
+        {
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success = false;
+            bool flag = false;
+            DataSet ds = null;
+            dt = new DataTable();
+            try
+            {
+                string param;
+                string sqlname;
+                string apiName, projName, hasToken, remark, addOprId;
+                bool isCheckUser;
+                GetString_JsonData(json, out apiName, out sqlname, out param, out projName, out hasToken, out isCheckUser, out remark, out addOprId);
+                string connString = GetConnectionStringBakupByConnType(connType);
+
+
+
+                JsonData b = (JsonData)sqlname;
+                JsonData j = (JsonData)param;
+                var o = JsonMapper.ToObject(j.ToString());
+                if (j.ToString() == "" || j.ToString() == null)
+                {
+                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                }
+                else
+                {
+                    // JSON参数转换sql参数
+                    cmdParam = new SqlParameter[o.Count];
+                    for (int i = 0; i < o.Count; i++)
+                    {
+                        string key = o[i]["name"].ToString();
+                        string value = null;
+                        try
+                        {
+                            if (o[i]["value"].IsArray)
+                            {
+                                value = o[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = DeUnicode(value);
+                            }
+                            else
+                            {
+                                value = o[i]["value"].ToString();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            value = null;
+                        }
+                        string output = null;
+                        string TypeName = null;
+                        cmdParam[i] = new SqlParameter(key, value);
+                        if (o[i].ContainsKey("output"))
+                        {
+                            output = o[i]["output"].ToString();
+                        }
+                        if (o[i].ContainsKey("type"))
+                        {
+                            TypeName = o[i]["type"].ToString();
+                        }
+                        if (output == "1")
+                        {
+                            object InputValue = null;
+                            InputValue = GetInputValue(TypeName, output);
+                            cmdParam[i] = new SqlParameter(key, InputValue);
+                            cmdParam[i].Direction = ParameterDirection.Output;
+                            flag = true;
+                        }
+                    }
+                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                    if (ds != null && ds.Tables.Count > 0)
+                    {
+                        dt = ds.Tables[0];
+                    }
+                }
+                if (success)
+                {
+                    returnValue = "[{ \"result\":\"1\"}]";
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+        public static string ExePROCEDURE_Type12_Bakup(string connType, JsonData json)
+        {
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success = false;
+            bool flag = false;
+            try
+            {
+                JsonData o;
+                string param;
+                string sqlname;
+                string apiName, projName, hasToken, remark, addOprId;
+                bool isCheckUser;
+                GetString_JsonData(json, out apiName, out sqlname, out param, out projName, out hasToken, out isCheckUser, out remark, out addOprId);
+                string connString = GetConnectionStringBakupByConnType(connType);
+
+                JsonData b = (JsonData)sqlname;
+                JsonData j = (JsonData)param;
+                o = JsonMapper.ToObject(j.ToString());
+                if (j.ToString() == "" || j.ToString() == null)
+                {
+                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out returnValue);
+                }
+                else
+                {
+                    // JSON参数转换sql参数
+                    cmdParam = new SqlParameter[o.Count];
+                    for (int i = 0; i < o.Count; i++)
+                    {
+                        string key = o[i]["name"].ToString();
+                        string value = null;
+                        try
+                        {
+                            if (o[i]["value"].IsArray)
+                            {
+                                value = o[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = DeUnicode(value);
+                            }
+                            else
+                            {
+                                value = o[i]["value"].ToString();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            value = null;
+                        }
+                        string output = null;
+                        string TypeName = null;
+                        cmdParam[i] = new SqlParameter(key, value);
+                        if (o[i].ContainsKey("output"))
+                        {
+                            if (o[i]["output"] != null)
+                            {
+                                output = o[i]["output"].ToString();
+                            }
+                        }
+                        if (o[i].ContainsKey("type"))
+                        {
+                            if (o[i]["type"] != null)
+                            {
+                                TypeName = o[i]["type"].ToString();
+                            }
+                        }
+                        if (output == "1")
+                        {
+                            object InputValue = null;
+                            InputValue = GetInputValue(TypeName, output);
+                            cmdParam[i] = new SqlParameter(key, InputValue);
+                            cmdParam[i].Direction = ParameterDirection.Output;
+                            flag = true;
+                        }
+                    }
+                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out returnValue);
+                }
+                if (success)
+                {
+                    returnValue = "[{ \"result\":\"1\"}]";
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+
+        public static string GetConnectionStringBakupByConnType(string connType)
+        {
+            string bac = "";
+            switch (connType)
+            {
+                case "01":
+                    bac = connectionString01;
+                    break;
+                case "02":
+                    bac = connectionString02;
+                    break;
+                case "03":
+                    bac = connectionString03;
+                    break;
+                case "04":
+                    bac = connectionString04;
+                    break;
+                case "05":
+                    bac = connectionString05;
+                    break;
+                case "06":
+                    bac = connectionString06;
+                    break;
+                case "07":
+                    bac = connectionString07;
+                    break;
+                case "08":
+                    bac = connectionString08;
+                    break;
+                case "09":
+                    bac = connectionString09;
+                    break;
+                case "10":
+                    bac = connectionString10;
+                    break;
+                default:
+                    break;
+            }
+            return bac;
+        }
+
+        public static string GetIsBakupByConnType(string connType)
+        {
+            string bac = "0";
+            switch (connType)
+            {
+                case "01":
+                    bac = isBakup01;
+                    break;
+                case "02":
+                    bac = isBakup02;
+                    break;
+                case "03":
+                    bac = isBakup03;
+                    break;
+                case "04":
+                    bac = isBakup04;
+                    break;
+                case "05":
+                    bac = isBakup05;
+                    break;
+                case "06":
+                    bac = isBakup06;
+                    break;
+                case "07":
+                    bac = isBakup07;
+                    break;
+                case "08":
+                    bac = isBakup08;
+                    break;
+                case "09":
+                    bac = isBakup09;
+                    break;
+                case "10":
+                    bac = isBakup10;
+                    break;
+                default:
+                    break;
+            }
+            return bac;
+        }
+
+        /// <summary>
+        /// 类型一  有返回数据集的存储过程      [jsonobj] 返回json数据
+        /// </summary>
+        public static string ExePROCEDURE_Type1(string connType,BasicData.jsonobj json)
+        {
+
+            string[] array ;
+            string[] isarry;
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success;
+            bool flag = false;
+            DataSet ds = null;
+            DataTable pagedDataTable = null;
+
+            try
+            {
+
+                string connString = GetConnectionStringByConnType(connType);
+                isarry = json.Name.Split('&');
+
+                string sqlname = isarry[0];
+                if (json.Param == "" || json.Param == null)
+                {
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
+                }
+                else
+                {
+                     array = json.Param.Split('&');
+                     cmdParam = new SqlParameter[array.Length];
+                    SQLCommon.GetCmdParam(json, ref cmdParam, out flag);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
+                }
+                if (success)
+                {
+                    if (ds != null && ds.Tables.Count > 0)
+                    {
+                        if (json.Pagination == "" || json.Pagination == null)
+                        {
+                            returnValue = JsonHelper.DataTableToJson(ds.Tables[0]);
+                        }
+                        else
+                        {
+                            int Pagin = int.Parse(json.Pagination.Split('&')[0]);
+                            int Limit = int.Parse(json.Pagination.Split('&')[1]);
+                            DataTable initDt = ds.Tables[0];
+                            pagedDataTable = initDt.Copy();
+                            pagedDataTable.Rows.Clear();
+                            for (int i = (Pagin - 1) * Limit; i < Pagin * Limit; i++)
+                            {
+                                if (i < initDt.Rows.Count)
+                                {
+                                    pagedDataTable.ImportRow(initDt.Rows[i]);
+                                }
+                            }
+                            returnValue = JsonHelper.CreateJsonParameters(pagedDataTable, true, initDt.Rows.Count);
+                        }
+                    }
+                    string b = "";
+                    if (flag)
+                    {
+                        b = SQLCommon.GetOutputValue(cmdParam);
+                        string dt3 = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
+                        returnValue = dt3;
+                    }
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+
+        /// <summary>
+        /// 类型一  有返回数据集的存储过程      [jsonobj] 返回json数据,out [datatable]
+        /// </summary>
+        public static string ExePROCEDURE_Type1(string connType, BasicData.jsonobj json, out DataTable dt)
+        {
+            string[] array;
+            string[] isarry;
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success;
+            bool flag = false;
+            dt = new DataTable();
+            DataSet ds = null;
+            DataTable pagedDataTable = null;
+            try
+            {
+                string connString = GetConnectionStringByConnType(connType);
+                isarry = json.Name.Split('&');
+
+                string sqlname = isarry[0];
+                if (json.Param == "" || json.Param == null)
+                {
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
+                }
+                else
+                {
+                    array = json.Param.Split('&');
+                    cmdParam = new SqlParameter[array.Length];
+                    SQLCommon.GetCmdParam(json, ref cmdParam, out flag);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
+                    if (ds != null && ds.Tables.Count > 0)
+                    {
+                        dt = ds.Tables[0];
+                    }
+                }
+                
+                if (success)
+                {
+                    if (ds != null && ds.Tables.Count > 0)
+                    {
+                        if (json.Pagination == "" || json.Pagination == null)
+                        {
+                            returnValue = JsonHelper.DataTableToJson(ds.Tables[0]);
+                        }
+                        else
+                        {
+                            int Pagin = int.Parse(json.Pagination.Split('&')[0]);
+                            int Limit = int.Parse(json.Pagination.Split('&')[1]);
+                            dt = ds.Tables[0];
+                            pagedDataTable = dt.Copy();
+                            pagedDataTable.Rows.Clear();
+                            for (int i = (Pagin - 1) * Limit; i < Pagin * Limit; i++)
+                            {
+                                if (i < dt.Rows.Count)
+                                {
+                                    pagedDataTable.ImportRow(dt.Rows[i]);
+                                }
+                            }
+                            returnValue = JsonHelper.CreateJsonParameters(pagedDataTable, true, dt.Rows.Count);
+                        }
+                    }
+                    string b = "";
+                    if (flag)
+                    {
+                        b = SQLCommon.GetOutputValue(cmdParam);
+                        string dt3 = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
+                        returnValue = dt3;
+                    }
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+
+        /// <summary>
+        /// 类型二   无返回数据的存储过程
+        /// </summary>
+        public static string ExePROCEDURE_Type2(string connType,BasicData.jsonobj json)
+        {
+            string[] isarry;
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success;
+            bool flag = false;
+            try
+            {
+                string connString = GetConnectionStringByConnType(connType);
+                if (json.Param == "" || json.Param == null)
+                {
+                    success = SQLCommon.ExecuteStoredProcedure(json.Name, connString, ref cmdParam, out returnValue);
+                }
+                else
+                {
+                    isarry = json.Param.Split('&');
+                    cmdParam = new SqlParameter[isarry.Length];
+                   SQLCommon.GetCmdParam(json, ref cmdParam, out flag);
+                    success = SQLCommon.ExecuteStoredProcedure(json.Name, connString, ref cmdParam, out returnValue);
+                }
+                if (success)
+                {
+                    returnValue = "[{ \"result\":\"1\"}]";
+                    string outputvalue = "";
+                    if (flag)
+                    {
+                        outputvalue = SQLCommon.GetOutputValue(cmdParam);
+                        string a = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
+                        returnValue = a;
+                    }
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+
+        /// <summary>
+        /// 类型三  有返回数据集的查询语句
+        /// </summary>
+        public static string ExePROCEDURE_Type3(string connType, BasicData.jsonobj json)
+        {
+            string returnValue = "[{ \"result\":\"0\"}]";
+            if (json.Name != null)
+            {
+                bool success;
+                DataTable dt = null;
+                try
+                {
+                    string connString = GetConnectionStringByConnType(connType);
+                    success = SQLCommon.ExecuteDataTable(json.Name, connString, out dt, out returnValue);
+                    if (success)
+                    {
+                        if (dt != null)
+                        {
+                            returnValue = JsonHelper.DataTableToJson(dt);
+                        }
+                    }
+                    else
+                    {
+                        returnValue = "[{ \"result\":\"0\"}]";
+                    }
+                }
+                catch (Exception)
+                {
+
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            return returnValue;
+        }
+
+
+        /// <summary>
+        /// 类型三  有返回数据集的查询语句
+        /// </summary>
+        public static string ExePROCEDURE_Type3(string connType, BasicData.jsonobj json, out DataTable dt)
+        {
+            string returnValue = "[{ \"result\":\"0\"}]";
+            dt = new DataTable();
+            if (json.Name != null)
+            {
+                try
+                {
+                    bool success;
+                    string connString = GetConnectionStringByConnType(connType);
+                    success = SQLCommon.ExecuteDataTable(json.Name, connString, out dt, out returnValue);
+                    if (success)
+                    {
+                        if (dt != null)
+                        {
+                            returnValue = JsonHelper.DataTableToJson(dt);
+                        }
+                    }
+                    else
+                    {
+                        returnValue = "[{ \"result\":\"0\"}]";
+                    }
+                }
+                catch (Exception)
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            return returnValue;
+        }
+
+        /// <summary>
+        /// 类型四 无返回数据集的查询语句
+        /// </summary>
+        public static string ExePROCEDURE_Type4(string connType, BasicData.jsonobj json)
+        {
+            string returnValue = "[{ \"result\":\"0\"}]";
+            if (json.Name != null)
+            {
+                try
+                {
+                    bool success;
+                    string connString = GetConnectionStringByConnType(connType);
+                    success = SQLCommon.ExecuteNonQuery(json.Name, connString, out returnValue);
+                    if (success)
+                    {
+                        returnValue = "[{ \"result\":\"1\"}]";
+                    }
+                    else
+                    {
+                        returnValue = "[{ \"result\":\"0\"}]";
+                    }
+                }
+                catch (Exception)
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            return returnValue;
+        }
+
+
+        /// <summary>
+        /// 类型五  自定义参数
+        /// </summary>
+        public static string ExePROCEDURE_Type5(string connType, BasicData.jsonobj json)
+        {
+            string returnValue = "";
+            DataSet ds = null;
+            try
+            {
+                string connString = GetConnectionStringByConnType(connType);
+                if (json.Param == "" || json.Param == null)
+                {
+                    SQLCommon.ExecuteStoredProcedure(json.Name, connString, out ds, out returnValue);
+                }
+                else
+                {
+                    string[] arry;
+                    SqlParameter[] cmdParam;
+                    try
+                    {
+                        arry = json.Param.Split('|');
+                        cmdParam = new SqlParameter[arry.Length];
+                        for (int i = 0; i < arry.Length; i++)
+                        {
+                            string[] S = arry[i].Split('&');
+                            object DBValue = null;
+                            if (S.Length == 3)
+                            {
+                                switch (S[2])
+                                {
+                                    case "Int": DBValue = Convert.ToInt32(S[1]); break;
+                                    case "String": DBValue = S[1]; break;
+                                    case "Boolean": DBValue = Convert.ToBoolean(S[1]); break;
+                                    case "DateTime": DBValue = Convert.ToDateTime(S[1]); break;
+                                    default: DBValue = S[1]; break;
+                                }
+                                cmdParam[i] = new SqlParameter(S[0], DBValue);
+                            }
+                            else if (S.Length == 2)
+                            {
+                                cmdParam[i] = new SqlParameter(S[0], S[1]);
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        return returnValue = "参数有误,请检查参数的格式是否正确";
+                    }
+                    SQLCommon.ExecuteStoredProcedure(json.Name, connectionString, ref cmdParam, out ds, out returnValue);
+                }
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    returnValue = JsonHelper.DataTableToJson(ds.Tables[0]);
+                }
+            }
+            catch (Exception ex)
+            {
+                returnValue = ex.Message;
+            }
+            return returnValue;
+        }
+
+
+
+        /// <summary>
+        /// 类型7  入表 _wcan
+        /// </summary>
+        public static string ExePROCEDURE_Type7(string connType, JsonData json)
+        {
+            string returnValue = "";
+            bool success = false;
+            try
+            {
+                string connString = GetConnectionStringByConnType(connType);
+
+                JsonData b;
+                JsonData j;
+                string apiName, projName, sqlname, hasToken, remark;
+                JsonData param;
+                bool isCheckUser;
+                GetString_JsonData_Type7(json, out apiName, out sqlname,
+                    out param, out hasToken, out projName, out isCheckUser, out remark);
+
+                b = (JsonData)sqlname;
+                j = param;
+                string tableName = b.ToString();
+                string quotedTable = "[" + tableName.Replace("]", "]]") + "]";
+
+                using (SqlConnection sqlCnn = new SqlConnection(connString))
+                {
+                    try
+                    {
+                        sqlCnn.Open();
+
+                        using (SqlCommand oCmdx = new SqlCommand(tableName, sqlCnn))
+                        {
+                            oCmdx.CommandTimeout = 0;     //设置sql语句执行等待时间
+                            oCmdx.CommandType = CommandType.Text;
+
+                            string allFields = "";
+                            foreach (KeyValuePair<string, JsonData> field in j[0])
+                            {
+                                allFields = allFields + "[" + field.Key.Replace("]", "]]") + "] nvarchar(max),";
+                            }
+                            allFields = allFields.TrimEnd(',');
+
+                            string sqlString = $" if exists(select * from sysobjects where id = object_id(@TableName) and OBJECTPROPERTY(id, N'IsUserTable') = 1) " +
+                                $"begin  DROP TABLE {quotedTable} CREATE TABLE {quotedTable}( TableId int identity(1,1), {allFields}) end " +
+                                $" else " +
+                                $" begin  CREATE TABLE {quotedTable}( TableId int identity(1,1), {allFields}) end ";
+
+                            oCmdx.CommandText = sqlString;
+                            oCmdx.Parameters.AddWithValue("@TableName", quotedTable);
+                            oCmdx.ExecuteNonQuery();
+
+
+                            JsonData ps;
+                            for (int i = 0; i < j.Count; i++)
+                            {
+                                ps = j[i];
+                                string addCmd;
+                                string filedNames = null;
+                                string filedValues = null;
+                                int index = 0;
+                                oCmdx.Parameters.Clear();
+
+                                addCmd = "INSERT INTO " + quotedTable + "(";
+                                foreach (KeyValuePair<string, JsonData> p in ps)
+                                {
+                                    filedNames = filedNames + "[" + p.Key.Replace("]", "]]") + "],";
+                                    filedValues = filedValues + "@v" + index + ",";
+                                    oCmdx.Parameters.AddWithValue("@v" + index, p.Value.ToString());
+                                    index++;
+                                }
+                                filedNames = filedNames.TrimEnd(',');
+                                filedValues = filedValues.TrimEnd(',');
+
+                                addCmd = addCmd + filedNames + ")values(";
+                                addCmd = addCmd + filedValues + ")";
+
+                                oCmdx.CommandText = addCmd;
+                                oCmdx.ExecuteNonQuery();
+                            }
+                        }
+
+                        success = true;
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    finally
+                    {
+                        if (sqlCnn.State == ConnectionState.Open)
+                        {
+                            sqlCnn.Close();
+                        }
+                    }
+                }
+                if (success)
+                {
+                    returnValue = "[{ \"result\":\"1\"}]";
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+
+        public static string ExecuteInsertMesWork(string connType, JsonData json)
+        {
+            SqlParameter cmdParam = null;
+            string returnValue = "";
+            bool success = false;
+            bool flag = false;
+            JsonData param;
+            JsonData sqlname;
+            long MesWorkID = 0;
+            SqlParameter[] SqlParam = null;
+            string PramMes;
+            List<SqlParameter> cmdParamArr = new List<SqlParameter>();
+            try
+            {
+                
+
+                string connString = GetConnectionStringByConnType(connType);
+                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
+                bool isCheckUser;
+                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
+                    out remark, out addOprId);
+
+
+
+
+
+
+                sqlname = (JsonData)sqlname2;
+                param = (JsonData)param2;
+
+                var json3 = JsonMapper.ToObject(param.ToString());
+                if (param.ToString() == "" || param.ToString() == null)
+                {
+                    success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connString, out PramMes);
+                }
+                else
+                {
+                    for (int i = 0; i < json3.Count; i++)
+                    {
+                        string key = json3[i]["name"].ToString();
+                        string value = null;
+                        try
+                        {
+                            if (json3[i]["value"].IsArray)
+                            {
+                                value = json3[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = DeUnicode(value);
+                            }
+                            else
+                            {
+                                value = json3[i]["value"].ToString();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            value = null;
+                        }
+                        string output = null;
+                        string TypeName = null;
+
+                        if (key == "output")
+                        {
+                            flag = true;
+                        }
+                        else
+                        {
+                            cmdParam = new SqlParameter(key, value);
+                            if (json3[i].ContainsKey("output"))
+                            {
+                                if (json3[i]["output"] != null)
+                                {
+                                    output = json3[i]["output"].ToString();
+                                }
+                            }
+                            if (json3[i].ContainsKey("type"))
+                            {
+                                if (json3[i]["type"] != null)
+                                {
+                                    TypeName = json3[i]["type"].ToString();
+                                    object InputValue = null;
+                                    InputValue = GetInputValue(TypeName, output);
+                                    cmdParam = new SqlParameter(key, InputValue);
+                                }
+                            }
+                            if (output == "1")
+                            {
+                                cmdParam.Direction = ParameterDirection.Output;
+                                flag = true;
+                            }
+                            cmdParamArr.Add(cmdParam);
+                        }
+                    }
+
+                    if (cmdParamArr.Count > 0)
+                    {
+                        SqlParam = cmdParamArr.ToArray();
+                    }
+                    if (flag)
+                    {
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connectionString, out MesWorkID, out PramMes);
+                    }
+                    else
+                    { 
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connectionString, out PramMes);
+                    }
+                }
+
+                if (success)
+                {
+                    returnValue = "[{ \"result\":\"1\"}]";
+                    string returnvalue2 = "";
+                    if (flag)
+                    {
+                        returnvalue2 = MesWorkID.ToString();
+                        string a = "{\"result\":" + returnValue + ",\"output\":" + returnvalue2 + "}";
+                        returnValue = a;
+                    }
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+
+        public static string ExecuteSelectMesWork(string connType, JsonData json)
+        {
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success = false;
+            bool flag = false;
+            DataTable dt = null;
+            
+            try
+            {
+                JsonData param;
+                JsonData sqlname;
+                string connString = GetConnectionStringByConnType(connType);
+                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
+                bool isCheckUser;
+                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
+                    out remark, out addOprId);
+                
+
+
+                sqlname = (JsonData)sqlname2;
+                param = (JsonData)param2;
+
+                var json2 = JsonMapper.ToObject(param.ToString());
+                if (param.ToString() == "" || param.ToString() == null)
+                {
+                    string DataJson;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                }
+                else
+                {
+                    // JSON参数转换sql参数
+                    cmdParam = new SqlParameter[json2.Count];
+                    for (int i = 0; i < json2.Count; i++)
+                    {
+                        string key = json2[i]["name"].ToString();
+                        string value = null;
+                        try
+                        {
+                            if (json2[i]["value"].IsArray)
+                            {
+                                value = json2[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = DeUnicode(value);
+                            }
+                            else
+                            {
+                                value = json2[i]["value"].ToString();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            value = null;
+                        }
+                        string output = null;
+                        string TypeName = null;
+                        cmdParam[i] = new SqlParameter(key, value);
+                        if (json2[i].ContainsKey("output"))
+                        {
+                            if (json2[i]["output"] != null)
+                            {
+                                output = json2[i]["output"].ToString();
+                            }
+                        }
+                        if (json2[i].ContainsKey("type"))
+                        {
+                            if (json2[i]["type"] != null)
+                            {
+                                TypeName = json2[i]["type"].ToString();
+                                object InputValue = null;
+                                InputValue = GetInputValue(TypeName, value);
+                                cmdParam[i] = new SqlParameter(key, InputValue);
+                            }
+                        }
+                        if (output == "1")
+                        {
+                            cmdParam[i].Direction = ParameterDirection.Output;
+                            flag = true;
+                        }
+                    }
+                    string DataJson;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                }
+
+                if (success)
+                {
+                    if (dt != null && dt.Rows.Count > 0)
+                    {
+                        if (json.ContainsKey("pageSize") && json.ContainsKey("pageList"))
+                        {
+                            int Pagin = int.Parse(json["pageSize"].ToString());
+                            int Limit = int.Parse(json["pageList"].ToString());
+                            DataTable initDt = dt;
+                            DataTable pagedDataTable = initDt.Copy();
+                            pagedDataTable.Rows.Clear();
+                            for (int i = (Limit - 1) * Pagin; i < Limit * Pagin; i++)
+                            {
+                                if (i < initDt.Rows.Count)
+                                {
+                                    pagedDataTable.ImportRow(initDt.Rows[i]);
+                                }
+                            }
+                            returnValue = JsonHelper.CreateJsonParameters(pagedDataTable, true, initDt.Rows.Count);
+                        }
+                        else
+                        {
+                            returnValue = JsonHelper.DataTableToJson(dt);
+                        }
+                    }
+                    string outputvalue = "";
+                    if (flag)
+                    {
+                        outputvalue = SQLCommon.GetOutputValue(cmdParam);
+                        string jsonString = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
+                        returnValue = jsonString;
+                    }
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+
+
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+           
+            return returnValue;
+        }
+
+
+
+
+        public static string ExecuteSelectMesWork(string connType, JsonData json, out DataTable dt)
+        {
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success = false;
+            bool flag = false;
+            dt = new DataTable();
+            try
+            {
+
+                JsonData param;
+                JsonData sqlname;
+                string connString = GetConnectionStringByConnType(connType);
+                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
+                bool isCheckUser;
+
+                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
+                    out remark, out addOprId);
+
+                sqlname = (JsonData)sqlname2;
+                param = (JsonData)param2;
+
+                var json2 = JsonMapper.ToObject(param.ToString());
+                if (param.ToString() == "" || param.ToString() == null)
+                {
+                    string DataJson;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                }
+                else
+                {
+                    // JSON参数转换sql参数
+                    cmdParam = new SqlParameter[json2.Count];
+                    for (int i = 0; i < json2.Count; i++)
+                    {
+                        string key = json2[i]["name"].ToString();
+                        string value = null;
+                        try
+                        {
+                            if (json2[i]["value"].IsArray)
+                            {
+                                value = json2[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = DeUnicode(value);
+                            }
+                            else
+                            {
+                                value = json2[i]["value"].ToString();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            value = null;
+                        }
+                        string output = null;
+                        string TypeName = null;
+                        cmdParam[i] = new SqlParameter(key, value);
+                        if (json2[i].ContainsKey("output"))
+                        {
+                            if (json2[i]["output"] != null)
+                            {
+                                output = json2[i]["output"].ToString();
+                            }
+                        }
+                        if (json2[i].ContainsKey("type"))
+                        {
+                            if (json2[i]["type"] != null)
+                            {
+                                TypeName = json2[i]["type"].ToString();
+                                object InputValue = GetInputValue(TypeName, value);
+                                cmdParam[i].Value = InputValue;
+                            }
+                        }
+                        if (output == "1")
+                        {
+                            cmdParam[i].Direction = ParameterDirection.Output;
+                            flag = true;
+                        }
+                    }
+                    string DataJson;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                }
+
+                if (success)
+                {
+                    if (dt != null && dt.Rows.Count > 0)
+                    {
+                        if (json.ContainsKey("pageSize") && json.ContainsKey("pageList"))
+                        {
+                            int Pagin = int.Parse(json["pageSize"].ToString());
+                            int Limit = int.Parse(json["pageList"].ToString());
+                            DataTable initDt = dt;
+                            DataTable pagedDataTable = initDt.Copy();
+                            pagedDataTable.Rows.Clear();
+                            for (int i = (Limit - 1) * Pagin; i < Limit * Pagin; i++)
+                            {
+                                if (i < initDt.Rows.Count)
+                                {
+                                    pagedDataTable.ImportRow(initDt.Rows[i]);
+                                }
+                            }
+                            returnValue = JsonHelper.CreateJsonParameters(pagedDataTable, true, initDt.Rows.Count);
+                        }
+                        else
+                        {
+                            returnValue = JsonHelper.DataTableToJson(dt);
+                        }
+                    }
+                    string outputvalue = "";
+                    if (flag)
+                    {
+                        outputvalue = SQLCommon.GetOutputValue(cmdParam);
+                        string jsonString = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
+                        returnValue = jsonString;
+                    }
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+
+
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+
+            return returnValue;
+        }
+
+
+
+        public static string ExePROCEDURE_Type11(string connType, JsonData json)
+        {
+            SqlParameter[] cmdParam = null;
+            string returnValue = "";
+            bool success = false;
+            bool flag = false;
+            DataSet ds = null;
+            try
+            {
+
+                JsonData param;
+                JsonData sqlname;
+                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
+                bool isCheckUser;
+                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
+                    out remark, out addOprId);
+                string connString = GetConnectionStringByConnType(connType);
+
+
+                sqlname = (JsonData)sqlname2;
+                param = (JsonData)param2;
+                var json2 = JsonMapper.ToObject(param.ToString());
+
+                
+
+                
+                if (param.ToString() == "" || param.ToString() == null)
+                {
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                }
+                else
+                {
+                    // JSON参数转换sql参数
+                    cmdParam = new SqlParameter[json2.Count];
+                    for (int i = 0; i < json2.Count; i++)
+                    {
+                        string key = json2[i]["name"].ToString();
+                        string value = null;
+                        try
+                        {
+                            if (json2[i]["value"].IsArray)
+                            {
+                                value = json2[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = DeUnicode(value);
+                            }
+                            else
+                            {
+                                value = json2[i]["value"].ToString();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            value = null;
+                        }
+                        string output = null;
+                        string TypeName = null;
+                        cmdParam[i] = new SqlParameter(key, value);
+                        if (json2[i].ContainsKey("output"))
+                        {
+                            output = json2[i]["output"].ToString();
+                        }
+                        if (json2[i].ContainsKey("type"))
+                        {
+                            TypeName = json2[i]["type"].ToString();
+                        }
+                        if (output == "1")
+                        {
+                            object InputValue = null;
+                            InputValue = GetInputValue(TypeName, output);
+                            cmdParam[i] = new SqlParameter(key, InputValue);
+                            cmdParam[i].Direction = ParameterDirection.Output;
+                            flag = true;
+                        }
+                    }
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                }
+                if (success)
+                {
+                    if (ds != null && ds.Tables.Count > 0)
+                    {
+                        if (json.ContainsKey("pageSize") && json.ContainsKey("pageList"))
+                        {
+                            int Pagin = int.Parse(json["pageSize"].ToString());
+                            int Limit = int.Parse(json["pageList"].ToString());
+                            DataTable initDt = ds.Tables[0];
+                            DataTable pagedDataTable = initDt.Copy();
+                            pagedDataTable.Rows.Clear();
+                            for (int i = (Limit - 1) * Pagin; i < Limit * Pagin; i++)
+                            {
+                                if (i < initDt.Rows.Count)
+                                {
+                                    pagedDataTable.ImportRow(initDt.Rows[i]);
+                                }
+                            }
+                            returnValue = JsonHelper.CreateJsonParameters(pagedDataTable, true, initDt.Rows.Count);
+                        }
+                        else
+                        {
+                            returnValue = JsonHelper.DataTableToJson(ds.Tables[0]);
+                        }
+                    }
+                    string outputvalue = "";
+                    if (flag)
+                    {
+                        outputvalue = SQLCommon.GetOutputValue(cmdParam);
+                        string jsonString = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
+                        returnValue = jsonString;
+                    }
+                }
+                else
+                {
+                    returnValue = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception)
+            {
+                returnValue = "[{ \"result\":\"0\"}]";
+            }
+            return returnValue;
+        }
+
+
+
+        /// <summary>
+        /// 类型2004  有返回数据集的存储过程     返回文件
+        /// </summary>
+        public static bool ExePROCEDURE_Type2004(string connType, JsonData json, out byte[] bytes, out string fileName, out string fileExtension)
+        {
+            bytes = null;
+            fileName = "";
+            fileExtension = "";
+            DataTable dt;
+            string connString = GetConnectionStringByConnType(connType);
+            ExePROCEDURE_Type11_2004(connType,json, out dt);
+            if (dt != null)
+            {
+                if (dt.Rows.Count > 0)
+                {
+                    bytes =(byte[])dt.Rows[0][0];
+                    fileName = dt.Rows[0][1].ToString();
+                    fileExtension = dt.Rows[0][2].ToString();
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}

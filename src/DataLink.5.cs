@@ -1,0 +1,1222 @@
+using BasicData;
+
+using System;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+using System.Globalization;
+using System.Management;
+using System.Net.NetworkInformation;
+using System.Security.Cryptography;
+using System.Windows.Forms;
+
+namespace DataLinkMesWork {
+    public partial class DataLink {
+        public static bool Select(string connType, String selectCmd, ParamData[] paramData, out DataTable dt, out string err)
+        {
+            SqlParameter[] thisParms;
+            GetSqlCmdSelect(paramData, out thisParms);
+
+            return SQLCommon.ExecuteSelectMesWork(selectCmd, ref thisParms, connectionString, out dt, out err);
+        }
+
+        public static bool SelectPage(
+            string connType,
+            string tbname,
+            string fieldkey,
+            string where,
+            string fieldshow,
+            string fieldorder,
+            string fieldgroup,
+            int pagecurrent,
+            int pagesize,
+            out int pagecount,
+            out int itemcount,
+            out DataTable dt)
+        {
+            string err = "";
+            dt = null;
+            return DataAccess.ExecPageQueryMesWork(tbname, connectionString, fieldkey, where, fieldshow,
+                fieldorder, fieldgroup,
+                pagecurrent, pagesize, out pagecount, out itemcount, out dt, out err);
+        }
+
+        #region "连接备份的数据库"
+
+        public static bool ExecuteDataset_Bakup(string sql, out DataSet ds)
+        {
+            string errorMessage;
+            return SQLCommon.ExecuteDataset(sql, connectionStringBakup, out ds, out errorMessage);
+        }
+
+        public static bool ExecuteNonQuery_Bakup(string sql)
+        {
+            string errorMessage;
+            return SQLCommon.ExecuteNonQuery(sql, connectionStringBakup, out errorMessage);
+        }
+
+        public static bool ExecuteOutNum_Bakup(string sql, out int count)
+        {
+            string errorMessage;
+            return SQLCommon.ExecuteOutNum(sql, connectionStringBakup, out count, out errorMessage);
+        }
+
+        public static bool ExecuteSql_Bakup(string sql, out string errorMessage)
+        {
+            return SQLCommon.ExecuteSql(sql, connectionStringBakup, out errorMessage);
+        }
+
+        public static bool ExecuteSql_Bakup(string sql, ref ParamData[] paramData, out string errorMessage)
+        {
+            SqlParameter[] thisParms;
+
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteSql(sql, connectionStringBakup, ref thisParms, out errorMessage);
+        }
+
+        public static bool ExecuteSql_Bakup(string sql, out DataTable dt, out string errorMessage)
+        {
+            return SQLCommon.ExecuteSql(sql, connectionStringBakup, out dt, out errorMessage);
+        }
+
+        public static bool ExecuteSql_Bakup(string sql, ref ParamData[] paramData, out DataTable dt, out string errorMessage)
+        {
+            SqlParameter[] thisParms;
+
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteSql(sql, ref thisParms, connectionStringBakup, out dt, out errorMessage);
+        }
+
+        public static bool ExecPageQueryMesWork_Bakup(string tbname,
+            string fieldkey,
+            string where,
+            string fieldshow,
+            string fieldorder,
+            string fieldgroup,
+            int pagecurrent,
+            int pagesize,
+            out int pagecount,
+            out int itemcount,
+            out System.Data.DataTable dt)
+        {
+            string errorMessage;
+            return DataAccess.ExecPageQueryMesWork(tbname, connectionStringBakup, fieldkey, where, fieldshow, fieldorder, fieldgroup, pagecurrent, pagesize, out pagecount, out itemcount, out dt, out errorMessage);
+        }
+
+        public static bool Insert_Bakup(string tableName, ParamData[] paramData, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmd(tableName, paramData, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionStringBakup, out err);
+        }
+
+        public static bool ExecuteStoredProcedure_Bakup(string procedureName, ref ParamData[] paramData, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, connectionStringBakup, ref thisParms, out errorMessage))
+            {
+                for (int i = 0; i < thisParms.Length; i++)
+                {
+                    if (paramData[i].isOutPut)
+                    {
+                        paramData[i].value = thisParms[i].Value.ToString();
+                    }
+                }
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+        public static bool ExecuteStoredProcedure_Bakup(string procedureName, ref ParamData[] paramData, out long index, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, connectionStringBakup, ref thisParms, out index, out errorMessage))
+            {
+                for (int i = 0; i < thisParms.Length; i++)
+                {
+                    if (paramData[i].isOutPut)
+                    {
+                        paramData[i].value = thisParms[i].Value.ToString();
+                    }
+                }
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+        public static bool ExecuteStoredProcedure_Bakup(string procedureName, ref ParamData[] paramData, out DataTable dt, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionStringBakup, ref thisParms, out dt, out errorMessage);
+        }
+
+        public static bool ExecuteStoredProcedure_Bakup(string procedureName, ref ParamData[] paramData, out DataSet ds, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionStringBakup, ref thisParms, out ds, out errorMessage);
+        }
+
+        public static bool Insert_Bakup(string tableName, ParamData[] paramData, out long id, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmd(tableName, paramData, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionStringBakup, out id, out err);
+        }
+
+        public static bool Insert_Bakup(DataTable dt, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmdInsert = GetSqlCmd(dt, out thisParms);
+
+            return SQLCommon.ExecuteSqlCmd(sqlcmdInsert, connectionStringBakup, ref thisParms, dt, out err);
+        }
+
+        public static bool UpData_Bakup(string tableName, ParamData[] paramSet, ParamData[] paramWhere, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmdUpdate(tableName, paramSet, paramWhere, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionStringBakup, out err);
+        }
+
+        public static bool DeleteBakup(string tableName, ParamData[] paramWhere, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmdDelete(tableName, paramWhere, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionStringBakup, out err);
+        }
+
+        public static bool Select_Bakup(string selectCmd, ParamData[] paramData, out DataTable dt, out string err)
+        {
+            SqlParameter[] thisParms;
+            GetSqlCmdSelect(paramData, out thisParms);
+
+            return SQLCommon.ExecuteSelectMesWork(selectCmd, ref thisParms, connectionStringBakup, out dt, out err);
+        }
+
+        public static bool SelectPage_Bakup(
+           string tbname,
+           string fieldkey,
+           string where,
+           string fieldshow,
+           string fieldorder,
+           string fieldgroup,
+           int pagecurrent,
+           int pagesize,
+           out int pagecount,
+           out int itemcount,
+           out DataTable dt)
+        {
+            string err = "";
+            dt = null;
+            return DataAccess.ExecPageQueryMesWork(tbname, connectionStringBakup, fieldkey, where, fieldshow,
+                fieldorder, fieldgroup,
+                pagecurrent, pagesize, out pagecount, out itemcount, out dt, out err);
+        }
+
+        public static bool ExecuteStoredProcedure_Bakup(string connType, string procedureName, ref SqlParameter[] thisParms, out string errorMessage)
+        {
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionStringBakup, ref thisParms, out errorMessage);
+        }
+
+        public static string SqlWebCall_Bakup(string connType, int type, JsonData jsonData, jsonobj dataobj)
+        {
+            string txtReturnValue = "";
+
+            string resultReg;
+            if (!InitSystemReg(out resultReg))
+            {
+                return resultReg;
+            }
+
+            switch (type)
+            {
+                case 1001:
+                    txtReturnValue = ExecuteInsertMesWork_Bakup(jsonData);
+                    break;
+                case 1002:
+                    txtReturnValue = ExecuteSelectMesWork_Bakup(jsonData);
+                    break;
+                case 1:
+                    txtReturnValue = ExePROCEDURE_Type1_Bakup(dataobj);
+                    break;
+                case 2:
+                    txtReturnValue = ExePROCEDURE_Type2_Bakup(dataobj);
+                    break;
+                case 3:
+                    txtReturnValue = ExePROCEDURE_Type3_Bakup(dataobj);
+                    break;
+                case 4:
+                    txtReturnValue = ExePROCEDURE_Type4_Bakup(dataobj);
+                    break;
+                case 5:
+                    txtReturnValue = ExePROCEDURE_Type5_Bakup(dataobj);
+                    break;
+                case 6:
+                    break;
+                case 7:
+                    txtReturnValue = ExePROCEDURE_Type7_Bakup(jsonData);
+                    break;
+                case 8:
+                    break;
+                case 9:
+                    break;
+                case 10:
+                    break;
+                case 11:
+                    txtReturnValue = ExePROCEDURE_Type11_Bakup(jsonData);
+                    break;
+                case 12:
+                    txtReturnValue = ExePROCEDURE_Type12_Bakup(jsonData);
+                    break;
+                case 13:
+                    txtReturnValue = ExePROCEDURE_Type13_Bakup(jsonData);
+                    break;
+            }
+
+            return txtReturnValue;
+        }
+
+        #endregion
+
+        private static bool InitSystemReg(string connType, out string resultReg)
+        {
+            resultReg = "[{ \"result\":\"请任选注册号进行注册，注册号：\"}]";
+
+            if (!initSystemIsOk)
+            {
+                string SerialNo;
+                if (InitSystem(out SerialNo))
+                {
+                    // 判断数据处理逻辑
+
+                    DataSource = ConfigurationManager.AppSettings["DataSource"];
+                    Database = ConfigurationManager.AppSettings["Database"];
+                    UserID = ConfigurationManager.AppSettings["UserID"];
+                    Password = ConfigurationManager.AppSettings["Password"];
+                    ConnectionReset = ConfigurationManager.AppSettings["ConnectionReset"];
+                    MaxPoolSize = ConfigurationManager.AppSettings["MaxPoolSize"];
+                    SN = ConfigurationManager.AppSettings["SN"];
+                    Password = AesKeyIvGenerator.Decrypt(Password, SN, SN);
+                    connectionString = "server=" + DataSource + ";database=" + Database + ";uid=" + UserID + ";pwd=" + Password + ";Connection Reset=" + ConnectionReset + ";Max Pool Size = " + MaxPoolSize;
+                    initSystemIsOk = true;
+                    return true;
+                }
+                else
+                {
+                    resultReg = "[{ \"result\":\"请任选注册号进行注册，注册号：" + SerialNo + "\"}]";
+                    return false;
+                }
+            }
+            else
+            {
+                return true;
+            }
+        }
+
+        public static void LogJsonData(string connType, JsonData json)
+        {
+            string type = null, name = null, param = null, userID = null;
+            bool hasReturn = false;
+            string modularID = "";
+            string pagination = null;
+            string token;
+            GetString_JsonData(json, out type, out name, out param, out userID, out pagination, out hasReturn, out modularID, out token);
+            LogInsert(type, name, param, userID, modularID);
+        }
+
+        public static void LogInsert(string connType, string type, string name, string param, string userID, string modularID)
+        {
+            string ReturnStr, procedureName;
+            ParamData[] thisParmsData = new ParamData[5];
+
+            procedureName = "_日志_增加";
+
+            thisParmsData[0].name = "UserID";
+            thisParmsData[0].value = userID;
+            thisParmsData[1].name = "TypeID";
+            thisParmsData[1].value = type;
+            thisParmsData[2].name = "名称";
+            thisParmsData[2].value = name;
+            thisParmsData[3].name = "参数";
+            thisParmsData[3].value = param;
+            thisParmsData[4].name = "子组件";
+            thisParmsData[4].value = modularID;
+
+            string conString = GetConnectionStringByConnType(connType);
+
+            if (InitSystem())
+            {
+                ExecuteStoredProcedure(conString, procedureName, ref thisParmsData, out ReturnStr);
+            }
+            else
+            {
+                LogInsertErr(connType, type, name, param, userID, modularID);
+            }
+        }
+
+        private static void LogInsertErr(string connType, string type, string name, string param, string userID, string modularID)
+        {
+            string ReturnStr, procedureName;
+            ParamData[] thisParmsData = new ParamData[5];
+
+            procedureName = "_日志_增加";
+
+            thisParmsData[0].name = "UserID";
+            thisParmsData[0].value = userID;
+            thisParmsData[1].name = "TypeID";
+            thisParmsData[1].value = type;
+            thisParmsData[2].name = "名称";
+            thisParmsData[2].value = name;
+            thisParmsData[3].name = "参数";
+            thisParmsData[3].value = param + "----登录失败";
+            thisParmsData[4].name = "子组件";
+            thisParmsData[4].value = modularID;
+
+            string conString = GetConnectionStringByConnType(connType);
+
+            ExecuteStoredProcedureWithConnectionString(procedureName, ref thisParmsData, out ReturnStr, conString);
+        }
+
+        public static bool ExecuteStoredProcedure_Bakup(string procedureName, ref SqlParameter[] thisParms, out string errorMessage)
+        {
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionStringBakup, ref thisParms, out errorMessage);
+        }
+
+        public static string SqlWebCall_Bakup(int type, JsonData jsonData, jsonobj dataobj)
+        {
+            string txtReturnValue = "";
+
+            string resultReg;
+            if (!InitSystemReg(out resultReg))
+            {
+                return resultReg;
+            }
+
+            switch (type)
+            {
+                case 1001:
+                    txtReturnValue = ExecuteInsertMesWork_Bakup(jsonData);
+                    break;
+                case 1002:
+                    txtReturnValue = ExecuteSelectMesWork_Bakup(jsonData);
+                    break;
+                case 1:
+                    txtReturnValue = ExePROCEDURE_Type1_Bakup(dataobj);
+                    break;
+                case 2:
+                    txtReturnValue = ExePROCEDURE_Type2_Bakup(dataobj);
+                    break;
+                case 3:
+                    txtReturnValue = ExePROCEDURE_Type3_Bakup(dataobj);
+                    break;
+                case 4:
+                    txtReturnValue = ExePROCEDURE_Type4_Bakup(dataobj);
+                    break;
+                case 5:
+                    txtReturnValue = ExePROCEDURE_Type5_Bakup(dataobj);
+                    break;
+                case 6:
+                    break;
+                case 7:
+                    txtReturnValue = ExePROCEDURE_Type7_Bakup(jsonData);
+                    break;
+                case 8:
+                    break;
+                case 9:
+                    break;
+                case 10:
+                    break;
+                case 11:
+                    txtReturnValue = ExePROCEDURE_Type11_Bakup(jsonData);
+                    break;
+                case 12:
+                    txtReturnValue = ExePROCEDURE_Type12_Bakup(jsonData);
+                    break;
+                case 13:
+                    txtReturnValue = ExePROCEDURE_Type13_Bakup(jsonData);
+                    break;
+            }
+
+            return txtReturnValue;
+        }
+
+        private static bool InitSystemReg(out string resultReg)
+        {
+            resultReg = "[{ \"result\":\"请任选注册号进行注册，注册号：\"}]";
+
+            connectionString = ConfigurationManager.AppSettings["ConnectionString"];
+            initSystemIsOk = true;
+            return true;
+        }
+
+        /// <summary>
+        /// 调用的SQL服务
+        /// </summary>
+        /// <param name="type"></param>
+        /// <param name="jsonData"></param>
+        /// <param name="dataobj"></param>
+        /// <returns></returns>
+        public static string SqlWebCall(int type, JsonData jsonData, jsonobj dataobj)
+        {
+            string txtReturnValue = "";
+
+            string resultReg;
+            if (!initSystemIsOk)
+            {
+                if (!InitSystemReg(out resultReg))
+                {
+                    return resultReg;
+                }
+            }
+
+      
+            switch (type)
+            {
+                case 8888:
+                     txtReturnValue = GetEncryptStr(jsonData);
+                    break;
+                case 5001:  //AddUser
+                    txtReturnValue = ExePROCEDURE_Type11_AddUser(jsonData);
+                    break;
+                case 5002:  //Login
+                    txtReturnValue = ExePROCEDURE_Type11_Login(jsonData);
+                    break;
+                case 1001:
+                    txtReturnValue = ExecuteInsertMesWork(jsonData);
+                    break;
+                case 1002:
+                    txtReturnValue = ExecuteSelectMesWork(jsonData);
+                    break;
+                case 1:
+                    txtReturnValue = ExePROCEDURE_Type1(dataobj);
+                    break;
+                case 2:
+                    txtReturnValue = ExePROCEDURE_Type2(dataobj);
+                    break;
+                case 3:
+                    txtReturnValue = ExePROCEDURE_Type3(dataobj);
+                    break;
+                case 4:
+                    txtReturnValue = ExePROCEDURE_Type4(dataobj);
+                    break;
+                case 5:
+                    txtReturnValue = ExePROCEDURE_Type5(dataobj);
+                    break;
+                case 6:
+                    break;
+                case 7:
+                    txtReturnValue = ExePROCEDURE_Type7(jsonData);
+                    break;
+                case 8:
+                    break;
+                case 9:
+                    break;
+                case 10:
+                    break;
+                case 11:
+                    txtReturnValue = ExePROCEDURE_Type11(jsonData);
+                    break;
+                case 111:
+                    txtReturnValue = ExePROCEDURE_Type111(jsonData);
+                    break;
+                case 12:
+                    txtReturnValue = ExePROCEDURE_Type12(jsonData);
+                    break;
+                case 13:
+                    txtReturnValue = ExePROCEDURE_Type13(jsonData);
+                    break;
+                case 21:
+                    txtReturnValue = ExePROCEDURE_Type21(jsonData);
+                    break;
+                case 22:
+                    txtReturnValue = ExePROCEDURE_Type22(dataobj);
+                    break;
+                case 3001:  //增删改查。
+                    txtReturnValue = DbCallType1003_SqlCmd.SqlExec(jsonData);
+                    break;
+            }
+            return txtReturnValue;
+        }
+
+        public static  string SqlWebCall(string connType, int type, JsonData jsonData, jsonobj dataobj)
+        {
+            string txtReturnValue = "";
+
+            string resultReg;
+            if (!InitSystemReg(out resultReg))
+            {
+                return resultReg;
+            }
+
+          
+            switch (type)
+            {
+                case 1001:
+                    txtReturnValue = ExecuteInsertMesWork(connType, jsonData);
+                    break;
+                case 1002:
+                    txtReturnValue = ExecuteSelectMesWork(connType, jsonData);
+                    break;
+                case 1:
+                    txtReturnValue = ExePROCEDURE_Type1(connType, dataobj);
+                    break;
+                case 2:
+                    txtReturnValue = ExePROCEDURE_Type2(connType, dataobj);
+                    break;
+                case 3:
+                    txtReturnValue = ExePROCEDURE_Type3(connType, dataobj);
+                    break;
+                case 4:
+                    txtReturnValue = ExePROCEDURE_Type4(connType, dataobj);
+                    break;
+                case 5:
+                    txtReturnValue = ExePROCEDURE_Type5(connType, dataobj);
+                    break;
+                case 6:
+                    break;
+                case 7:
+                    txtReturnValue = ExePROCEDURE_Type7(connType, jsonData);
+                    break;
+                case 8:
+                    break;
+                case 9:
+                    break;
+                case 10:
+                    break;
+                case 11:
+                    txtReturnValue = ExePROCEDURE_Type11(connType, jsonData);
+                    break;
+                case 12:
+                    txtReturnValue = ExePROCEDURE_Type12(connType, jsonData);
+                    break;
+                case 13:
+                    txtReturnValue = ExePROCEDURE_Type13(connType, jsonData);
+                    break;
+            }
+            return txtReturnValue;
+        }
+
+        /// <summary>
+        /// json  数据 拆分 保存  日志
+        /// </summary>
+        /// <param name="json"></param>
+        public static void LogJsonData(JsonData json)
+        {
+            string type = null, name = null, param = null, userID = null;
+            bool hasReturn = false;
+            string modularID = "";
+            string pagination = null;
+            string token;
+            GetString_JsonData(json, out type, out name, out param, out userID, out pagination, out hasReturn, out modularID, out token);
+            LogInsert(type, name, param, userID, modularID);
+        }
+
+        public static void GetString_JsonData(JsonData json, out string type, out string name, out string param, out string userID, out string pagination, out bool hasReturn, out string modularID, out string token)
+        {
+            type = null;
+            name = null;
+            param = "";
+            token = "";
+            userID = null;
+            pagination = null;
+            hasReturn = false;
+            modularID = "";
+
+            if (json == null)
+                return;
+
+            if (json.Keys.Contains("Type"))
+            {
+                if (json["Type"] != null) type = json["Type"].ToString();
+            }
+            else if (json.Keys.Contains("type"))
+            {
+                if (json["type"] != null) type = json["type"].ToString();
+            }
+            if (json.Keys.Contains("Name"))
+            {
+                if (json["Name"] != null) name = json["Name"].ToString();
+            }
+            else if (json.Keys.Contains("name"))
+            {
+                if (json["name"] != null) name = json["name"].ToString();
+            }
+            if (json.Keys.Contains("Param"))
+            {
+                if (json["Param"] != null) param = json["Param"].ToString();
+            }
+            else if (json.Keys.Contains("param"))
+            {
+                if (json["param"] != null) param = json["param"].ToString();
+            }
+            if (json.Keys.Contains("UserID"))
+            {
+                if (json["UserID"] != null) userID = json["UserID"].ToString();
+            }
+            else if (json.Keys.Contains("userID"))
+            {
+                if (json["userID"] != null) userID = json["userID"].ToString();
+            }
+            if (json.Keys.Contains("Pagination"))
+            {
+                if (json["Pagination"] != null) pagination = json["Pagination"].ToString();
+            }
+            else if (json.Keys.Contains("pagination"))
+            {
+                if (json["pagination"] != null) pagination = json["pagination"].ToString();
+            }
+            if (json.Keys.Contains("HasReturn"))
+            {
+                try
+                {
+                    if (json["HasReturn"] != null) hasReturn = Convert.ToBoolean(json["HasReturn"].ToString());
+                }
+                catch
+                {
+                }
+            }
+            else if (json.Keys.Contains("hasReturn"))
+            {
+                try
+                {
+                    if (json["hasReturn"] != null) hasReturn = Convert.ToBoolean(json["hasReturn"].ToString());
+                }
+                catch
+                {
+                }
+            }
+            if (json.Keys.Contains("ModularID"))
+            {
+                try
+                {
+                    if (json["ModularID"] != null) modularID = json["ModularID"].ToString();
+                }
+                catch
+                {
+                }
+            }
+            else if (json.Keys.Contains("modularID"))
+            {
+                try
+                {
+                    if (json["modularID"] != null) modularID = json["modularID"].ToString();
+                }
+                catch
+                {
+                }
+            }
+            if (json.Keys.Contains("token"))
+            {
+                try
+                {
+                    if (json["token"] != null) token = json["token"].ToString();
+                }
+                catch
+                {
+                }
+            }
+        }
+
+        public static void GetString_JsonData_Type7(JsonData json, out string type, out string name, out JsonData param, out string userID, out string pagination, out bool hasReturn, out string modularID)
+        {
+            type = null;
+            name = null;
+            param = null;
+            userID = null;
+            pagination = null;
+            hasReturn = false;
+            modularID = "";
+
+            if (json.Keys.Contains("Type"))
+            {
+                if (json["Type"] != null) type = json["Type"].ToString();
+            }
+            else if (json.Keys.Contains("type"))
+            {
+                if (json["type"] != null) type = json["type"].ToString();
+            }
+            if (json.Keys.Contains("Name"))
+            {
+                if (json["Name"] != null) name = json["Name"].ToString();
+            }
+            else if (json.Keys.Contains("name"))
+            {
+                if (json["name"] != null) name = json["name"].ToString();
+            }
+            if (json.Keys.Contains("Param"))
+            {
+                if (json["Param"] != null) param = json["Param"];
+            }
+            else if (json.Keys.Contains("param"))
+            {
+                if (json["param"] != null) param = json["param"];
+            }
+            if (json.Keys.Contains("UserID"))
+            {
+                if (json["UserID"] != null) userID = json["UserID"].ToString();
+            }
+            else if (json.Keys.Contains("userID"))
+            {
+                if (json["userID"] != null) userID = json["userID"].ToString();
+            }
+            if (json.Keys.Contains("Pagination"))
+            {
+                if (json["Pagination"] != null) pagination = json["Pagination"].ToString();
+            }
+            else if (json.Keys.Contains("pagination"))
+            {
+                if (json["pagination"] != null) pagination = json["pagination"].ToString();
+            }
+            if (json.Keys.Contains("HasReturn"))
+            {
+                try
+                {
+                    if (json["HasReturn"] != null) hasReturn = Convert.ToBoolean(json["HasReturn"].ToString());
+                }
+                catch
+                {
+                }
+            }
+            else if (json.Keys.Contains("hasReturn"))
+            {
+                try
+                {
+                    if (json["hasReturn"] != null) hasReturn = Convert.ToBoolean(json["hasReturn"].ToString());
+                }
+                catch
+                {
+                }
+            }
+            if (json.Keys.Contains("ModularID"))
+            {
+                try
+                {
+                    if (json["ModularID"] != null) modularID = json["ModularID"].ToString();
+                }
+                catch
+                {
+                }
+            }
+            else if (json.Keys.Contains("modularID"))
+            {
+                try
+                {
+                    if (json["modularID"] != null) modularID = json["modularID"].ToString();
+                }
+                catch
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// 调用存储过程--手机日志--增加
+        /// </summary>
+        /// <param name="type">编号 1  登录  2 录入日志   6 提交todo  7 获取todosum  8 去掉todo</param>
+        /// <param name="name">名称 如：app 登录0002</param>
+        /// <param name="param">历史App使用日志---->简单的参数Str（含好几个参数）：app地址-----appSN</param>
+        public static void LogInsert(string type, string name, string param, string userID, string modularID)
+        {
+            string ReturnStr, procedureName;
+            ParamData[] thisParmsData = new ParamData[5];
+
+            procedureName = "_日志_增加";
+
+            thisParmsData[0].name = "UserID";
+            thisParmsData[0].value = userID;
+            thisParmsData[1].name = "TypeID";
+            thisParmsData[1].value = type;
+            thisParmsData[2].name = "名称";
+            thisParmsData[2].value = name;
+            thisParmsData[3].name = "参数";
+            thisParmsData[3].value = param;
+            thisParmsData[4].name = "子组件";
+            thisParmsData[4].value = modularID;
+            if (InitSystem())
+            {
+                ExecuteStoredProcedure(procedureName, ref thisParmsData, out ReturnStr);
+            }
+            else
+            {
+                LogInsertErr(type, name, param, userID, modularID);
+            }
+        }
+
+        private static void LogInsertErr(string type, string name, string param, string userID, string modularID)
+        {
+            string ReturnStr, procedureName;
+            ParamData[] thisParmsData = new ParamData[5];
+
+            procedureName = "_日志_增加";
+
+            thisParmsData[0].name = "UserID";
+            thisParmsData[0].value = userID;
+            thisParmsData[1].name = "TypeID";
+            thisParmsData[1].value = type;
+            thisParmsData[2].name = "名称";
+            thisParmsData[2].value = name;
+            thisParmsData[3].name = "参数";
+            thisParmsData[3].value = param + "----登录失败";
+            thisParmsData[4].name = "子组件";
+            thisParmsData[4].value = modularID;
+
+            String conString = System.Configuration.ConfigurationManager.AppSettings["ConnectionString"];
+
+            ExecuteStoredProcedureWithConnectionString(procedureName, ref thisParmsData, out ReturnStr, conString);
+        }
+
+        public static bool InitSystem()
+        {
+            if (!InitSystemIsOk)
+            {
+                string resultReg;
+                InitSystem(out resultReg);
+            }
+            return InitSystemIsOk;
+        }
+
+        #region "封装数据库操作"
+
+        public static bool ExecuteDataset(String sql, out DataSet ds)
+        {
+            string errorMessage;
+            return SQLCommon.ExecuteDataset(sql, connectionString, out ds, out errorMessage);
+        }
+
+        public static bool ExecuteNonQuery(String sql, out string errorMessage)
+        {
+            return SQLCommon.ExecuteNonQuery(sql, connectionString, out errorMessage);
+        }
+
+        public static bool ExecuteOutNum(String sql, out int count)
+        {
+            string errorMessage;
+            return SQLCommon.ExecuteOutNum(sql, connectionString, out count, out errorMessage);
+        }
+
+        public static bool ExecuteSql(String sql, out string errorMessage)
+        {
+            return SQLCommon.ExecuteSql(sql, connectionString, out errorMessage);
+        }
+
+        public static bool ExecuteSql(String sql, ref ParamData[] paramData, out string errorMessage)
+        {
+            SqlParameter[] thisParms;
+
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteSql(sql, connectionString, ref thisParms, out errorMessage);
+        }
+
+        public static bool ExecuteSql(String sql, out DataTable dt, out string errorMessage)
+        {
+            return SQLCommon.ExecuteSql(sql, connectionString, out dt, out errorMessage);
+        }
+
+        public static bool ExecuteSql(String sql, ref ParamData[] paramData, out DataTable dt, out string errorMessage)
+        {
+            SqlParameter[] thisParms;
+
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteSql(sql, ref thisParms, connectionString, out dt, out errorMessage);
+        }
+
+        public static bool ExecPageQueryMesWork(string tbname,
+            string fieldkey,
+            string where,
+            string fieldshow,
+            string fieldorder,
+            string fieldgroup,
+            int pagecurrent,
+            int pagesize,
+            out int pagecount,
+            out int itemcount,
+            out System.Data.DataTable dt)
+        {
+            string errorMessage;
+            return DataAccess.ExecPageQueryMesWork(tbname, connectionString, fieldkey, where, fieldshow, fieldorder, fieldgroup, pagecurrent, pagesize, out pagecount, out itemcount, out dt, out errorMessage);
+        }
+
+        public static bool Insert(String tableName, ParamData[] paramData, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmd(tableName, paramData, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionString, out err);
+        }
+
+        public static bool ExecuteStoredProcedure(string connString, string procedureName, ref ParamData[] paramData, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, connString, ref thisParms, out errorMessage))
+            {
+                for (int i = 0; i < thisParms.Length; i++)
+                {
+                    if (paramData[i].isOutPut)
+                    {
+                        paramData[i].value = thisParms[i].Value.ToString();
+                    }
+                }
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        public static bool ExecuteStoredProcedure(string procedureName, ref ParamData[] paramData, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, connectionString, ref thisParms, out errorMessage))
+            {
+                for (int i = 0; i < thisParms.Length; i++)
+                {
+                    if (paramData[i].isOutPut)
+                    {
+                        paramData[i].value = thisParms[i].Value.ToString();
+                    }
+                }
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        public static bool ExecuteStoredProcedure(string procedureName, ref SqlParameter[] thisParms, out string errorMessage)
+        {
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionString, ref thisParms, out errorMessage);
+        }
+
+        public static bool ExecuteStoredProcedureWithConnectionString(string procedureName, ref ParamData[] paramData, out string errorMessage, string conString)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, conString, ref thisParms, out errorMessage))
+            {
+                for (int i = 0; i < thisParms.Length; i++)
+                {
+                    if (paramData[i].isOutPut)
+                    {
+                        paramData[i].value = thisParms[i].Value.ToString();
+                    }
+                }
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        public static bool ExecuteStoredProcedure(string procedureName, ref ParamData[] paramData, out long index, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, connectionString, ref thisParms, out index, out errorMessage))
+            {
+                for (int i = 0; i < thisParms.Length; i++)
+                {
+                    if (paramData[i].isOutPut)
+                    {
+                        paramData[i].value = thisParms[i].Value.ToString();
+                    }
+                }
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        public static bool ExecuteStoredProcedure(string procedureName, ref ParamData[] paramData, out DataTable dt, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionString, ref thisParms, out dt, out errorMessage);
+        }
+
+        public static bool ExecuteStoredProcedure(string procedureName, ref ParamData[] paramData, out DataSet ds, out string errorMessage)
+        {
+            SqlParameter[] thisParms = null;
+            GetSqlCmd(paramData, out thisParms);
+
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionString, ref thisParms, out ds, out errorMessage);
+        }
+
+        public static bool Insert(String tableName, ParamData[] paramData, out long id, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmd(tableName, paramData, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionString, out id, out err);
+        }
+
+        public static bool Insert(DataTable dt, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmdInsert = GetSqlCmd(dt, out thisParms);
+
+            return SQLCommon.ExecuteSqlCmd(sqlcmdInsert, connectionString, ref thisParms, dt, out err);
+        }
+
+        public static bool UpData(String tableName, ParamData[] paramSet, ParamData[] paramWhere, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmdUpdate(tableName, paramSet, paramWhere, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionString, out err);
+        }
+
+        public static bool Delete(String tableName, ParamData[] paramWhere, out string err)
+        {
+            SqlParameter[] thisParms;
+            string sqlcmd = GetSqlCmdDelete(tableName, paramWhere, out thisParms);
+
+            return SQLCommon.ExecuteInsertMesWork(sqlcmd, ref thisParms, connectionString, out err);
+        }
+
+        public static bool Select(String selectCmd, ParamData[] paramData, out DataTable dt, out string err)
+        {
+            SqlParameter[] thisParms;
+            GetSqlCmdSelect(paramData, out thisParms);
+
+            return SQLCommon.ExecuteSelectMesWork(selectCmd, ref thisParms, connectionString, out dt, out err);
+        }
+
+        public static bool SelectPage(
+            string tbname,
+            string fieldkey,
+            string where,
+            string fieldshow,
+            string fieldorder,
+            string fieldgroup,
+            int pagecurrent,
+            int pagesize,
+            out int pagecount,
+            out int itemcount,
+            out DataTable dt)
+        {
+            string err = "";
+            dt = null;
+            return DataAccess.ExecPageQueryMesWork(tbname, connectionString, fieldkey, where, fieldshow,
+                fieldorder, fieldgroup,
+                pagecurrent, pagesize, out pagecount, out itemcount, out dt, out err);
+        }
+
+        private static string SelectPageGetLogicalOperator(string logicaloperator)
+        {
+            string lo = "=";
+
+            if (logicaloperator != null)
+            {
+                if (logicaloperator.Length > 0 && IsComparisonOperator(logicaloperator))
+                {
+                    lo = logicaloperator;
+                }
+            }
+            return lo;
+        }
+
+        private static bool IsComparisonOperator(string logicaloperator)
+        {
+            switch (logicaloperator.Trim().ToLowerInvariant())
+            {
+                case "=":
+                case "<>":
+                case "!=":
+                case "<":
+                case ">":
+                case "<=":
+                case ">=":
+                case "!<":
+                case "!>":
+                case "like":
+                case "not like":
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        private static string SelectPageNumberOrQuoted(string value, string quoted)
+        {
+            if (value == null)
+            {
+                return value;
+            }
+            decimal number;
+            if (decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                return value;
+            }
+            return "'" + quoted + "'";
+        }
+
+        private static string SelectPageGetValue(string type, string value)
+        {
+            string svalue = "";
+            string quoted = value == null ? null : value.Replace("'", "''");
+            switch (type)
+            {
+                case "string":
+                    svalue = "'" + quoted + "'";
+                    break;
+                case "int":
+                case "float":
+                    svalue = SelectPageNumberOrQuoted(value, quoted);
+                    break;
+                case "bool":
+                    if (value == "true")
+                    {
+                        value = "1";
+                    }
+                    if (value == "false")
+                    {
+                        value = "0";
+                    }
+                    svalue = SelectPageNumberOrQuoted(value, value == null ? null : value.Replace("'", "''"));
+                    break;
+                case "datetime":
+                    svalue = "'" + quoted + "'";
+                    break;
+                default:
+                    svalue = "'" + quoted + "'";
+                    break;
+            }
+            return svalue;
+        }
+
+
+        #endregion
+    }
+}

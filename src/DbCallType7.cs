@@ -1,0 +1,122 @@
+using BasicData;
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+
+namespace DataLinkMesWork
+{
+    public class DbCallType7
+    {
+        static string connectionString = ConfigurationManager.AppSettings.GetValues("ConnectionString")[0].ToString();
+        /// <summary>
+        ///根据传入的数据重建表并写入数据
+        /// </summary>
+        /// <param name="json">里面包含了执行的语句</param>
+        /// <returns>执行语句返回的信息 Json格式</returns>
+        public static string ExePROCEDURE(JsonData json)
+        {
+            string strResult = "";
+            bool bResult = false;
+            JsonData value=null;
+            JsonData headers = null;
+            JsonData fields = null;
+            string sql = "";
+            try
+            {
+                string tableName;
+                string procName;
+                string strParameter;
+                string key;
+                string appName;
+                bool isHttps;
+                string certPath;
+                string certPwd;
+                DataLink.GetString_JsonData(json, out tableName, out procName, out strParameter, out key, out appName, out isHttps, out certPath, out certPwd);
+                headers = (JsonData)procName;
+                fields = (JsonData)strParameter;
+                sql =  headers.ToString();
+                using (SqlConnection conn = new SqlConnection(connectionString))
+                {
+                    try
+                    {
+                        conn.Open();
+                        using (SqlCommand cmd = new SqlCommand(sql, conn))
+                        {
+                            cmd.CommandTimeout = 0;
+                            cmd.CommandType = CommandType.Text;
+                            string quotedName = "[" + sql.Replace("]", "]]") + "]";
+                            #region  读入表定义
+                            string str1 = null;
+                            foreach (KeyValuePair<string, JsonData> item in fields[0])
+                            {
+                                str1 = str1 + "[" + item.Key.Replace("]", "]]") + "] nvarchar(max),";
+                            }
+                            str1 = str1.TrimEnd(',');
+                            string str = " if exists(select * from sysobjects where id = object_id(N'"+ quotedName.Replace("'", "''") + "') and OBJECTPROPERTY(id, N'IsUserTable') = 1) begin  DROP TABLE "+ quotedName + " CREATE TABLE " + quotedName + "( TableId int identity(1,1), " + str1 + ") end  else  begin  CREATE TABLE " + quotedName + "( TableId int identity(1,1), " + str1 + ") end ";
+                            cmd.CommandText = str;
+                            cmd.ExecuteNonQuery();
+                            #endregion
+                            #region  读写表定义
+                            for (int i = 0; i < fields.Count; i++)
+                            {
+                                value = fields[i];
+                                string str3;
+                                string str4 = null;
+                                string str5 = null;
+                                int paramIndex = 0;
+                                cmd.Parameters.Clear();
+                                str3 = "INSERT INTO "+ quotedName + "(";
+                                foreach (KeyValuePair<string, JsonData> item1 in value)
+                                {
+                                    string paramName = "@p" + paramIndex++;
+                                    str4 = str4 + "[" + item1.Key.Replace("]", "]]") + "],";
+                                    str5 = str5 + paramName + ",";
+                                    cmd.Parameters.AddWithValue(paramName, item1.Value.ToString());
+                                }
+                                str4 = str4.TrimEnd(',');
+                                str5 = str5.TrimEnd(',');
+                                str3 = str3 + str4 + ")values(";
+                                str3 = str3 + str5 + ")";
+                                cmd.CommandText = str3;
+                                cmd.ExecuteNonQuery();
+                            }
+                            #endregion
+
+                        }
+                        bResult = true;
+                    }
+                    catch (Exception ex)
+                    {
+
+                    }
+                    finally
+                    {
+                        if (conn.State == ConnectionState.Open)
+                        {
+                            conn.Close();
+                        }
+                    }
+                }
+                if (bResult)
+                {
+                    strResult = "[{ \"result\":\"1\"}]";
+                }
+                else
+                {
+                    strResult = "[{ \"result\":\"0\"}]";
+                }
+            }
+            catch (Exception ex)
+            {
+                strResult = "[{ \"result\":\"0\"}]";
+            }
+            return strResult;
+
+        }
+
+
+    }
+}
