@@ -1151,7 +1151,7 @@ namespace DataLinkMesWork
 
 
 
-        public static string ExePROCEDURE_Type11(string connType, JsonData json)
+        public static string ExePROCEDURE_Type11(string connType, JsonData json, bool itemCount = false)
         {
             SqlParameter[] cmdParam = null;
             string returnValue = "";
@@ -1255,7 +1255,7 @@ namespace DataLinkMesWork
                     string outputvalue = "";
                     if (flag)
                     {
-                        outputvalue = SQLCommon.GetOutputValue(cmdParam);
+                        outputvalue = itemCount ? SQLCommon.GetOutputValue111(cmdParam) : SQLCommon.GetOutputValue(cmdParam);
                         string jsonString = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                         returnValue = jsonString;
                     }

@@ -898,6 +898,9 @@ namespace DataLinkMesWork
                 case "10":
                     connectionString = connectionString10;
                     break;
+                default:
+                    connectionString = DataLink.connectionString;
+                    break;
             }
             return connectionString;
         }

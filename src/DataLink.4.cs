@@ -1,6 +1,5 @@
 using DataLinkMesWork;
 using JWT;
-using LitJSON;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,12 @@
 using BasicData;
+using Newtonsoft.Json;
 
 using System;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
 using System.Globalization;
+using System.Linq;
 using System.Management;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
@@ -885,12 +887,12 @@ namespace DataLinkMesWork {
 
         public static bool InitSystem()
         {
-            if (!InitSystemIsOk)
+            if (!initSystemIsOk)
             {
                 string resultReg;
                 InitSystem(out resultReg);
             }
-            return InitSystemIsOk;
+            return initSystemIsOk;
         }
 
         #region "封装数据库操作"
@@ -1216,6 +1218,204 @@ namespace DataLinkMesWork {
             return svalue;
         }
 
+
+        #endregion
+        #region "注册、参数、请求类型"
+
+        /// <summary>
+        /// 注册检查：本机序列号（第一块网卡的物理地址）的 MD5 与配置的注册码相同才算注册
+        /// </summary>
+        public static bool InitSystem(out string serialNo)
+        {
+            serialNo = "";
+            NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
+            if (interfaces.Length > 0)
+            {
+                serialNo = interfaces[0].GetPhysicalAddress().ToString();
+            }
+            string registerCode = ConfigurationManager.AppSettings["RegisterCode"];
+            using (MD5 md5 = MD5.Create())
+            {
+                string code = BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(serialNo))).Replace("-", "");
+                if (registerCode != code)
+                {
+                    return false;
+                }
+            }
+            initSystemIsOk = true;
+            return true;
+        }
+
+        private static string GetSqlCmd(string tableName, ParamData[] paramData, out SqlParameter[] thisParms)
+        {
+            GetSqlCmd(paramData, out thisParms);
+            string fields = "", values = "";
+            foreach (SqlParameter p in thisParms)
+            {
+                fields += (fields == "" ? "" : ",") + "[" + p.ParameterName.Substring(1) + "]";
+                values += (values == "" ? "" : ",") + p.ParameterName;
+            }
+            return "INSERT INTO " + tableName + " (" + fields + ") VALUES (" + values + ")";
+        }
+
+        private static void GetSqlCmd(ParamData[] paramData, out SqlParameter[] thisParms)
+        {
+            thisParms = new SqlParameter[paramData == null ? 0 : paramData.Length];
+            for (int i = 0; i < thisParms.Length; i++)
+            {
+                thisParms[i] = new SqlParameter("@" + paramData[i].name.TrimStart('@'), (object)paramData[i].value ?? DBNull.Value);
+                if (paramData[i].isOutPut)
+                {
+                    thisParms[i].Direction = ParameterDirection.Output;
+                    thisParms[i].Size = 4000;
+                }
+            }
+        }
+
+        private static string GetSqlCmd(DataTable dt, out SqlParameter[] thisParms)
+        {
+            thisParms = new SqlParameter[dt.Columns.Count];
+            string fields = "", values = "";
+            for (int i = 0; i < dt.Columns.Count; i++)
+            {
+                string name = dt.Columns[i].ColumnName;
+                thisParms[i] = new SqlParameter { ParameterName = "@p" + i, SourceColumn = name };
+                fields += (i == 0 ? "" : ",") + "[" + name + "]";
+                values += (i == 0 ? "" : ",") + "@p" + i;
+            }
+            return "INSERT INTO " + dt.TableName + " (" + fields + ") VALUES (" + values + ")";
+        }
+
+        private static void GetSqlCmdSelect(ParamData[] paramData, out SqlParameter[] thisParms)
+        {
+            GetSqlCmd(paramData, out thisParms);
+        }
+
+        private static string GetSqlCmdUpdate(string tableName, ParamData[] paramSet, ParamData[] paramWhere, out SqlParameter[] thisParms)
+        {
+            SqlParameter[] setParms, whereParms;
+            GetSqlCmd(paramSet, out setParms);
+            GetSqlCmd(paramWhere, out whereParms);
+            string set = "", where = "";
+            for (int i = 0; i < setParms.Length; i++)
+            {
+                set += (i == 0 ? "" : ",") + "[" + setParms[i].ParameterName.Substring(1) + "]=@s" + i;
+                setParms[i].ParameterName = "@s" + i;
+            }
+            where = GetSqlCmdWhere(whereParms);
+            thisParms = setParms.Concat(whereParms).ToArray();
+            return "UPDATE " + tableName + " SET " + set + where;
+        }
+
+        private static string GetSqlCmdDelete(string tableName, ParamData[] paramWhere, out SqlParameter[] thisParms)
+        {
+            GetSqlCmd(paramWhere, out thisParms);
+            return "DELETE FROM " + tableName + GetSqlCmdWhere(thisParms);
+        }
+
+        private static string GetSqlCmdWhere(SqlParameter[] whereParms)
+        {
+            string where = "";
+            for (int i = 0; i < whereParms.Length; i++)
+            {
+                where += (i == 0 ? " WHERE " : " AND ") + "[" + whereParms[i].ParameterName.Substring(1) + "]=@w" + i;
+                whereParms[i].ParameterName = "@w" + i;
+            }
+            return where;
+        }
+
+        /// <summary>
+        /// 按类型给出参数值：给定文本能转换时用转换后的值，否则用该类型的初值；输出的文本参数给足长度以便带回结果
+        /// </summary>
+        public static object GetInputValue(string type, string output)
+        {
+            switch (type)
+            {
+                case "int":
+                    int i;
+                    return int.TryParse(output, out i) ? i : 0;
+                case "bigint":
+                    long l;
+                    return long.TryParse(output, out l) ? l : 0L;
+                case "float":
+                    double d;
+                    return double.TryParse(output, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0d;
+                case "datetime":
+                    DateTime t;
+                    return DateTime.TryParse(output, out t) ? t : DateTime.Now;
+                case "bool":
+                    return output == "1" || output == "true";
+                default:
+                    return output == "1" || output == null ? new string(' ', 4000) : output;
+            }
+        }
+
+        /// <summary>
+        /// \uXXXX 转回字符
+        /// </summary>
+        public static string DeUnicode(string str)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(str, @"\\u([0-9a-fA-F]{4})", m => ((char)Convert.ToInt32(m.Groups[1].Value, 16)).ToString());
+        }
+
+        public static string DatasetToJson(DataSet ds)
+        {
+            return JsonConvert.SerializeObject(ds);
+        }
+
+        public static bool ExecuteStoredProcedure(string procedureName, ref SqlParameter[] thisParms, out DataTable dt)
+        {
+            string errorMessage;
+            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionString, ref thisParms, out dt, out errorMessage);
+        }
+
+        public static string ExecuteInsertMesWork(JsonData json) { return ExecuteInsertMesWork(null, json); }
+        public static string ExecuteSelectMesWork(JsonData json) { return ExecuteSelectMesWork(null, json); }
+        public static string ExePROCEDURE_Type1(jsonobj json) { return ExePROCEDURE_Type1(null, json); }
+        public static string ExePROCEDURE_Type2(jsonobj json) { return ExePROCEDURE_Type2(null, json); }
+        public static string ExePROCEDURE_Type3(jsonobj json) { return ExePROCEDURE_Type3(null, json); }
+        public static string ExePROCEDURE_Type4(jsonobj json) { return ExePROCEDURE_Type4(null, json); }
+        public static string ExePROCEDURE_Type5(jsonobj json) { return ExePROCEDURE_Type5(null, json); }
+        public static string ExePROCEDURE_Type7(JsonData json) { return ExePROCEDURE_Type7(null, json); }
+        public static string ExePROCEDURE_Type11(JsonData json) { return ExePROCEDURE_Type11(null, json); }
+        public static string ExePROCEDURE_Type12(JsonData json) { return ExePROCEDURE_Type12(null, json); }
+        public static string ExePROCEDURE_Type13(JsonData json) { return ExePROCEDURE_Type13(null, json); }
+        public static string ExePROCEDURE_Type21(JsonData json) { return ExePROCEDURE_Type11(null, json); }
+        public static string ExePROCEDURE_Type22(jsonobj json) { return ExePROCEDURE_Type1(null, json); }
+        public static string ExePROCEDURE_Type11_AddUser(JsonData json) { return ExePROCEDURE_Type11(null, json); }
+
+        /// <summary>
+        /// 报表查询：输出部分为 ItemCount
+        /// </summary>
+        public static string ExePROCEDURE_Type111(JsonData json) { return ExePROCEDURE_Type11(null, json, true); }
+
+        /// <summary>
+        /// 登录：有返回行时附带 token（HS256，SN 为密钥，UserID 为声明）
+        /// </summary>
+        public static string ExePROCEDURE_Type11_Login(JsonData json)
+        {
+            DataTable dt;
+            string returnValue = ExePROCEDURE_Type11(null, json, out dt);
+            if (dt == null || dt.Rows.Count == 0)
+            {
+                return "[{ \"result\":\"0\"}]";
+            }
+            string token = JWT.Builder.JwtBuilder.Create()
+                .WithAlgorithm(new JWT.Algorithms.HMACSHA256Algorithm())
+                .WithSecret(ConfigurationManager.AppSettings["SN"])
+                .AddClaim("UserID", json.Keys.Contains("UserID") ? json["UserID"].ToString() : "")
+                .Encode();
+            return "{\"result\":" + returnValue + ",\"token\":\"" + token + "\"}";
+        }
+
+        /// <summary>
+        /// 8888：用 SN 加密请求中的 Name
+        /// </summary>
+        public static string GetEncryptStr(JsonData json)
+        {
+            string sn = ConfigurationManager.AppSettings["SN"];
+            return "[{ \"result\":\"" + AesKeyIvGenerator.Encrypt(json["Name"].ToString(), sn, sn) + "\"}]";
+        }
 
         #endregion
     }

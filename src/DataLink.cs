@@ -46,6 +46,18 @@ namespace DataLinkMesWork
         private static string connectionStringBakup09;
         private static string connectionString10;
         private static string connectionStringBakup10;
+        private static string isBakup01;
+        private static string isBakup02;
+        private static string isBakup03;
+        private static string isBakup04;
+        private static string isBakup05;
+        private static string isBakup06;
+        private static string isBakup07;
+        private static string isBakup08;
+        private static string isBakup09;
+        private static string isBakup10;
+
+        private static bool initSystemIsOk = false;
 
         /// <summary>
         /// 执行存储过程1，返回JSON
