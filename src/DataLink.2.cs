@@ -199,34 +199,34 @@ namespace DataLinkMesWork
             switch (connType)
             {
                 case "01":
-                    bac = connectionString01;
+                    bac = connectionStringBakup01;
                     break;
                 case "02":
-                    bac = connectionString02;
+                    bac = connectionStringBakup02;
                     break;
                 case "03":
-                    bac = connectionString03;
+                    bac = connectionStringBakup03;
                     break;
                 case "04":
-                    bac = connectionString04;
+                    bac = connectionStringBakup04;
                     break;
                 case "05":
-                    bac = connectionString05;
+                    bac = connectionStringBakup05;
                     break;
                 case "06":
-                    bac = connectionString06;
+                    bac = connectionStringBakup06;
                     break;
                 case "07":
-                    bac = connectionString07;
+                    bac = connectionStringBakup07;
                     break;
                 case "08":
-                    bac = connectionString08;
+                    bac = connectionStringBakup08;
                     break;
                 case "09":
-                    bac = connectionString09;
+                    bac = connectionStringBakup09;
                     break;
                 case "10":
-                    bac = connectionString10;
+                    bac = connectionStringBakup10;
                     break;
                 default:
                     break;
@@ -630,7 +630,7 @@ namespace DataLinkMesWork
                     {
                         return returnValue = "参数有误,请检查参数的格式是否正确";
                     }
-                    SQLCommon.ExecuteStoredProcedure(json.Name, connectionString, ref cmdParam, out ds, out returnValue);
+                    SQLCommon.ExecuteStoredProcedure(json.Name, connString, ref cmdParam, out ds, out returnValue);
                 }
                 if (ds != null && ds.Tables.Count > 0)
                 {
@@ -855,11 +855,11 @@ namespace DataLinkMesWork
                     }
                     if (flag)
                     {
-                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connectionString, out MesWorkID, out PramMes);
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connString, out MesWorkID, out PramMes);
                     }
                     else
                     { 
-                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connectionString, out PramMes);
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connString, out PramMes);
                     }
                 }
 

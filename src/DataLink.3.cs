@@ -510,7 +510,9 @@ namespace DataLinkMesWork
             DataSet ds;
             string msg;
             string connectionString = GetConnectionStringByConnType(connType);
-            return DataAccess.ExecPageQuery(tbname, connectionString, fieldkey, where, fieldshow, fieldorder, pagecurrent, pagesize, out pagecount, out itemcount, out ds, out msg);
+            bool success = DataAccess.ExecPageQuery(tbname, connectionString, fieldkey, where, fieldshow, fieldorder, pagecurrent, pagesize, out pagecount, out itemcount, out ds, out msg);
+            if (success) dt = ds.Tables[0];
+            return success;
 
         }
         /// <summary>

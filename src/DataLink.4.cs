@@ -831,8 +831,10 @@ namespace DataLinkMesWork
             itemcount = 0;
             DataSet nullds;
             string errmsg;
-            return DataAccess.ExecPageQuery(tbname, DataLink.connectionStringBakup, fieldkey,
+            bool success = DataAccess.ExecPageQuery(tbname, DataLink.connectionStringBakup, fieldkey,
                 where, fieldshow, fieldorder, pagecurrent, pagesize, out pagecount, out itemcount, out nullds, out errmsg);
+            if (success) dt = nullds.Tables[0];
+            return success;
         }
         public static string ExePROCEDURE_Type1003_Bakup(LitJSON.JsonData json, out DataTable dt, out int pagecount, out int itemcount)
         {

@@ -465,6 +465,37 @@ namespace DataLinkMesWork {
             resultReg = "[{ \"result\":\"请任选注册号进行注册，注册号：\"}]";
 
             connectionString = ConfigurationManager.AppSettings["ConnectionString"];
+            connectionStringBakup = ConfigurationManager.AppSettings["ConnectionStringBakup"];
+            connectionString01 = ConfigurationManager.AppSettings["ConnectionString01"];
+            connectionStringBakup01 = ConfigurationManager.AppSettings["ConnectionStringBakup01"];
+            isBakup01 = ConfigurationManager.AppSettings["IsBakup01"];
+            connectionString02 = ConfigurationManager.AppSettings["ConnectionString02"];
+            connectionStringBakup02 = ConfigurationManager.AppSettings["ConnectionStringBakup02"];
+            isBakup02 = ConfigurationManager.AppSettings["IsBakup02"];
+            connectionString03 = ConfigurationManager.AppSettings["ConnectionString03"];
+            connectionStringBakup03 = ConfigurationManager.AppSettings["ConnectionStringBakup03"];
+            isBakup03 = ConfigurationManager.AppSettings["IsBakup03"];
+            connectionString04 = ConfigurationManager.AppSettings["ConnectionString04"];
+            connectionStringBakup04 = ConfigurationManager.AppSettings["ConnectionStringBakup04"];
+            isBakup04 = ConfigurationManager.AppSettings["IsBakup04"];
+            connectionString05 = ConfigurationManager.AppSettings["ConnectionString05"];
+            connectionStringBakup05 = ConfigurationManager.AppSettings["ConnectionStringBakup05"];
+            isBakup05 = ConfigurationManager.AppSettings["IsBakup05"];
+            connectionString06 = ConfigurationManager.AppSettings["ConnectionString06"];
+            connectionStringBakup06 = ConfigurationManager.AppSettings["ConnectionStringBakup06"];
+            isBakup06 = ConfigurationManager.AppSettings["IsBakup06"];
+            connectionString07 = ConfigurationManager.AppSettings["ConnectionString07"];
+            connectionStringBakup07 = ConfigurationManager.AppSettings["ConnectionStringBakup07"];
+            isBakup07 = ConfigurationManager.AppSettings["IsBakup07"];
+            connectionString08 = ConfigurationManager.AppSettings["ConnectionString08"];
+            connectionStringBakup08 = ConfigurationManager.AppSettings["ConnectionStringBakup08"];
+            isBakup08 = ConfigurationManager.AppSettings["IsBakup08"];
+            connectionString09 = ConfigurationManager.AppSettings["ConnectionString09"];
+            connectionStringBakup09 = ConfigurationManager.AppSettings["ConnectionStringBakup09"];
+            isBakup09 = ConfigurationManager.AppSettings["IsBakup09"];
+            connectionString10 = ConfigurationManager.AppSettings["ConnectionString10"];
+            connectionStringBakup10 = ConfigurationManager.AppSettings["ConnectionStringBakup10"];
+            isBakup10 = ConfigurationManager.AppSettings["IsBakup10"];
             initSystemIsOk = true;
             return true;
         }

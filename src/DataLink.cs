@@ -1311,6 +1311,7 @@ namespace DataLinkMesWork
             bool isok;
             string connectionString = GetConnectionStringBakupByConnType(connType);
             isok = DataAccess.ExecPageQuery(tbname, connectionString, fieldkey, where, fieldshow, fieldorder, pagecurrent, pagesize, out pagecount, out itemcount, out ds, out errinfo);
+            if (isok) dt = ds.Tables[0];
             return isok;
         }
 

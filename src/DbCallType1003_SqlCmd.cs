@@ -551,7 +551,7 @@ namespace DataLinkMesWork
         private static string GetWhereString_check(List<Where_check> Where, List<WhereTime> WhereTime)
         {
             string where = "";
-            string strWhereTime = "";
+            string strWhereTime = GetWhereTime(WhereTime);
             int intWhereCount = 0;
             for (int i = 0; i < Where.Count; i++)
             {
