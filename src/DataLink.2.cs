@@ -836,7 +836,7 @@ namespace DataLinkMesWork
                                 {
                                     TypeName = json3[i]["type"].ToString();
                                     object InputValue = null;
-                                    InputValue = GetInputValue(TypeName, output);
+                                    InputValue = GetInputValue(TypeName, value);
                                     cmdParam = new SqlParameter(key, InputValue);
                                 }
                             }

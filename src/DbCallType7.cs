@@ -36,7 +36,7 @@ namespace DataLinkMesWork
                 string certPwd;
                 DataLink.GetString_JsonData(json, out tableName, out procName, out strParameter, out key, out appName, out isHttps, out certPath, out certPwd);
                 headers = (JsonData)procName;
-                fields = (JsonData)strParameter;
+                fields = JsonMapper.ToObject(strParameter);
                 sql =  headers.ToString();
                 using (SqlConnection conn = new SqlConnection(connectionString))
                 {

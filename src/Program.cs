@@ -34,7 +34,7 @@ namespace DataLinkMesWork
             {
                 string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
                 JsonData jsonData = JsonMapper.ToObject(body);
-                jsonobj dataobj = JsonConvert.DeserializeObject<jsonobj>(body);
+                jsonobj dataobj = JsonConvert.DeserializeObject<jsonobj>(body, new JsonSerializerSettings { Error = (sender, e) => e.ErrorContext.Handled = true });
                 int type = Convert.ToInt32((jsonData.Keys.Contains("Type") ? jsonData["Type"] : jsonData["type"]).ToString());
                 reply = DataLink.SqlWebCall(type, jsonData, dataobj);
             }
