@@ -575,11 +575,11 @@ namespace DataLinkMesWork
                     }
                     if (item[0]["pagecurrent"] != null)
                     {
-                        pagecurrent = Convert.ToInt32(item[0]["pagecurrent"]);
+                        pagecurrent = Convert.ToInt32(item[0]["pagecurrent"].ToString());
                     }
                     if (item[0]["pagesize"] != null)
                     {
-                        pagesize = Convert.ToInt32(item[0]["pagesize"]);
+                        pagesize = Convert.ToInt32(item[0]["pagesize"].ToString());
                     }
                 }
                 flag = ExePROCEDURE_Type1003(connType, tbname, fieldkey, where, fieldshow, fieldorder, pagecurrent, pagesize, out dt, out pagecount, out itemcount);

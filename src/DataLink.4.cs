@@ -900,12 +900,12 @@ namespace DataLinkMesWork
 
                     if (jsparam[0]["pagecurrent"] != null)
                     {
-                        pagecurrent = Convert.ToInt32(jsparam[0]["pagecurrent"]);
+                        pagecurrent = Convert.ToInt32(jsparam[0]["pagecurrent"].ToString());
                     }
 
                     if (jsparam[0]["pagesize"] != null)
                     {
-                        pagesize = Convert.ToInt32(jsparam[0]["pagesize"]);
+                        pagesize = Convert.ToInt32(jsparam[0]["pagesize"].ToString());
                     }
                 }
 

@@ -251,30 +251,30 @@ namespace DataLinkMesWork {
             switch (type)
             {
                 case 1001:
-                    txtReturnValue = ExecuteInsertMesWork_Bakup(jsonData);
+                    txtReturnValue = ExecuteInsertMesWork_Bakup(connType, jsonData);
                     break;
                 case 1002:
-                    txtReturnValue = ExecuteSelectMesWork_Bakup(jsonData);
+                    txtReturnValue = ExecuteSelectMesWork_Bakup(connType, jsonData);
                     break;
                 case 1:
-                    txtReturnValue = ExePROCEDURE_Type1_Bakup(dataobj);
+                    txtReturnValue = ExePROCEDURE_Type1_Bakup(connType, dataobj);
                     break;
                 case 2:
-                    txtReturnValue = ExePROCEDURE_Type2_Bakup(dataobj);
+                    txtReturnValue = ExePROCEDURE_Type2_Bakup(connType, dataobj);
                     break;
                 case 3:
-                    txtReturnValue = ExePROCEDURE_Type3_Bakup(dataobj);
+                    txtReturnValue = ExePROCEDURE_Type3_Bakup(connType, dataobj);
                     break;
                 case 4:
-                    txtReturnValue = ExePROCEDURE_Type4_Bakup(dataobj);
+                    txtReturnValue = ExePROCEDURE_Type4_Bakup(connType, dataobj);
                     break;
                 case 5:
-                    txtReturnValue = ExePROCEDURE_Type5_Bakup(dataobj);
+                    txtReturnValue = ExePROCEDURE_Type5_Bakup(connType, dataobj);
                     break;
                 case 6:
                     break;
                 case 7:
-                    txtReturnValue = ExePROCEDURE_Type7_Bakup(jsonData);
+                    txtReturnValue = ExePROCEDURE_Type7_Bakup(connType, jsonData);
                     break;
                 case 8:
                     break;
@@ -283,13 +283,13 @@ namespace DataLinkMesWork {
                 case 10:
                     break;
                 case 11:
-                    txtReturnValue = ExePROCEDURE_Type11_Bakup(jsonData);
+                    txtReturnValue = ExePROCEDURE_Type11_Bakup(connType, jsonData);
                     break;
                 case 12:
-                    txtReturnValue = ExePROCEDURE_Type12_Bakup(jsonData);
+                    txtReturnValue = ExePROCEDURE_Type12_Bakup(connType, jsonData);
                     break;
                 case 13:
-                    txtReturnValue = ExePROCEDURE_Type13_Bakup(jsonData);
+                    txtReturnValue = ExePROCEDURE_Type13_Bakup(connType, jsonData);
                     break;
             }
 

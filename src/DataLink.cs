@@ -1374,11 +1374,11 @@ namespace DataLinkMesWork
                     }
                     if (DataJson[0]["pagecurrent"] != null)
                     {
-                        pagecurrent = Convert.ToInt32(DataJson[0]["pagecurrent"]);
+                        pagecurrent = Convert.ToInt32(DataJson[0]["pagecurrent"].ToString());
                     }
                     if (DataJson[0]["pagesize"] != null)
                     {
-                        pagesize = Convert.ToInt32(DataJson[0]["pagesize"]);
+                        pagesize = Convert.ToInt32(DataJson[0]["pagesize"].ToString());
                     }
                 }
 
