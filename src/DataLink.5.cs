@@ -1327,13 +1327,13 @@ namespace DataLinkMesWork {
             SqlParameter[] setParms, whereParms;
             GetSqlCmd(paramSet, out setParms);
             GetSqlCmd(paramWhere, out whereParms);
-            string set = "", where = "";
+            string set = "";
             for (int i = 0; i < setParms.Length; i++)
             {
                 set += (i == 0 ? "" : ",") + "[" + setParms[i].ParameterName.Substring(1) + "]=@s" + i;
                 setParms[i].ParameterName = "@s" + i;
             }
-            where = GetSqlCmdWhere(whereParms);
+            string where = GetSqlCmdWhere(whereParms);
             thisParms = setParms.Concat(whereParms).ToArray();
             return "UPDATE " + tableName + " SET " + set + where;
         }

@@ -8,9 +8,6 @@ namespace DataLinkMesWork.Tests
     /// </summary>
     public class ErrorPathTests
     {
-        private const string Failed = "[{ \"result\":\"0\"}]";
-        private const string Done = "[{ \"result\":\"1\"}]";
-
         public ErrorPathTests()
         {
             Sql("if object_id(N't_err') is not null drop table t_err");

@@ -20,9 +20,6 @@ namespace DataLinkMesWork.Tests
     /// </summary>
     public class PublicCallTests
     {
-        private const string Failed = "[{ \"result\":\"0\"}]";
-        private const string Done = "[{ \"result\":\"1\"}]";
-
         public PublicCallTests()
         {
             Query("select 1 as ready");

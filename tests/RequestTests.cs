@@ -12,9 +12,6 @@ namespace DataLinkMesWork.Tests
     /// </summary>
     public class RequestTests
     {
-        private const string Failed = "[{ \"result\":\"0\"}]";
-        private const string Done = "[{ \"result\":\"1\"}]";
-
         private static void Table(string name)
         {
             Sql("if object_id(N'" + name + "') is not null drop table " + name);

@@ -14,6 +14,10 @@ namespace DataLinkMesWork.Tests
     /// </summary>
     public static class Server
     {
+        /// <summary>The replies of a call that failed and of one that ran.</summary>
+        public const string Failed = "[{ \"result\":\"0\"}]";
+        public const string Done = "[{ \"result\":\"1\"}]";
+
         private static readonly object gate = new object();
         private static bool started;
 
@@ -34,7 +38,7 @@ namespace DataLinkMesWork.Tests
         /// <summary>Type 4: a statement without rows.</summary>
         public static void Sql(string sql)
         {
-            Assert.Equal("[{ \"result\":\"1\"}]", Post(new { Type = 4, Name = sql }));
+            Assert.Equal(Done, Post(new { Type = 4, Name = sql }));
         }
 
         /// <summary>Type 3: the rows of a query.</summary>
