@@ -1254,16 +1254,11 @@ namespace DataLinkMesWork {
         #region "注册、参数、请求类型"
 
         /// <summary>
-        /// 注册检查：本机序列号（第一块网卡的物理地址）的 MD5 与配置的注册码相同才算注册
+        /// 注册检查：本机序列号（第一块有物理地址的网卡的物理地址）的 MD5 与配置的注册码相同才算注册
         /// </summary>
         public static bool InitSystem(out string serialNo)
         {
-            serialNo = "";
-            NetworkInterface[] interfaces = NetworkInterface.GetAllNetworkInterfaces();
-            if (interfaces.Length > 0)
-            {
-                serialNo = interfaces[0].GetPhysicalAddress().ToString();
-            }
+            serialNo = NetworkInterface.GetAllNetworkInterfaces().Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(a => a != "") ?? "";
             string registerCode = ConfigurationManager.AppSettings["RegisterCode"];
             using (MD5 md5 = MD5.Create())
             {

@@ -243,7 +243,8 @@ namespace DataLinkMesWork.Tests
         public void Job29_registration_check_refuses_and_names_this_machine()
         {
             Assert.False(DataLink.InitSystem(out string serialNo));
-            Assert.Equal(NetworkInterface.GetAllNetworkInterfaces()[0].GetPhysicalAddress().ToString(), serialNo);
+            Assert.NotEqual("", serialNo);
+            Assert.Contains(serialNo, NetworkInterface.GetAllNetworkInterfaces().Select(n => n.GetPhysicalAddress().ToString()));
         }
     }
 }
