@@ -10,12 +10,10 @@ namespace DataLinkMesWork.Tests
     {
         public ErrorPathTests()
         {
-            Sql("if object_id(N't_err') is not null drop table t_err");
-            Sql("create table t_err (id int identity(1,1), name nvarchar(50))");
+            Create("table", "t_err", "(id int identity(1,1), name nvarchar(50))");
             Sql("insert into t_err (name) values (N'a')");
             Sql("insert into t_err (name) values (N'b')");
-            Sql("if object_id(N'p_err') is not null drop procedure p_err");
-            Sql("create procedure p_err as select name from t_err order by id");
+            Create("procedure", "p_err", "as select name from t_err order by id");
         }
 
         [Fact]

@@ -5,8 +5,6 @@ using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Net.NetworkInformation;
-using System.Security.Cryptography;
-using System.Text;
 using BasicData;
 using Newtonsoft.Json;
 using Xunit;
@@ -72,8 +70,7 @@ namespace DataLinkMesWork.Tests
         public void Job20_db_call_types_run_on_the_main_database()
         {
             Sql("if object_id(N't_job20') is not null drop table t_job20");
-            Sql("if object_id(N'p_job20') is not null drop procedure p_job20");
-            Sql("create procedure p_job20 @n int, @s nvarchar(50) as select @n * 2 as n, @s as s");
+            Create("procedure", "p_job20", "@n int, @s nvarchar(50) as select @n * 2 as n, @s as s");
 
             Assert.Equal("", DbCallType0.ExePROCEDURE(new jsonobj { Name = "p_job20" }));
             Assert.Equal(Done, DbCallType4.ExePROCEDURE(new jsonobj { Name = "create table t_job20 (name nvarchar(50))" }));
@@ -89,10 +86,8 @@ namespace DataLinkMesWork.Tests
         [Fact]
         public void Job21_param_data_calls()
         {
-            Sql("if object_id(N't_job21') is not null drop table t_job21");
-            Sql("create table t_job21 (id int identity(1,1), name nvarchar(50), qty int)");
-            Sql("if object_id(N'p_job21') is not null drop procedure p_job21");
-            Sql("create procedure p_job21 @name nvarchar(50), @total int output as select @total = sum(qty) from t_job21 where name = @name");
+            Create("table", "t_job21", "(id int identity(1,1), name nvarchar(50), qty int)");
+            Create("procedure", "p_job21", "@name nvarchar(50), @total int output as select @total = sum(qty) from t_job21 where name = @name");
             ParamData[] name = { new ParamData { name = "name", value = "a" } };
             string err;
 
@@ -122,8 +117,7 @@ namespace DataLinkMesWork.Tests
         [Fact]
         public void Job22_paging_calls()
         {
-            Sql("if object_id(N't_job22') is not null drop table t_job22");
-            Sql("create table t_job22 (id int identity(1,1), name nvarchar(50), grp int)");
+            Create("table", "t_job22", "(id int identity(1,1), name nvarchar(50), grp int)");
             foreach (string n in new[] { "a", "b", "c", "d", "e" }) Sql("insert into t_job22 (name, grp) values (N'" + n + "', " + (n == "e" ? 2 : 1) + ")");
 
             Assert.True(DataLink.SelectPage("t_job22", "id", "grp = 1", "id, name", "id desc", "", 2, 3, out int pagecount, out int itemcount, out DataTable dt));
@@ -145,14 +139,10 @@ namespace DataLinkMesWork.Tests
         [Fact]
         public void Job23_files_stored_by_type15_come_back_by_type16_and_2004()
         {
-            Sql("if object_id(N't_job23') is not null drop table t_job23");
-            Sql("create table t_job23 (name nvarchar(50), suffix nvarchar(10), data varbinary(max))");
-            Sql("if object_id(N'p_job23_save') is not null drop procedure p_job23_save");
-            Sql("create procedure p_job23_save @name nvarchar(50), @suffix nvarchar(10), @data varbinary(max) as insert into t_job23 values (@name, @suffix, @data)");
-            Sql("if object_id(N'p_job23_load') is not null drop procedure p_job23_load");
-            Sql("create procedure p_job23_load @name nvarchar(50) as select name, suffix, data from t_job23 where name = @name");
-            Sql("if object_id(N'p_job23_file') is not null drop procedure p_job23_file");
-            Sql("create procedure p_job23_file @name nvarchar(50) as select data, name, suffix from t_job23 where name = @name");
+            Create("table", "t_job23", "(name nvarchar(50), suffix nvarchar(10), data varbinary(max))");
+            Create("procedure", "p_job23_save", "@name nvarchar(50), @suffix nvarchar(10), @data varbinary(max) as insert into t_job23 values (@name, @suffix, @data)");
+            Create("procedure", "p_job23_load", "@name nvarchar(50) as select name, suffix, data from t_job23 where name = @name");
+            Create("procedure", "p_job23_file", "@name nvarchar(50) as select data, name, suffix from t_job23 where name = @name");
             byte[] bytes = { 0, 1, 2, 250, 255, 37 };
             JsonData save = JsonMapper.ToObject(JsonConvert.SerializeObject(new { Name = "p_job23_save", Param = Params(new { name = "@name", value = "" }, new { name = "@suffix", value = "" }, new { name = "@data", value = "" }) }));
             JsonData load = JsonMapper.ToObject(JsonConvert.SerializeObject(new { Name = "p_job23_load", Param = Params(new { name = "@name", value = "report.pdf" }) }));
@@ -199,10 +189,8 @@ namespace DataLinkMesWork.Tests
         [Fact]
         public void Job26_sql_common_server_calls()
         {
-            Sql("if object_id(N't_job26') is not null drop table t_job26");
-            Sql("create table t_job26 (id int identity(1,1), name nvarchar(50))");
-            Sql("if object_id(N'p_job26') is not null drop procedure p_job26");
-            Sql("create procedure p_job26 @n int, @ok bit, @twice int output as set @twice = case when @ok = 1 then @n * 2 else 0 end");
+            Create("table", "t_job26", "(id int identity(1,1), name nvarchar(50))");
+            Create("procedure", "p_job26", "@n int, @ok bit, @twice int output as set @twice = case when @ok = 1 then @n * 2 else 0 end");
 
             SQLCommon.SqlServerConnectionStatus = false;
             SQLCommon.TestConnection();

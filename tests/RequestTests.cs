@@ -14,17 +14,10 @@ namespace DataLinkMesWork.Tests
     {
         private static void Table(string name)
         {
-            Sql("if object_id(N'" + name + "') is not null drop table " + name);
-            Sql("create table " + name + " (id int identity(1,1), name nvarchar(50), qty int)");
+            Create("table", name, "(id int identity(1,1), name nvarchar(50), qty int)");
             Sql("insert into " + name + " (name, qty) values (N'a', 1)");
             Sql("insert into " + name + " (name, qty) values (N'b', 2)");
             Sql("insert into " + name + " (name, qty) values (N'c', 3)");
-        }
-
-        private static void Procedure(string name, string body)
-        {
-            Sql("if object_id(N'" + name + "') is not null drop procedure " + name);
-            Sql("create procedure " + name + " " + body);
         }
 
         [Fact]
@@ -38,7 +31,7 @@ namespace DataLinkMesWork.Tests
         public void Job02_type1_procedure_with_ampersand_params_rows_pagination_and_output()
         {
             Table("t_job02");
-            Procedure("p_job02", "@qty int, @count int output as begin select name from t_job02 where qty >= @qty order by id; select @count = count(*) from t_job02 where qty >= @qty end");
+            Create("procedure", "p_job02", "@qty int, @count int output as begin select name from t_job02 where qty >= @qty order by id; select @count = count(*) from t_job02 where qty >= @qty end");
 
             Assert.Equal("{\"result\":[{\"name\":\"b\"},{\"name\":\"c\"}],\"output\":[{\"@count\":\"2\"}]}",
                 Post(new { Type = 1, Name = "p_job02", Param = "@qty=2=int&@count=0=int=output" }));
@@ -50,7 +43,7 @@ namespace DataLinkMesWork.Tests
         public void Job03_type2_procedure_without_rows_writes()
         {
             Table("t_job03");
-            Procedure("p_job03", "@name nvarchar(50) as insert into t_job03 (name, qty) values (@name, 9)");
+            Create("procedure", "p_job03", "@name nvarchar(50) as insert into t_job03 (name, qty) values (@name, 9)");
 
             Assert.Equal(Done, Post(new { Type = 2, Name = "p_job03", Param = "@name=d" }));
             Assert.Equal("[{\"qty\":9}]", Query("select qty from t_job03 where name = 'd'"));
@@ -74,7 +67,7 @@ namespace DataLinkMesWork.Tests
         [Fact]
         public void Job06_type5_procedure_with_typed_params()
         {
-            Procedure("p_job06", "@n int, @s nvarchar(50) as select @n + 1 as n, @s as s");
+            Create("procedure", "p_job06", "@n int, @s nvarchar(50) as select @n + 1 as n, @s as s");
             Assert.Equal("[{\"n\":6,\"s\":\"x\"}]", Post(new { Type = 5, Name = "p_job06", Param = "@n&5&Int|@s&x&String" }));
         }
 
@@ -90,7 +83,7 @@ namespace DataLinkMesWork.Tests
         public void Job08_type11_procedure_with_json_params_page_and_output()
         {
             Table("t_job08");
-            Procedure("p_job08", "@name nvarchar(50), @count int output as begin select name from t_job08 where name >= @name order by id; select @count = count(*) from t_job08 end");
+            Create("procedure", "p_job08", "@name nvarchar(50), @count int output as begin select name from t_job08 where name >= @name order by id; select @count = count(*) from t_job08 end");
             string param = Params(new { name = "@name", value = "a" }, new { name = "@count", value = "", type = "int", output = "1" });
 
             Assert.Equal("{\"result\":{\"total\":3,\"rows\":[{\"name\":\"c\"}]},\"output\":[{\"@count\":\"3\"}]}",
@@ -101,7 +94,7 @@ namespace DataLinkMesWork.Tests
         public void Job09_type111_report_answers_item_count()
         {
             Table("t_job09");
-            Procedure("p_job09", "@ItemCount int output as begin select name from t_job09 where qty = 1; select @ItemCount = count(*) from t_job09 end");
+            Create("procedure", "p_job09", "@ItemCount int output as begin select name from t_job09 where qty = 1; select @ItemCount = count(*) from t_job09 end");
             string param = Params(new { name = "ItemCount", value = "", type = "int", output = "1" });
 
             Assert.Equal("{\"result\":[{\"name\":\"a\"}],\"output\":3}", Post(new { Type = 111, Name = "p_job09", Param = param }));
@@ -111,7 +104,7 @@ namespace DataLinkMesWork.Tests
         public void Job10_type12_procedure_without_rows_writes()
         {
             Table("t_job10");
-            Procedure("p_job10", "@name nvarchar(50) as delete from t_job10 where name = @name");
+            Create("procedure", "p_job10", "@name nvarchar(50) as delete from t_job10 where name = @name");
 
             Assert.Equal(Done, Post(new { Type = 12, Name = "p_job10", Param = Params(new { name = "@name", value = "b" }) }));
             Assert.Equal("[{\"name\":\"a\"},{\"name\":\"c\"}]", Query("select name from t_job10 order by id"));
@@ -121,7 +114,7 @@ namespace DataLinkMesWork.Tests
         public void Job11_type13_answers_every_result_set()
         {
             Table("t_job11");
-            Procedure("p_job11", "@qty int as begin select name from t_job11 where qty = @qty; select count(*) as n from t_job11 end");
+            Create("procedure", "p_job11", "@qty int as begin select name from t_job11 where qty = @qty; select count(*) as n from t_job11 end");
 
             Assert.Equal("{\"Table\":[{\"name\":\"b\"}],\"Table1\":[{\"n\":3}]}",
                 Post(new { Type = 13, Name = "p_job11", Param = Params(new { name = "@qty", value = "2" }) }));
@@ -131,7 +124,7 @@ namespace DataLinkMesWork.Tests
         public void Job12_types21_and_22_run_the_named_procedure()
         {
             Table("t_job12");
-            Procedure("p_job12", "@qty int as select name from t_job12 where qty = @qty");
+            Create("procedure", "p_job12", "@qty int as select name from t_job12 where qty = @qty");
 
             Assert.Equal("[{\"name\":\"c\"}]", Post(new { Type = 21, Name = "p_job12", Param = Params(new { name = "@qty", value = "3" }) }));
             Assert.Equal("[{\"name\":\"a\"}]", Post(new { Type = 22, Name = "p_job12", Param = "@qty=1=int" }));
@@ -199,10 +192,9 @@ namespace DataLinkMesWork.Tests
         [Fact]
         public void Job17_types5001_adds_a_user_and_5002_logs_in_with_a_token()
         {
-            Sql("if object_id(N't_job17') is not null drop table t_job17");
-            Sql("create table t_job17 (UserID nvarchar(50), pwd nvarchar(50))");
-            Procedure("p_job17_add", "@UserID nvarchar(50), @pwd nvarchar(50) as begin insert into t_job17 values (@UserID, @pwd); select UserID from t_job17 where UserID = @UserID end");
-            Procedure("p_job17_login", "@UserID nvarchar(50), @pwd nvarchar(50) as select UserID from t_job17 where UserID = @UserID and pwd = @pwd");
+            Create("table", "t_job17", "(UserID nvarchar(50), pwd nvarchar(50))");
+            Create("procedure", "p_job17_add", "@UserID nvarchar(50), @pwd nvarchar(50) as begin insert into t_job17 values (@UserID, @pwd); select UserID from t_job17 where UserID = @UserID end");
+            Create("procedure", "p_job17_login", "@UserID nvarchar(50), @pwd nvarchar(50) as select UserID from t_job17 where UserID = @UserID and pwd = @pwd");
             Func<string, string> user = pwd => Params(new { name = "@UserID", value = "u1" }, new { name = "@pwd", value = pwd });
 
             Assert.Equal("[{\"UserID\":\"u1\"}]", Post(new { Type = 5001, Name = "p_job17_add", Param = user("secret") }));

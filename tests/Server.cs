@@ -41,6 +41,13 @@ namespace DataLinkMesWork.Tests
             Assert.Equal(Done, Post(new { Type = 4, Name = sql }));
         }
 
+        /// <summary>Type 4: drops the table or procedure of that name if there is one, and creates it.</summary>
+        public static void Create(string kind, string name, string definition)
+        {
+            Sql("if object_id(N'" + name + "') is not null drop " + kind + " " + name);
+            Sql("create " + kind + " " + name + " " + definition);
+        }
+
         /// <summary>Type 3: the rows of a query.</summary>
         public static string Query(string sql)
         {
