@@ -82,10 +82,10 @@ namespace DataLinkMesWork
                         }
                     }
                     success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out ds, out returnValue);
-                    if (ds != null && ds.Tables.Count > 0)
-                    {
-                        dt = ds.Tables[0];
-                    }
+                }
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    dt = ds.Tables[0];
                 }
                 if (success)
                 {
@@ -383,10 +383,10 @@ namespace DataLinkMesWork
                     cmdParam = new SqlParameter[array.Length];
                     SQLCommon.GetCmdParam(json, ref cmdParam, out flag);
                     success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
-                    if (ds != null && ds.Tables.Count > 0)
-                    {
-                        dt = ds.Tables[0];
-                    }
+                }
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    dt = ds.Tables[0];
                 }
                 
                 if (success)

@@ -468,7 +468,7 @@ namespace DataLinkMesWork
                         bytes = (byte[])ds.Tables[0].Rows[0].ItemArray[2];
                         if (fileName.Contains(suffix))
                         {
-                            fileName = fileName.Split('.')[0];
+                            fileName = System.IO.Path.GetFileNameWithoutExtension(fileName);
                         }
                         retString = "[{ \"result\":\"1\"}]";
                     }
@@ -700,10 +700,10 @@ namespace DataLinkMesWork
                             ref param,
                             out ds, out retString
                             );
-                    if (ds != null && ds.Tables.Count > 0)
-                    {
-                        dt = ds.Tables[0];
-                    }
+                }
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    dt = ds.Tables[0];
                 }
                 if (flag)
                 {
@@ -1009,10 +1009,10 @@ namespace DataLinkMesWork
                             ref param,
                             out ds, out retString
                             );
-                    if (ds != null && ds.Tables.Count > 0)
-                    {
-                        dt = ds.Tables[0];
-                    }
+                }
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    dt = ds.Tables[0];
                 }
                 if (flag)
                 {
@@ -1141,7 +1141,7 @@ namespace DataLinkMesWork
                     bool flag = SQLCommon.ExecuteDataTable(json.Name, connectionStringBakup, out  dt, out retString);
                     if (flag)
                     {
-                        retString = "[{ \"result\":\"0\"}]";
+                        retString = "[{ \"result\":\"1\"}]";
                     }
                     else
                     {

@@ -805,6 +805,10 @@ namespace DataLinkMesWork
                 }
                 if (isSuccess)
                 {
+                    if (ds != null && ds.Tables.Count > 0)
+                    {
+                        GetFileData(ds, out bytes, out fileName, out suffix);
+                    }
                     result = "[{ \"result\":\"1\"}]";
                 }
                 else
@@ -1020,10 +1024,10 @@ namespace DataLinkMesWork
                     }
 
                     isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
-                    if (ds != null && ds.Tables.Count > 0)
-                    {
-                        dt = ds.Tables[0];
-                    }
+                }
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    dt = ds.Tables[0];
                 }
 
                 if (isSuccess)
@@ -1159,7 +1163,7 @@ namespace DataLinkMesWork
         /// <returns></returns>
         public static bool ExecuteDataset(string connType, string sql, out DataSet ds)
         {
-            return SQLCommon.ExecuteDataset(sql, DataLink.connectionString, out ds, out string errorMessage);
+            return SQLCommon.ExecuteDataset(sql, GetConnectionStringByConnType(connType), out ds, out string errorMessage);
         }
         /// <summary>
         /// 增、删、改
@@ -1179,7 +1183,7 @@ namespace DataLinkMesWork
         /// <returns></returns>
         public static bool ExecuteOutNum(string connType, string sql, out int count)
         {
-            return SQLCommon.ExecuteOutNum(sql, DataLink.connectionString, out count, out string errorMessage);
+            return SQLCommon.ExecuteOutNum(sql, GetConnectionStringByConnType(connType), out count, out string errorMessage);
         }
         /// <summary>
         /// 执行sql语句
@@ -1188,7 +1192,7 @@ namespace DataLinkMesWork
         /// <returns></returns>
         public static bool ExecuteSql(string connType, string sql, out string errorMessage)
         {
-            return SQLCommon.ExecuteSql(sql, DataLink.connectionString, out errorMessage);
+            return SQLCommon.ExecuteSql(sql, GetConnectionStringByConnType(connType), out errorMessage);
         }
         /// <summary>
         /// 执行sql语句带参数
@@ -1200,7 +1204,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms;
             GetSqlCmd(paramData, out thisParms);
-            return SQLCommon.ExecuteSql(sql, DataLink.connectionString, ref thisParms, out errorMessage);
+            return SQLCommon.ExecuteSql(sql, GetConnectionStringByConnType(connType), ref thisParms, out errorMessage);
         }
         /// <summary>
         /// 执行查询sql语句，返回DataTable
@@ -1210,7 +1214,7 @@ namespace DataLinkMesWork
         /// <returns></returns>
         public static bool ExecuteSql(string connType, string sql, out DataTable dt, out string errorMessage)
         {
-            return SQLCommon.ExecuteSql(sql, DataLink.connectionString, out dt, out errorMessage);
+            return SQLCommon.ExecuteSql(sql, GetConnectionStringByConnType(connType), out dt, out errorMessage);
         }
         /// <summary>
         /// 执行带参数查询sql语句，返回DataTable
@@ -1223,7 +1227,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms;
             GetSqlCmd(paramData, out thisParms);
-            return SQLCommon.ExecuteSql(sql, ref thisParms, DataLink.connectionString, out dt, out errorMessage);
+            return SQLCommon.ExecuteSql(sql, ref thisParms, GetConnectionStringByConnType(connType), out dt, out errorMessage);
         }
         /// <summary>
         /// 工位数据表分页查询
@@ -1242,7 +1246,7 @@ namespace DataLinkMesWork
             string fieldshow, string fieldorder, string fieldgroup,
             int pagecurrent, int pagesize, out int pagecount, out int itemcount, out DataTable dt)
         {
-            return DataAccess.ExecPageQueryMesWork(tbname, DataLink.connectionString, fieldkey,
+            return DataAccess.ExecPageQueryMesWork(tbname, GetConnectionStringByConnType(connType), fieldkey,
                 where, fieldshow, fieldorder, fieldgroup, pagecurrent, pagesize,
                 out pagecount, out itemcount, out dt, out string errorMessage);
         }
@@ -1257,7 +1261,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms;
             string sql = GetSqlCmd(tableName, paramData, out thisParms);
-            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, DataLink.connectionString, out err);
+            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, GetConnectionStringByConnType(connType), out err);
         }
         /// <summary>
         /// 返回带输入输出参数的存储过程
@@ -1299,7 +1303,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms = null;
             GetSqlCmd(paramData, out thisParms);
-            if (SQLCommon.ExecuteStoredProcedure(procedureName, DataLink.connectionString, ref thisParms, out errorMessage))
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, GetConnectionStringByConnType(connType), ref thisParms, out errorMessage))
             {
                 for (int i = 0; i < thisParms.Length; i++)
                 {
@@ -1324,7 +1328,7 @@ namespace DataLinkMesWork
         /// <returns></returns>
         public static bool ExecuteStoredProcedure(string connType, string procedureName, ref SqlParameter[] thisParms, out string errorMessage)
         {
-            return SQLCommon.ExecuteStoredProcedure(procedureName, DataLink.connectionString, ref thisParms, out errorMessage);
+            return SQLCommon.ExecuteStoredProcedure(procedureName, GetConnectionStringByConnType(connType), ref thisParms, out errorMessage);
         }
         public static bool ExecuteStoredProcedureWithConnectionString(string connType, string procedureName, ref ParamData[] paramData, out string errorMessage, string conString)
         {
@@ -1357,7 +1361,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms = null;
             GetSqlCmd(paramData, out thisParms);
-            if (SQLCommon.ExecuteStoredProcedure(procedureName, DataLink.connectionString, ref thisParms, out index, out errorMessage))
+            if (SQLCommon.ExecuteStoredProcedure(procedureName, GetConnectionStringByConnType(connType), ref thisParms, out index, out errorMessage))
             {
                 for (int i = 0; i < thisParms.Length; i++)
                 {
@@ -1383,7 +1387,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms = null;
             GetSqlCmd(paramData, out thisParms);
-            return SQLCommon.ExecuteStoredProcedure(procedureName, DataLink.connectionString, ref thisParms, out dt, out errorMessage);
+            return SQLCommon.ExecuteStoredProcedure(procedureName, GetConnectionStringByConnType(connType), ref thisParms, out dt, out errorMessage);
         }
         /// <summary>
         /// 存储过程返回DataSet
@@ -1397,7 +1401,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms = null;
             GetSqlCmd(paramData, out thisParms);
-            return SQLCommon.ExecuteStoredProcedure(procedureName, connectionString, ref thisParms, out ds, out errorMessage);
+            return SQLCommon.ExecuteStoredProcedure(procedureName, GetConnectionStringByConnType(connType), ref thisParms, out ds, out errorMessage);
         }
         /// <summary>
         /// 给mestest执行带insert和返回标识符的语句
@@ -1411,13 +1415,13 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms;
             string sql = GetSqlCmd(tableName, paramData, out thisParms);
-            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, DataLink.connectionString, out id, out err);
+            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, GetConnectionStringByConnType(connType), out id, out err);
         }
         public static bool Insert(string connType, DataTable dt, out string err)
         {
             SqlParameter[] thisParms;
             string sql = GetSqlCmd(dt, out thisParms);
-            return SQLCommon.ExecuteSqlCmd(sql, DataLink.connectionString, ref thisParms, dt, out err);
+            return SQLCommon.ExecuteSqlCmd(sql, GetConnectionStringByConnType(connType), ref thisParms, dt, out err);
         }
         /// <summary>
         /// 向DB更新一笔数据
@@ -1431,7 +1435,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms;
             string sql = GetSqlCmdUpdate(tableName, paramSet, paramWhere, out thisParms);
-            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, DataLink.connectionString, out err);
+            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, GetConnectionStringByConnType(connType), out err);
         }
         /// <summary>
         /// DB，删除
@@ -1444,7 +1448,7 @@ namespace DataLinkMesWork
         {
             SqlParameter[] thisParms;
             string sql = GetSqlCmdDelete(tableName, paramWhere, out thisParms);
-            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, DataLink.connectionString, out err);
+            return SQLCommon.ExecuteInsertMesWork(sql, ref thisParms, GetConnectionStringByConnType(connType), out err);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace DataLinkMesWork {
             SqlParameter[] thisParms;
             GetSqlCmdSelect(paramData, out thisParms);
 
-            return SQLCommon.ExecuteSelectMesWork(selectCmd, ref thisParms, connectionString, out dt, out err);
+            return SQLCommon.ExecuteSelectMesWork(selectCmd, ref thisParms, GetConnectionStringByConnType(connType), out dt, out err);
         }
 
         public static bool SelectPage(
@@ -38,7 +38,7 @@ namespace DataLinkMesWork {
         {
             string err = "";
             dt = null;
-            return DataAccess.ExecPageQueryMesWork(tbname, connectionString, fieldkey, where, fieldshow,
+            return DataAccess.ExecPageQueryMesWork(tbname, GetConnectionStringByConnType(connType), fieldkey, where, fieldshow,
                 fieldorder, fieldgroup,
                 pagecurrent, pagesize, out pagecount, out itemcount, out dt, out err);
         }
@@ -341,7 +341,7 @@ namespace DataLinkMesWork {
             string pagination = null;
             string token;
             GetString_JsonData(json, out type, out name, out param, out userID, out pagination, out hasReturn, out modularID, out token);
-            LogInsert(type, name, param, userID, modularID);
+            LogInsert(connType, type, name, param, userID, modularID);
         }
 
         public static void LogInsert(string connType, string type, string name, string param, string userID, string modularID)

@@ -151,10 +151,10 @@ namespace DataLinkMesWork
                     SQLCommon.GetCmdParam(json, ref parms, out SPHasValueParam);
 
                     Type1Flag = SQLCommon.ExecuteStoredProcedure(procedurename, connectionString, ref parms, out ds, out jsonstr);//带参数的存储
-                    if (ds != null && ds.Tables.Count > 0)
-                    {
-                        dt = ds.Tables[0];
-                    }
+                }
+                if (ds != null && ds.Tables.Count > 0)
+                {
+                    dt = ds.Tables[0];
                 }
                 if (Type1Flag == true)
                 {
@@ -273,7 +273,7 @@ namespace DataLinkMesWork
 
                     if (exeExecuteDataTable)
                     {
-                        jsonStr = "[{ \"result\":\"0\"}]";
+                        jsonStr = "[{ \"result\":\"1\"}]";
                     }
                     else
                     {
@@ -1275,6 +1275,10 @@ namespace DataLinkMesWork
 
                 if (exeExecuteSelectMesWork)
                 {
+                    if (ds != null && ds.Tables.Count > 0)
+                    {
+                        GetFileData(ds, out bytes, out fileName, out suffix);
+                    }
                     jsonStr = "[{ \"result\":\"1\"}]";
                 }
                 else
@@ -1287,6 +1291,20 @@ namespace DataLinkMesWork
                 jsonStr = "[{ \"result\":\"0\"}]";
             }
             return jsonStr;
+        }
+
+        /// <summary>
+        /// 存储过程返回的文件：第一行的文件名、后缀和文件内容
+        /// </summary>
+        private static void GetFileData(DataSet ds, out byte[] bytes, out string fileName, out string suffix)
+        {
+            fileName = ds.Tables[0].Rows[0].ItemArray[0].ToString();
+            suffix = ds.Tables[0].Rows[0].ItemArray[1].ToString();
+            bytes = (byte[])ds.Tables[0].Rows[0].ItemArray[2];
+            if (fileName.Contains(suffix))
+            {
+                fileName = System.IO.Path.GetFileNameWithoutExtension(fileName);
+            }
         }
         /// <summary>
         /// 执行存储过程1003（执行分页查询大数据量表）(仅适用于大数据量表，中小数据量表误用此分支会发生重大不可预知问题)

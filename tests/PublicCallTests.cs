@@ -49,6 +49,19 @@ namespace DataLinkMesWork.Tests
             Assert.Equal("[{\"name\":\"in01\",\"n\":5}]", Call("01", 5, new { Name = "p_job18", Param = "@n&5&Int" }));
             Assert.Equal("[{\"name\":\"in01\"}]", Call("01", 3, new { Name = "select name from t_job18" }));
             Assert.Equal(Failed, Query("select name from t_job18"));
+
+            Assert.True(DataLink.Select("01", "select name from t_job18", new ParamData[0], out DataTable dt, out string err), err);
+            Assert.Equal("in01", dt.Rows[0][0]);
+            Assert.True(DataLink.SelectPage("01", "t_job18", "name", "", "name", "", "", 1, 10, out int pagecount, out int itemcount, out dt));
+            Assert.Equal("in01", dt.Rows[0]["name"]);
+            Assert.True(DataLink.ExecuteSql("01", "select name from t_job18", out dt, out err), err);
+            Assert.Equal("in01", dt.Rows[0][0]);
+            Call("01", 4, new { Name = "if object_id(N'p_job18b') is not null drop procedure p_job18b" });
+            Call("01", 4, new { Name = "create procedure p_job18b as select name from t_job18" });
+            DataLink.ExePROCEDURE_Type1("01", new jsonobj { Name = "p_job18b" }, out dt);
+            Assert.Equal("in01", dt.Rows[0][0]);
+            DataLink.ExePROCEDURE_Type11("01", JsonMapper.ToObject("{\"Name\":\"p_job18b\",\"Param\":\"\"}"), out dt);
+            Assert.Equal("in01", dt.Rows[0][0]);
         }
 
         [Fact]
@@ -64,6 +77,20 @@ namespace DataLinkMesWork.Tests
             Assert.Equal("[]", Bakup(null, 3, new { Name = "select name from t_job19" }));
             Assert.Equal(Failed, Call("02", 3, new { Name = "select name from t_job19" }));
             Assert.Equal(Failed, Query("select name from t_job19"));
+
+            Bakup(null, 4, new { Name = "if object_id(N'p_job19') is not null drop procedure p_job19" });
+            Bakup("02", 4, new { Name = "if object_id(N'p_job19') is not null drop procedure p_job19" });
+            Bakup(null, 4, new { Name = "create procedure p_job19 as select N'bakup' as name" });
+            Bakup("02", 4, new { Name = "create procedure p_job19 as select name from t_job19" });
+            Assert.Equal(Done, DataLink.ExePROCEDURE_Type3_Bakup("02", new jsonobj { Name = "select name from t_job19" }, out DataTable dt));
+            DataLink.ExePROCEDURE_Type1_Bakup("02", new jsonobj { Name = "p_job19" }, out dt);
+            Assert.Equal("bakup02", dt.Rows[0][0]);
+            DataLink.ExePROCEDURE_Type1_Bakup(new jsonobj { Name = "p_job19" }, out dt);
+            Assert.Equal("bakup", dt.Rows[0][0]);
+            DataLink.ExePROCEDURE_Type11_Bakup("02", JsonMapper.ToObject("{\"Name\":\"p_job19\",\"Param\":\"\"}"), out dt);
+            Assert.Equal("bakup02", dt.Rows[0][0]);
+            DataLink.ExePROCEDURE_Type11_Bakup(JsonMapper.ToObject("{\"Name\":\"p_job19\",\"Param\":\"\"}"), out dt);
+            Assert.Equal("bakup", dt.Rows[0][0]);
         }
 
         [Fact]
@@ -157,6 +184,19 @@ namespace DataLinkMesWork.Tests
             Assert.True(DataLink.ExePROCEDURE_Type2004(null, file, out back, out fileName, out suffix));
             Assert.Equal(bytes, back);
             Assert.Equal("report.pdf", fileName);
+
+            foreach (string connType in new[] { null, "02" })
+            {
+                Bakup(connType, 4, new { Name = "if object_id(N'p_job23_bak') is not null drop procedure p_job23_bak" });
+                Bakup(connType, 4, new { Name = "create procedure p_job23_bak @name nvarchar(50) as select @name as name, N'pdf' as suffix, 0x0001FF as data" });
+            }
+            JsonData bak = JsonMapper.ToObject(JsonConvert.SerializeObject(new { Name = "p_job23_bak", Param = Params(new { name = "@name", value = "report.pdf" }) }));
+            Assert.Equal(Done, DataLink.ExePROCEDURE_Type16_Bakup("02", bak, out back, out fileName, out suffix));
+            Assert.Equal(new byte[] { 0, 1, 255 }, back);
+            Assert.Equal("report", fileName);
+            Assert.Equal(Done, DataLink.ExePROCEDURE_Type16_Bakup(bak, out back, out fileName, out suffix));
+            Assert.Equal(new byte[] { 0, 1, 255 }, back);
+            Assert.Equal("pdf", suffix);
         }
 
         [Fact]
