@@ -1,6 +1,10 @@
 using Newtonsoft.Json;
+using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace DataLinkMesWork
 {
@@ -59,9 +63,10 @@ namespace DataLinkMesWork
         {
             string result = "{ }";
 
-            string strSql = SelectSql(sqlCmd);
+            List<SqlParameter> parms = new List<SqlParameter>();
+            string strSql = SelectSql(sqlCmd, parms);
             DataTable dt;
-            SqlCall.ExecuteDataTable(strSql, out dt);
+            SqlCall.ExecuteDataTable(strSql, parms.ToArray(), out dt);
             result = JsonConvert.SerializeObject(dt);
             return result;
         }
@@ -73,9 +78,10 @@ namespace DataLinkMesWork
         {
             string result = "{ }";
 
-            string strSql = SelectSql_check(sqlCmd);
+            List<SqlParameter> parms = new List<SqlParameter>();
+            string strSql = SelectSql_check(sqlCmd, parms);
             DataTable dt;
-            SqlCall.ExecuteDataTable(strSql, out dt);
+            SqlCall.ExecuteDataTable(strSql, parms.ToArray(), out dt);
             result = JsonConvert.SerializeObject(dt);
             return result;
         }
@@ -97,7 +103,7 @@ namespace DataLinkMesWork
             string fieldkey;
             string fieldorder;
 
-            where = GetWhereString(param.Where, param.WhereTime);
+            where = GetWhereString(param.Where, param.WhereTime, null);
             where = where.Replace("WHERE", "");
 
             fieldorder = GetOrderPage(param.fieldOrder);
@@ -142,7 +148,7 @@ namespace DataLinkMesWork
             string fieldkey;
             string fieldorder;
 
-            where = GetWhereString_check(param.Where, param.WhereTime);
+            where = GetWhereString_check(param.Where, param.WhereTime, null);
             where = where.Replace("WHERE", "");
 
             fieldorder = GetOrderPage(param.fieldOrder);
@@ -173,10 +179,11 @@ namespace DataLinkMesWork
         {
             string result = "[{ \"result\":\"0\"}]";
 
-            string strSql = InsertSql(sqlCmd);
+            List<SqlParameter> parms = new List<SqlParameter>();
+            string strSql = InsertSql(sqlCmd, parms);
 
             string errorMessage;
-            SqlCall.ExecuteNonQuery(strSql, out errorMessage);
+            SqlCall.ExecuteNonQuery(strSql, parms.ToArray(), out errorMessage);
 
             if (errorMessage == "")
             {
@@ -194,10 +201,11 @@ namespace DataLinkMesWork
         {
             string result = "[{ \"result\":\"0\"}]";
 
-            string strSql = DeleteSql(sqlCmd);
+            List<SqlParameter> parms = new List<SqlParameter>();
+            string strSql = DeleteSql(sqlCmd, parms);
 
             string errorMessage;
-            SqlCall.ExecuteNonQuery(strSql, out errorMessage);
+            SqlCall.ExecuteNonQuery(strSql, parms.ToArray(), out errorMessage);
 
             if (errorMessage == "")
             {
@@ -215,12 +223,13 @@ namespace DataLinkMesWork
         {
             string result = "[{ \"result\":\"0\"}]";
             string strSql;
-            strSql = UpdateSql(sqlCmd);
+            List<SqlParameter> parms = new List<SqlParameter>();
+            strSql = UpdateSql(sqlCmd, parms);
             if (strSql.Length < 1)
                 return result;
 
             string errorMessage;
-            SqlCall.ExecuteNonQuery(strSql, out errorMessage);
+            SqlCall.ExecuteNonQuery(strSql, parms.ToArray(), out errorMessage);
             if (errorMessage == "")
             {
                 result = "[{ \"result\":\"1\"}]";
@@ -232,7 +241,7 @@ namespace DataLinkMesWork
         ///<summary>
         ///插入Sql
         ///</summary>
-        private static string InsertSql(string sqlCmd)
+        private static string InsertSql(string sqlCmd, List<SqlParameter> parms)
         {
             Insert param = JsonConvert.DeserializeObject<Insert>(sqlCmd);
             string strSql = "";
@@ -241,7 +250,7 @@ namespace DataLinkMesWork
 
             foreach (var item in param.fieldshow)
             {
-                strFieldName = strFieldName + item + ",";
+                strFieldName = strFieldName + GetName(item) + ",";
             }
 
             strFieldName = strFieldName.Remove(strFieldName.LastIndexOf(","), 1);
@@ -257,32 +266,32 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        strFieldValue = strFieldValue + " '" + item + "' , ";
+                        strFieldValue = strFieldValue + " " + GetValue(item, parms) + " , ";
                     }
                 }
                 else
                 {
-                    strFieldValue = strFieldValue + item + ",";
+                    strFieldValue = strFieldValue + GetValue(item, parms) + ",";
                 }
             }
 
             strFieldValue = strFieldValue.Remove(strFieldValue.LastIndexOf(","), 1);
             strFieldValue = "(" + strFieldValue + ")";
 
-            strSql = " INSERT INTO " + param.tbname + strFieldName + " VALUES " + strFieldValue;
+            strSql = " INSERT INTO " + GetName(param.tbname) + strFieldName + " VALUES " + strFieldValue;
             return strSql;
         }
         ///<summary >
         ///删除Sql
         ///</summary >
-        private static string DeleteSql(string sqlCmd)
+        private static string DeleteSql(string sqlCmd, List<SqlParameter> parms)
         {
             Delete param = JsonConvert.DeserializeObject<Delete>(sqlCmd);
 
-            string where = GetWhereString(param.Where, param.WhereTime);
-            if (where.Length < 1) return "";
+            string where = GetWhereString(param.Where, param.WhereTime, parms);
+            if (param.Where.Count + param.WhereTime.Count < 1) return "";
 
-            string strSql = "DELETE  FROM " + param.tbname;
+            string strSql = "DELETE  FROM " + GetName(param.tbname);
             if (where.Length > 1)
             {
                 strSql = strSql + " where " + where;
@@ -295,7 +304,7 @@ namespace DataLinkMesWork
         ///<summary >
         ///更新Sql
         ///</summary >
-        private static string UpdateSql(string sqlCmd)
+        private static string UpdateSql(string sqlCmd, List<SqlParameter> parms)
         {
             Update param = JsonConvert.DeserializeObject<Update>(sqlCmd);
             string strField = "";
@@ -310,16 +319,16 @@ namespace DataLinkMesWork
                 {
                     if (cheackValueSpecialFormat(param.values[i].ToString()))
                     {
-                        strField = strField + param.fieldshow[i] + " = " + param.values[i] + " , ";
+                        strField = strField + GetName(param.fieldshow[i]) + " = " + param.values[i] + " , ";
                     }
                     else
                     {
-                        strField = strField + param.fieldshow[i] + " = '" + param.values[i] + "' , ";
+                        strField = strField + GetName(param.fieldshow[i]) + " = " + GetValue(param.values[i], parms) + " , ";
                     }
                 }
                 else
                 {
-                    strField = strField + param.fieldshow[i] + " = " + param.values[i] + " , ";
+                    strField = strField + GetName(param.fieldshow[i]) + " = " + GetValue(param.values[i], parms) + " , ";
                 }
 
 
@@ -328,10 +337,10 @@ namespace DataLinkMesWork
             strField = strField.Remove(strField.LastIndexOf(","), 1);
 
 
-            string where = GetWhereString(param.Where, param.WhereTime);
-            if (where.Length < 1) return "";
+            string where = GetWhereString(param.Where, param.WhereTime, parms);
+            if (param.Where.Count + param.WhereTime.Count < 1) return "";
 
-            string strSql = "UPDATE " + param.tbname + " SET " + strField;
+            string strSql = "UPDATE " + GetName(param.tbname) + " SET " + strField;
             if (where.Length > 1)
             {
                 strSql = strSql + " where " + where;
@@ -384,12 +393,12 @@ namespace DataLinkMesWork
         ///<summary >
         ///查询Sql
         ///</summary >
-        private static string SelectSql(string sqlCmd)
+        private static string SelectSql(string sqlCmd, List<SqlParameter> parms)
         {
             Select param = JsonConvert.DeserializeObject<Select>(sqlCmd);
 
 
-            string where = GetWhereString(param.where, param.WhereTime);
+            string where = GetWhereString(param.where, param.WhereTime, parms);
             string strOrderBy;
             string fieldshow = Get_fieldshow(param.fieldshow);
             string fieldGroup = Get_fieldGroup(param.group);
@@ -440,7 +449,7 @@ namespace DataLinkMesWork
         ///<summary >
         ///查询带打勾Sql
         ///</summary >
-        private static string SelectSql_check(string sqlCmd)
+        private static string SelectSql_check(string sqlCmd, List<SqlParameter> parms)
         {
             Select_check param = JsonConvert.DeserializeObject<Select_check>(sqlCmd);
             string strOrderBy, where;
@@ -450,18 +459,17 @@ namespace DataLinkMesWork
             strField = Get_fieldshow(param.fieldshow);
 
 
-            where = GetWhereString_check(param.where_check, param.WhereTime);
+            where = GetWhereString_check(param.where_check, param.WhereTime, parms);
 
             string strSql = "SELECT " + strField + " FROM " + param.tbname;
             if (where.Length > 1)
             {
                 strSql = strSql + where;
-                if (param.fieldOrder.Count > 0)
-                {
-                    strOrderBy = GetOrder(param.fieldOrder);
-                    strSql += strOrderBy;
-                }
-
+            }
+            if (param.fieldOrder.Count > 0)
+            {
+                strOrderBy = GetOrder(param.fieldOrder);
+                strSql += strOrderBy;
             }
 
             return strSql;
@@ -491,21 +499,21 @@ namespace DataLinkMesWork
                 result += _item + ",";
             }
 
-            result = result.Remove(result.LastIndexOf(","), 1);
+            result = result.TrimEnd(',');
             return result;
         }
 
-        private static string GetWhereString(List<Where> Where, List<WhereTime> WhereTime)
+        private static string GetWhereString(List<Where> Where, List<WhereTime> WhereTime, List<SqlParameter> parms)
         {
             string where = " 1 = 1 ";
             string strWhereTime = "";
             if (Where.Count > 0)
             {
-                where = where + GetWhere(Where);
+                where = where + GetWhere(Where, parms);
 
                 if (WhereTime.Count > 0)
                 {
-                    strWhereTime = GetWhereTime(WhereTime);
+                    strWhereTime = GetWhereTime(WhereTime, parms);
                     where = where + " AND " + strWhereTime;
                 }
             }
@@ -513,29 +521,29 @@ namespace DataLinkMesWork
             {
                 if (WhereTime.Count > 0)
                 {
-                    where = GetWhereTime(WhereTime);
+                    where = GetWhereTime(WhereTime, parms);
                 }
             }
 
             return where;
         }
-        private static string GetWhere(List<Where> Where)
+        private static string GetWhere(List<Where> Where, List<SqlParameter> parms)
         {
             string result = "";
             for (int i = 0; i < Where.Count; i++)
             {
-                string item = GetWhereItem(Where[i]);
+                string item = GetWhereItem(Where[i], parms);
                 result = result + " AND " + item;
             }
             return result;
         }
 
-        private static string GetWhereTime(List<WhereTime> WhereTime)
+        private static string GetWhereTime(List<WhereTime> WhereTime, List<SqlParameter> parms)
         {
             string result = "";
             for (int i = 0; i < WhereTime.Count; i++)
             {
-                string item = GetWhereTimeItem(WhereTime[i]);
+                string item = GetWhereTimeItem(WhereTime[i], parms);
                 if (i == 0)
                 {
                     result = result + item;
@@ -548,16 +556,16 @@ namespace DataLinkMesWork
             return result;
         }
 
-        private static string GetWhereString_check(List<Where_check> Where, List<WhereTime> WhereTime)
+        private static string GetWhereString_check(List<Where_check> Where, List<WhereTime> WhereTime, List<SqlParameter> parms)
         {
             string where = "";
-            string strWhereTime = GetWhereTime(WhereTime);
+            string strWhereTime = GetWhereTime(WhereTime, parms);
             int intWhereCount = 0;
             for (int i = 0; i < Where.Count; i++)
             {
                 if (Where[i].IsCheck)
                 {
-                    string item = GetWhereItem(Where[i]);
+                    string item = GetWhereItem(Where[i], parms);
                     if (intWhereCount == 0)
                     {
                         where = " WHERE " + item;
@@ -588,48 +596,39 @@ namespace DataLinkMesWork
             return where;
         }
 
-        private static string GetWhereItem(Where_check item)
+        private static string GetWhereItem(Where_check item, List<SqlParameter> parms)
+        {
+            string where = " (" + GetName(item.fieldname) + "=" + GetValue(item.value, parms) + ") ";
+
+            return where;
+        }
+
+        private static string GetWhereTimeItem(WhereTime item, List<SqlParameter> parms)
+        {
+            string where = " (" + GetName(item.fieldname) + ">=" + GetValue(item.start, parms) + " AND " + GetName(item.fieldname) + "<=" + GetValue(item.end, parms) + ") ";
+
+            return where;
+        }
+
+        private static string GetWhereItem(Where item, List<SqlParameter> parms)
         {
             string where;
 
             if (item.value is string)
             {
-                where = " (" + item.fieldname + "='" + item.value + "') ";
-            }
-            else
-            {
-                where = " (" + item.fieldname + "=" + item.value + ") ";
-            }
-
-            return where;
-        }
-
-        private static string GetWhereTimeItem(WhereTime item)
-        {
-            string where = " (" + item.fieldname + ">='" + item.start + "' AND " + item.fieldname + "<='" + item.end + "') ";
-
-            return where;
-        }
-
-        private static string GetWhereItem(Where item)
-        {
-            string where;
-
-            if (item.value is string)
-            {
-                if (item.logic == null || item.logic == "=")
+                if (item.logic == null || item.logic == "" || item.logic == "=")
                 {
-                    where = "(" + item.fieldname + " = '" + item.value + "')";
+                    where = "(" + GetName(item.fieldname) + " = " + GetValue(item.value, parms) + ")";
                 }
                 else
                 {
                     if (item.logic == "in")
                     {
-                        where = "(" + item.fieldname + " " + item.logic + " " + item.value + ")";
+                        where = "(" + GetName(item.fieldname) + " " + item.logic + " " + GetValueList(item.value.ToString(), parms) + ")";
                     }
                     else
                     {
-                        where = "(" + item.fieldname + " " + item.logic + " '" + item.value + "')";
+                        where = "(" + GetName(item.fieldname) + " " + GetLogic(item.logic) + " " + GetValue(item.value, parms) + ")";
                     }
                 }
 
@@ -638,14 +637,52 @@ namespace DataLinkMesWork
             {
                 if (item.logic == null || item.logic == "")
                 {
-                    where = "(" + item.fieldname + " = " + item.value + ")";
+                    where = "(" + GetName(item.fieldname) + " = " + GetValue(item.value, parms) + ")";
                 }
                 else
                 {
-                    where = "(" + item.fieldname + " " + item.logic + " " + item.value + ")";
+                    where = "(" + GetName(item.fieldname) + " " + GetLogic(item.logic) + " " + GetValue(item.value, parms) + ")";
                 }
             }
             return where;
+        }
+
+        // 表名、字段名加方括号（"]" 写两次），带点的名称逐段加
+        private static string GetName(string name)
+        {
+            return "[" + name.Replace("]", "]]").Replace(".", "].[") + "]";
+        }
+
+        // 值作为参数传入；parms 为 null 时（分页条件由存储过程拼进语句）写成文本常量，单引号写两次
+        private static string GetValue(object value, List<SqlParameter> parms)
+        {
+            if (parms == null)
+            {
+                return "N'" + Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''") + "'";
+            }
+            parms.Add(new SqlParameter("@p" + parms.Count, value ?? DBNull.Value));
+            return "@p" + (parms.Count - 1);
+        }
+
+        // in 的列表，如 ('a','b') 或 (1,2)：每一项作为一个值
+        private static string GetValueList(string list, List<SqlParameter> parms)
+        {
+            List<string> values = new List<string>();
+            foreach (Match item in Regex.Matches(list, @"N?'((?:[^']|'')*)'|[^\s,()']+"))
+            {
+                values.Add(GetValue(item.Groups[1].Success ? item.Groups[1].Value.Replace("''", "'") : item.Value, parms));
+            }
+            return "(" + string.Join(",", values) + ")";
+        }
+
+        // 比较运算符只取下列几种
+        private static string GetLogic(string logic)
+        {
+            if (Array.IndexOf(new[] { "=", "<>", "!=", ">", ">=", "<", "<=", "like", "not like" }, logic.Trim().ToLower()) < 0)
+            {
+                throw new ArgumentException("logic: " + logic);
+            }
+            return logic;
         }
 
     }

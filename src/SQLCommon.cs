@@ -244,7 +244,7 @@ namespace DataLinkMesWork
                 {
                     errorMessage = e.ToString();
                     ApplicationLog.WriteLog(e, "\r\nExecuteNonQuery_OleDb\r\nSQL语句：\r\n" +
-                        sql +
+                        string.Join("\r\n", new ArrayList(sql).ToArray()) +
                         "\r\n连接字符串：\r\n" +
                         HidePassword(connectionString));
                 }

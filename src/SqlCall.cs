@@ -30,6 +30,18 @@ namespace DataLinkMesWork
             return DataLink.ExecuteNonQuery(sql, out errorMessage);
         }
 
+        // 带参数的查询和增删改
+        public static bool ExecuteDataTable(string sql, SqlParameter[] parms, out DataTable dt)
+        {
+            string errorMessage;
+            return SQLCommon.ExecuteSql(sql, ref parms, DataLink.connectionString, out dt, out errorMessage);
+        }
+
+        public static bool ExecuteNonQuery(string sql, SqlParameter[] parms, out string errorMessage)
+        {
+            return SQLCommon.ExecuteSql(sql, DataLink.connectionString, ref parms, out errorMessage);
+        }
+
         // ExecPageQuery
         // 使用参数： pagecurrent  ，pagesize
         public static bool ExecPageQuery(string tbname, string fieldkey, string where, string fieldshow, string fieldorder, int pagecurrent, int pagesize, out int pagecount, out int itemcount, out DataTable dt)

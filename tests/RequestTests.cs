@@ -176,6 +176,17 @@ namespace DataLinkMesWork.Tests
             page = JObject.Parse(exec(new { cmd = "Select_pages_check", tbname = "t_job15", fieldkey = "id", fieldshow = new[] { "id", "name" }, Where = new[] { new { IsCheck = true, fieldname = "name", value = "c" } }, fieldOrder = new[] { "id" } }));
             Assert.Equal("c", (string)page["result"][0]["name"]);
             Assert.Equal("1", (string)page["output"][0]["ItemCount"]);
+
+            Sql("alter table t_job15 add [made by] nvarchar(50)");
+            Assert.Equal(Done, exec(new { cmd = "Insert", tbname = "t_job15", fieldshow = new[] { "name", "made by" }, values = new object[] { "O'Brien", "x" } }));
+            Assert.Equal(Done, exec(new { cmd = "Update", tbname = "t_job15", fieldshow = new[] { "qty" }, values = new object[] { 6 }, Where = new[] { new { fieldname = "made by", value = "x" } } }));
+            Assert.Equal("[{\"name\":\"O'Brien\",\"qty\":6}]", exec(new { cmd = "Select", tbname = "t_job15", fieldshow = new[] { "name", "qty" }, where = new[] { new { fieldname = "name", value = "O'Brien" } } }));
+            Assert.Equal("[{\"name\":\"b\"},{\"name\":\"O'Brien\"}]", exec(new { cmd = "Select", tbname = "t_job15", fieldshow = new[] { "name" }, where = new[] { new { fieldname = "name", value = "('b', 'O''Brien')", logic = "in" } }, fieldOrder = new[] { "id" } }));
+            page = JObject.Parse(exec(new { cmd = "Select_pages", tbname = "t_job15", fieldkey = "id", fieldshow = new[] { "id", "qty" }, PageCurrent = 1, PageSize = 2, Where = new[] { new { fieldname = "name", value = "O'Brien" } }, fieldOrder = new[] { "id" } }));
+            Assert.Equal("6", (string)page["result"][0]["qty"]);
+            Assert.Equal(Failed, exec(new { cmd = "Delete", tbname = "t_job15" }));
+            Assert.Equal(Done, exec(new { cmd = "Delete", tbname = "t_job15", Where = new[] { new { fieldname = "name", value = "O'Brien" } } }));
+            Assert.Equal("[{\"name\":\"b\"},{\"name\":\"c\"},{\"name\":\"d\"}]", Query("select name from t_job15 order by id"));
         }
 
         [Fact]
