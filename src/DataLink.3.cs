@@ -463,13 +463,7 @@ namespace DataLinkMesWork
                 {
                     if (ds != null && ds.Tables.Count > 0)
                     {
-                        fileName = ds.Tables[0].Rows[0].ItemArray[0].ToString();
-                        suffix = ds.Tables[0].Rows[0].ItemArray[1].ToString();
-                        bytes = (byte[])ds.Tables[0].Rows[0].ItemArray[2];
-                        if (fileName.Contains(suffix))
-                        {
-                            fileName = System.IO.Path.GetFileNameWithoutExtension(fileName);
-                        }
+                        GetFileData(ds, out bytes, out fileName, out suffix);
                         retString = "[{ \"result\":\"1\"}]";
                     }
                 }
