@@ -97,7 +97,7 @@ namespace DataLinkMesWork
                                 {
                                     tempType = jsparam[i]["type"].ToString();
                                     object val = null;
-                                    val = GetInputValue(tempType, tempOutput);
+                                    val = GetInputValue(tempType, tempValue);
                                     param = new SqlParameter(tempName, val);
                                 }
                             }

@@ -75,6 +75,8 @@ namespace DataLinkMesWork.Tests
 
             Assert.Equal("[{\"name\":\"bakup02\"}]", Bakup("02", 3, new { Name = "select name from t_job19" }));
             Assert.Equal("[]", Bakup(null, 3, new { Name = "select name from t_job19" }));
+            Assert.Equal(Done, Bakup(null, 1001, new { Name = "insert into t_job19 values (@n)", Param = Params(new { name = "@n", value = "7", type = "int" }) }));
+            Assert.Equal("[{\"name\":\"7\"}]", Bakup(null, 3, new { Name = "select name from t_job19" }));
             Assert.Equal(Failed, Call("02", 3, new { Name = "select name from t_job19" }));
             Assert.Equal(Failed, Query("select name from t_job19"));
 
