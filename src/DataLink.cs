@@ -518,10 +518,8 @@ namespace DataLinkMesWork
             {
                 //注释：这个json是客户端传过来，是一个大对象，用来判断存储过程起始语句与参数。
 
-                string sender, cmdText, functionStr, param, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                string functionStr, param;
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
@@ -640,12 +638,10 @@ namespace DataLinkMesWork
 
             try
             {
-                string sender, cmdText, functionStr, param, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
+                string functionStr, param;
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
@@ -746,12 +742,10 @@ namespace DataLinkMesWork
             dt = new DataTable();
             try
             {
-                string sender, cmdText, functionStr, param, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
+                string functionStr, param;
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
@@ -854,10 +848,8 @@ namespace DataLinkMesWork
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
 
-                string sender, cmdText, functionStr, param, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                string functionStr, param;
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
@@ -959,10 +951,8 @@ namespace DataLinkMesWork
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
 
-                string sender, cmdText, functionStr, param, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                string functionStr, param;
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
@@ -1070,12 +1060,10 @@ namespace DataLinkMesWork
 
             try
             {
-                string sender, cmdText, functionStr, param, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
+                string functionStr, param;
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
@@ -1194,12 +1182,10 @@ namespace DataLinkMesWork
 
             try
             {
-                string sender, cmdText, functionStr, param, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
+                string functionStr, param;
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
@@ -1359,10 +1345,8 @@ namespace DataLinkMesWork
 
             try
             {
-                string sender, cmdText, functionStr, outputParam;
-                bool SPHasValueParam;
-                string sn, funCode;
-                GetString_JsonData(json, out sender, out functionStr, out param, out cmdText, out outputParam, out SPHasValueParam, out sn, out funCode);
+                string functionStr;
+                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
                 JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
