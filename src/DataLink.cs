@@ -399,16 +399,8 @@ namespace DataLinkMesWork
             try
             {
                 string tableName = "";//表名
-                string fieldsObj = "";
-                string sysCode = "";
-                string funCode = "";
-                string name = "";
-                bool isOk;
-                JsonData data, objArr;
-                GetString_JsonData_Type7(json, out tableName, out fieldsObj, out objArr, out sysCode, out funCode, out isOk, out name);
-                data = (JsonData)fieldsObj;
-                objArr = (JsonData)objArr;//json数组
-                tableName = data.ToString();
+                JsonData objArr;//json数组
+                GetString_JsonData_Type7(json, out _, out tableName, out objArr, out _, out _, out _, out _);
 
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
