@@ -516,14 +516,12 @@ namespace DataLinkMesWork
                 // 根据链接类型的不同 -> 链接不同中间层数据库 几个统称为链接类型从1开始
                 string connectionString = GetConnectionStringBakupByConnType(connType);
 
-                JsonData functionJson = (JsonData)functionStr;
-                JsonData dataJson = (JsonData)param;
-                JsonData DataJson = JsonMapper.ToObject(dataJson.ToString());
+                JsonData DataJson = JsonMapper.ToObject(param);
 
                 //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
-                if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
+                if (param == "" || param == null) //说明无参数
                 {
-                    exeExecuteInsertMesWork = SQLCommon.ExecuteInsertMesWork(functionJson.ToString(), ref parms, connectionString, out strResult); 
+                    exeExecuteInsertMesWork = SQLCommon.ExecuteInsertMesWork(functionStr, ref parms, connectionString, out strResult); 
                 }
                 else
                 {
@@ -589,11 +587,11 @@ namespace DataLinkMesWork
 
                     if (HasOutputParam)
                     {
-                        exeExecuteInsertMesWork = SQLCommon.ExecuteInsertMesWork(functionJson.ToString(), ref parms, connectionString, out retResult, out strResult);
+                        exeExecuteInsertMesWork = SQLCommon.ExecuteInsertMesWork(functionStr, ref parms, connectionString, out retResult, out strResult);
                     }
                     else
                     {
-                        exeExecuteInsertMesWork = SQLCommon.ExecuteInsertMesWork(functionJson.ToString(), ref parms, connectionString, out strResult);
+                        exeExecuteInsertMesWork = SQLCommon.ExecuteInsertMesWork(functionStr, ref parms, connectionString, out strResult);
                     }
                 }
 
@@ -635,14 +633,12 @@ namespace DataLinkMesWork
                 string connectionString = GetConnectionStringBakupByConnType(connType);
                 GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
-                JsonData functionJson = (JsonData)functionStr;
-                JsonData dataJson = (JsonData)param;
-                JsonData DataJson = JsonMapper.ToObject(dataJson.ToString());
+                JsonData DataJson = JsonMapper.ToObject(param);
 
                 //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
-                if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
+                if (param == "" || param == null) //说明无参数
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionJson.ToString(), ref parms, connectionString, out dt, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionStr, ref parms, connectionString, out dt, out jsonStr);
                 }
                 else
                 {
@@ -698,7 +694,7 @@ namespace DataLinkMesWork
                         }
                     }
 
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionJson.ToString(), ref parms, connectionString, out dt, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionStr, ref parms, connectionString, out dt, out jsonStr);
                 }
 
                 if (exeExecuteSelectMesWork)
@@ -739,14 +735,12 @@ namespace DataLinkMesWork
                 string connectionString = GetConnectionStringBakupByConnType(connType);
                 GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
-                JsonData functionJson = (JsonData)functionStr;
-                JsonData dataJson = (JsonData)param;
-                JsonData DataJson = JsonMapper.ToObject(dataJson.ToString());
+                JsonData DataJson = JsonMapper.ToObject(param);
 
                 //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
-                if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
+                if (param == "" || param == null) //说明无参数
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionJson.ToString(), ref parms, connectionString, out dt, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionStr, ref parms, connectionString, out dt, out jsonStr);
                 }
                 else
                 {
@@ -802,7 +796,7 @@ namespace DataLinkMesWork
                         }
                     }
 
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionJson.ToString(), ref parms, connectionString, out dt, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteSelectMesWork(functionStr, ref parms, connectionString, out dt, out jsonStr);
                 }
 
                 if (exeExecuteSelectMesWork)
@@ -843,15 +837,12 @@ namespace DataLinkMesWork
                 string functionStr, param;
                 GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
-                JsonData functionJson = (JsonData)functionStr;
-                JsonData dataJson = (JsonData)param;
-
-                JsonData DataJson = JsonMapper.ToObject(dataJson.ToString());
+                JsonData DataJson = JsonMapper.ToObject(param);
 
                 //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
-                if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
+                if (param == "" || param == null) //说明无参数
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
@@ -902,7 +893,7 @@ namespace DataLinkMesWork
                         }
                     }
 
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
 
                 if (exeExecuteSelectMesWork)
@@ -946,19 +937,18 @@ namespace DataLinkMesWork
                 string functionStr, param;
                 GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
-                JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
 
                 if (dataJson == null)
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
                     //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
                     if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
                     {
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
                     else
                     {
@@ -1011,7 +1001,7 @@ namespace DataLinkMesWork
                             }
                         }
 
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
 
                 }
@@ -1057,19 +1047,18 @@ namespace DataLinkMesWork
                 string connectionString = GetConnectionStringBakupByConnType(connType);
                 GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
-                JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
 
                 if (dataJson == null)
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
                     //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
                     if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
                     {
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
                     else
                     {
@@ -1128,7 +1117,7 @@ namespace DataLinkMesWork
                         parms[parms.Length - 2].Value = suffix;
                         parms[parms.Length - 1].Value = bytes;
 
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
 
                 }
@@ -1179,19 +1168,18 @@ namespace DataLinkMesWork
                 string connectionString = GetConnectionStringBakupByConnType(connType);
                 GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
 
-                JsonData functionJson = (JsonData)functionStr;
                 JsonData dataJson = (JsonData)param;
 
                 if (dataJson == null)
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
                     //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
                     if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
                     {
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
                     else
                     {
@@ -1246,7 +1234,7 @@ namespace DataLinkMesWork
 
                         }
 
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionJson.ToString(), connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
 
                 }
@@ -1337,12 +1325,9 @@ namespace DataLinkMesWork
 
             try
             {
-                string functionStr;
-                GetString_JsonData(json, out _, out functionStr, out param, out _, out _, out _, out _, out _);
+                GetString_JsonData(json, out _, out _, out param, out _, out _, out _, out _, out _);
 
-                JsonData functionJson = (JsonData)functionStr;
-                JsonData dataJson = (JsonData)param;
-                JsonData DataJson = JsonMapper.ToObject(dataJson.ToString());
+                JsonData DataJson = JsonMapper.ToObject(param);
 
                 if (DataJson.Count > 0)
                 {
