@@ -569,8 +569,7 @@ namespace DataLinkMesWork
                                 if (DataJson[j]["type"] != null)
                                 {
                                     type = DataJson[j]["type"].ToString();
-                                    object inValue = null;
-                                    inValue = GetInputValue(type, value);
+                                    object inValue = GetInputValue(type, value);
                                     parm = new SqlParameter(tempName, inValue);
                                 }
                             }
@@ -681,8 +680,7 @@ namespace DataLinkMesWork
                             if (DataJson[j]["type"] != null)
                             {
                                 type = DataJson[j]["type"].ToString();
-                                object inValue = null;
-                                inValue = GetInputValue(type, value);
+                                object inValue = GetInputValue(type, value);
                                 parms[j] = new SqlParameter(tempName, inValue);
                             }
                         }
@@ -783,8 +781,7 @@ namespace DataLinkMesWork
                             if (DataJson[j]["type"] != null)
                             {
                                 type = DataJson[j]["type"].ToString();
-                                object inValue = null;
-                                inValue = GetInputValue(type, value);
+                                object inValue = GetInputValue(type, value);
                                 parms[j].Value = inValue;
                             }
                         }
@@ -884,8 +881,7 @@ namespace DataLinkMesWork
 
                         if (output == "1")//说明是输出参数
                         {
-                            object inValue = null;
-                            inValue = GetInputValue(type, output);
+                            object inValue = GetInputValue(type, output);
                             parms[j] = new SqlParameter(tempName, inValue);
 
                             parms[j].Direction = ParameterDirection.Output;
@@ -993,8 +989,7 @@ namespace DataLinkMesWork
 
                             if (output == "1")//说明是输出参数
                             {
-                                object inValue = null;
-                                inValue = GetInputValue(type, output);
+                                object inValue = GetInputValue(type, output);
                                 parms[j] = new SqlParameter(tempName, inValue);
                                 parms[j].Direction = ParameterDirection.Output;
                                 HasOutputParam = true;
@@ -1103,8 +1098,7 @@ namespace DataLinkMesWork
 
                             if (output == "1")//说明是输出参数
                             {
-                                object inValue = null;
-                                inValue = GetInputValue(type, output);
+                                object inValue = GetInputValue(type, output);
                                 parms[j] = new SqlParameter(tempName, inValue);
                                 parms[j].Direction = ParameterDirection.Output;
                                 HasOutputParam = true;
@@ -1224,8 +1218,7 @@ namespace DataLinkMesWork
 
                             if (output == "1")//说明是输出参数
                             {
-                                object inValue = null;
-                                inValue = GetInputValue(type, output);
+                                object inValue = GetInputValue(type, output);
                                 parms[j] = new SqlParameter(tempName, inValue);
                                 parms[j].Direction = ParameterDirection.Output;
                                 HasOutputParam = true;
