@@ -181,7 +181,7 @@ namespace DataLinkMesWork
             string[] parmvalues;
             SqlParameter[] parms = null;
             string jsonstr = "";
-            bool Type1Flag;
+            bool exeExecuteStoredProcedure;
 
             bool SPHasValueParam = false;
             try
@@ -191,7 +191,7 @@ namespace DataLinkMesWork
 
                 if (json.Param == "" || json.Param == null) //说明无参数
                 {
-                    Type1Flag = SQLCommon.ExecuteStoredProcedure(json.Name, connectionString, ref parms, out jsonstr);
+                    exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(json.Name, connectionString, ref parms, out jsonstr);
                 }
                 else
                 {
@@ -201,9 +201,9 @@ namespace DataLinkMesWork
 
                     SQLCommon.GetCmdParam(json, ref parms, out SPHasValueParam);
 
-                    Type1Flag = SQLCommon.ExecuteStoredProcedure(json.Name, connectionString, ref parms, out jsonstr);
+                    exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(json.Name, connectionString, ref parms, out jsonstr);
                 }
-                if (Type1Flag == true)
+                if (exeExecuteStoredProcedure == true)
                 {
                     jsonstr = "[{ \"result\":\"1\"}]";
                 }
@@ -822,7 +822,7 @@ namespace DataLinkMesWork
             SqlParameter[] parms = null;
 
             string jsonStr = "";
-            bool exeExecuteSelectMesWork = false;
+            bool exeExecuteStoredProcedure = false;
             bool HasOutputParam = false;
 
             DataSet ds = null;
@@ -839,7 +839,7 @@ namespace DataLinkMesWork
                 //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
                 if (param == "" || param == null) //说明无参数
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
@@ -889,10 +889,10 @@ namespace DataLinkMesWork
                         }
                     }
 
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
 
-                if (exeExecuteSelectMesWork)
+                if (exeExecuteStoredProcedure)
                 {
                     jsonStr = "[{ \"result\":\"1\"}]";
                 }
@@ -920,7 +920,7 @@ namespace DataLinkMesWork
             SqlParameter[] parms = null;
 
             string jsonStr = "";
-            bool exeExecuteSelectMesWork = false;
+            bool exeExecuteStoredProcedure = false;
             bool HasOutputParam = false;
 
             DataSet ds = null;
@@ -937,14 +937,14 @@ namespace DataLinkMesWork
 
                 if (dataJson == null)
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
                     //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
                     if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
                     {
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
                     else
                     {
@@ -996,12 +996,12 @@ namespace DataLinkMesWork
                             }
                         }
 
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
 
                 }
 
-                if (exeExecuteSelectMesWork)
+                if (exeExecuteStoredProcedure)
                 {
                     jsonStr = "[{ \"result\":\"1\"}]";
                 }
@@ -1030,7 +1030,7 @@ namespace DataLinkMesWork
             SqlParameter[] parms = null;
 
             string jsonStr = "";
-            bool exeExecuteSelectMesWork = false;
+            bool exeExecuteStoredProcedure = false;
             bool HasOutputParam = false;
 
             DataSet ds = null;
@@ -1046,14 +1046,14 @@ namespace DataLinkMesWork
 
                 if (dataJson == null)
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
                     //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
                     if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
                     {
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
                     else
                     {
@@ -1111,12 +1111,12 @@ namespace DataLinkMesWork
                         parms[parms.Length - 2].Value = suffix;
                         parms[parms.Length - 1].Value = bytes;
 
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
 
                 }
 
-                if (exeExecuteSelectMesWork)
+                if (exeExecuteStoredProcedure)
                 {
                     jsonStr = "[{ \"result\":\"1\"}]";
                 }
@@ -1150,7 +1150,7 @@ namespace DataLinkMesWork
             SqlParameter[] parms = null;
 
             string jsonStr = "";
-            bool exeExecuteSelectMesWork = false;
+            bool exeExecuteStoredProcedure = false;
             bool HasOutputParam = false;
 
             DataSet ds = null;
@@ -1166,14 +1166,14 @@ namespace DataLinkMesWork
 
                 if (dataJson == null)
                 {
-                    exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                    exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                 }
                 else
                 {
                     //增加一个jsonstr是否为空的判断,如果为空则使用其他方式，不为空则使用参数
                     if (dataJson.ToString() == "" || dataJson.ToString() == null) //说明无参数
                     {
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
                     else
                     {
@@ -1227,12 +1227,12 @@ namespace DataLinkMesWork
 
                         }
 
-                        exeExecuteSelectMesWork = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
+                        exeExecuteStoredProcedure = SQLCommon.ExecuteStoredProcedure(functionStr, connectionString, ref parms, out ds, out jsonStr);
                     }
 
                 }
 
-                if (exeExecuteSelectMesWork)
+                if (exeExecuteStoredProcedure)
                 {
                     if (ds != null && ds.Tables.Count > 0)
                     {
@@ -1312,7 +1312,7 @@ namespace DataLinkMesWork
 
             SqlParameter[] parms = null;
             string jsonStr = "";
-            bool exeExecuteSelectMesWork = false;
+            bool isok = false;
             bool HasOutputParam = false;
             dt = new DataTable();
 
@@ -1354,9 +1354,9 @@ namespace DataLinkMesWork
                     }
                 }
 
-                exeExecuteSelectMesWork = ExePROCEDURE_Type1003_Bakup(connType, tbname, fieldkey, where, fieldshow, fieldorder, pagecurrent, pagesize, out dt, out pagecount, out itemcount);
+                isok = ExePROCEDURE_Type1003_Bakup(connType, tbname, fieldkey, where, fieldshow, fieldorder, pagecurrent, pagesize, out dt, out pagecount, out itemcount);
 
-                if (exeExecuteSelectMesWork)
+                if (isok)
                 {
                     jsonStr = "[{ \"result\":\"1\"}]";
                 }
