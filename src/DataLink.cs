@@ -395,7 +395,7 @@ namespace DataLinkMesWork
         public static string ExePROCEDURE_Type7_Bakup(string connType, JsonData json)
         {
             string jsonStr = "";
-            bool RS = false;
+            bool isok = false;
             try
             {
                 string tableName = "";//表名
@@ -453,7 +453,7 @@ namespace DataLinkMesWork
                                 cmd.ExecuteNonQuery();
                             }
                         }
-                        RS = true;
+                        isok = true;
                     }
                     catch (Exception ex)
                     {
@@ -464,7 +464,7 @@ namespace DataLinkMesWork
                         if (conn.State == ConnectionState.Open) conn.Close();
                     }
                 }
-                if (RS)
+                if (isok)
                 {
                     jsonStr = "[{ \"result\":\"1\"}]";
                 }
