@@ -23,9 +23,7 @@ namespace DataLinkMesWork
             {
                 string param;
                 string sqlname;
-                string apiName, projName, hasToken, remark, addOprId;
-                bool isCheckUser;
-                GetString_JsonData(json, out apiName, out sqlname, out param, out projName, out hasToken, out isCheckUser, out remark, out addOprId);
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
                 string connString = GetConnectionStringBakupByConnType(connType);
 
 
@@ -113,9 +111,7 @@ namespace DataLinkMesWork
                 JsonData o;
                 string param;
                 string sqlname;
-                string apiName, projName, hasToken, remark, addOprId;
-                bool isCheckUser;
-                GetString_JsonData(json, out apiName, out sqlname, out param, out projName, out hasToken, out isCheckUser, out remark, out addOprId);
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
                 string connString = GetConnectionStringBakupByConnType(connType);
 
                 JsonData b = (JsonData)sqlname;
@@ -659,11 +655,10 @@ namespace DataLinkMesWork
 
                 JsonData b;
                 JsonData j;
-                string apiName, projName, sqlname, hasToken, remark;
+                string sqlname;
                 JsonData param;
-                bool isCheckUser;
-                GetString_JsonData_Type7(json, out apiName, out sqlname,
-                    out param, out hasToken, out projName, out isCheckUser, out remark);
+                GetString_JsonData_Type7(json, out _, out sqlname,
+                    out param, out _, out _, out _, out _);
 
                 b = (JsonData)sqlname;
                 j = param;
@@ -773,10 +768,9 @@ namespace DataLinkMesWork
                 
 
                 string connString = GetConnectionStringByConnType(connType);
-                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
-                bool isCheckUser;
-                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
-                    out remark, out addOprId);
+                string sqlname2, param2;
+                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                    out _, out _);
 
 
 
@@ -899,10 +893,9 @@ namespace DataLinkMesWork
                 JsonData param;
                 JsonData sqlname;
                 string connString = GetConnectionStringByConnType(connType);
-                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
-                bool isCheckUser;
-                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
-                    out remark, out addOprId);
+                string sqlname2, param2;
+                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                    out _, out _);
                 
 
 
@@ -1033,11 +1026,10 @@ namespace DataLinkMesWork
                 JsonData param;
                 JsonData sqlname;
                 string connString = GetConnectionStringByConnType(connType);
-                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
-                bool isCheckUser;
+                string sqlname2, param2;
 
-                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
-                    out remark, out addOprId);
+                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                    out _, out _);
 
                 sqlname = (JsonData)sqlname2;
                 param = (JsonData)param2;
@@ -1163,10 +1155,9 @@ namespace DataLinkMesWork
 
                 JsonData param;
                 JsonData sqlname;
-                string apiName, projName, sqlname2, param2, hasToken, remark, addOprId;
-                bool isCheckUser;
-                GetString_JsonData(json, out apiName, out sqlname2, out param2, out projName, out hasToken, out isCheckUser,
-                    out remark, out addOprId);
+                string sqlname2, param2;
+                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                    out _, out _);
                 string connString = GetConnectionStringByConnType(connType);
 
 
