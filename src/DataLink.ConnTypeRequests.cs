@@ -28,12 +28,10 @@ namespace DataLinkMesWork
 
 
 
-                JsonData b = (JsonData)sqlname;
-                JsonData j = (JsonData)param;
-                var o = JsonMapper.ToObject(j.ToString());
-                if (j.ToString() == "" || j.ToString() == null)
+                var o = JsonMapper.ToObject(param);
+                if (param == "" || param == null)
                 {
-                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
                 else
                 {
@@ -79,7 +77,7 @@ namespace DataLinkMesWork
                             flag = true;
                         }
                     }
-                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
                 if (ds != null && ds.Tables.Count > 0)
                 {
@@ -114,12 +112,10 @@ namespace DataLinkMesWork
                 GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
                 string connString = GetConnectionStringBakupByConnType(connType);
 
-                JsonData b = (JsonData)sqlname;
-                JsonData j = (JsonData)param;
-                o = JsonMapper.ToObject(j.ToString());
-                if (j.ToString() == "" || j.ToString() == null)
+                o = JsonMapper.ToObject(param);
+                if (param == "" || param == null)
                 {
-                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out returnValue);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out returnValue);
                 }
                 else
                 {
@@ -171,7 +167,7 @@ namespace DataLinkMesWork
                             flag = true;
                         }
                     }
-                    success = SQLCommon.ExecuteStoredProcedure(b.ToString(), connString, ref cmdParam, out returnValue);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out returnValue);
                 }
                 if (success)
                 {
@@ -653,16 +649,11 @@ namespace DataLinkMesWork
             {
                 string connString = GetConnectionStringByConnType(connType);
 
-                JsonData b;
-                JsonData j;
-                string sqlname;
+                string tableName;
                 JsonData param;
-                GetString_JsonData_Type7(json, out _, out sqlname,
+                GetString_JsonData_Type7(json, out _, out tableName,
                     out param, out _, out _, out _, out _);
 
-                b = (JsonData)sqlname;
-                j = param;
-                string tableName = b.ToString();
                 string quotedTable = "[" + tableName.Replace("]", "]]") + "]";
 
                 using (SqlConnection sqlCnn = new SqlConnection(connString))
@@ -677,7 +668,7 @@ namespace DataLinkMesWork
                             oCmdx.CommandType = CommandType.Text;
 
                             string allFields = "";
-                            foreach (KeyValuePair<string, JsonData> field in j[0])
+                            foreach (KeyValuePair<string, JsonData> field in param[0])
                             {
                                 allFields = allFields + "[" + field.Key.Replace("]", "]]") + "] nvarchar(max),";
                             }
@@ -694,9 +685,9 @@ namespace DataLinkMesWork
 
 
                             JsonData ps;
-                            for (int i = 0; i < j.Count; i++)
+                            for (int i = 0; i < param.Count; i++)
                             {
-                                ps = j[i];
+                                ps = param[i];
                                 string addCmd;
                                 string filedNames = null;
                                 string filedValues = null;
@@ -757,8 +748,6 @@ namespace DataLinkMesWork
             string returnValue = "";
             bool success = false;
             bool flag = false;
-            JsonData param;
-            JsonData sqlname;
             long MesWorkID = 0;
             SqlParameter[] SqlParam = null;
             string PramMes;
@@ -768,8 +757,8 @@ namespace DataLinkMesWork
                 
 
                 string connString = GetConnectionStringByConnType(connType);
-                string sqlname2, param2;
-                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                string sqlname, param;
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
                     out _, out _);
 
 
@@ -777,13 +766,11 @@ namespace DataLinkMesWork
 
 
 
-                sqlname = (JsonData)sqlname2;
-                param = (JsonData)param2;
 
-                var json3 = JsonMapper.ToObject(param.ToString());
-                if (param.ToString() == "" || param.ToString() == null)
+                var json3 = JsonMapper.ToObject(param);
+                if (param == "" || param == null)
                 {
-                    success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connString, out PramMes);
+                    success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out PramMes);
                 }
                 else
                 {
@@ -849,11 +836,11 @@ namespace DataLinkMesWork
                     }
                     if (flag)
                     {
-                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connString, out MesWorkID, out PramMes);
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out MesWorkID, out PramMes);
                     }
                     else
                     { 
-                        success = SQLCommon.ExecuteInsertMesWork(sqlname.ToString(), ref SqlParam, connString, out PramMes);
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out PramMes);
                     }
                 }
 
@@ -890,23 +877,19 @@ namespace DataLinkMesWork
             
             try
             {
-                JsonData param;
-                JsonData sqlname;
                 string connString = GetConnectionStringByConnType(connType);
-                string sqlname2, param2;
-                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                string sqlname, param;
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
                     out _, out _);
                 
 
 
-                sqlname = (JsonData)sqlname2;
-                param = (JsonData)param2;
 
-                var json2 = JsonMapper.ToObject(param.ToString());
-                if (param.ToString() == "" || param.ToString() == null)
+                var json2 = JsonMapper.ToObject(param);
+                if (param == "" || param == null)
                 {
                     string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
                 }
                 else
                 {
@@ -959,7 +942,7 @@ namespace DataLinkMesWork
                         }
                     }
                     string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
                 }
 
                 if (success)
@@ -1023,22 +1006,18 @@ namespace DataLinkMesWork
             try
             {
 
-                JsonData param;
-                JsonData sqlname;
                 string connString = GetConnectionStringByConnType(connType);
-                string sqlname2, param2;
+                string sqlname, param;
 
-                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
                     out _, out _);
 
-                sqlname = (JsonData)sqlname2;
-                param = (JsonData)param2;
 
-                var json2 = JsonMapper.ToObject(param.ToString());
-                if (param.ToString() == "" || param.ToString() == null)
+                var json2 = JsonMapper.ToObject(param);
+                if (param == "" || param == null)
                 {
                     string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
                 }
                 else
                 {
@@ -1090,7 +1069,7 @@ namespace DataLinkMesWork
                         }
                     }
                     string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname.ToString(), ref cmdParam, connString, out dt, out DataJson);
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
                 }
 
                 if (success)
@@ -1153,24 +1132,20 @@ namespace DataLinkMesWork
             try
             {
 
-                JsonData param;
-                JsonData sqlname;
-                string sqlname2, param2;
-                GetString_JsonData(json, out _, out sqlname2, out param2, out _, out _, out _,
+                string sqlname, param;
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
                     out _, out _);
                 string connString = GetConnectionStringByConnType(connType);
 
 
-                sqlname = (JsonData)sqlname2;
-                param = (JsonData)param2;
-                var json2 = JsonMapper.ToObject(param.ToString());
+                var json2 = JsonMapper.ToObject(param);
 
                 
 
                 
-                if (param.ToString() == "" || param.ToString() == null)
+                if (param == "" || param == null)
                 {
-                    success = SQLCommon.ExecuteStoredProcedure(sqlname.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
                 else
                 {
@@ -1216,7 +1191,7 @@ namespace DataLinkMesWork
                             flag = true;
                         }
                     }
-                    success = SQLCommon.ExecuteStoredProcedure(sqlname.ToString(), connString, ref cmdParam, out ds, out returnValue);
+                    success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
                 if (success)
                 {
