@@ -70,8 +70,7 @@ namespace DataLinkMesWork
                         }
                         if (output == "1")
                         {
-                            object InputValue = null;
-                            InputValue = GetInputValue(TypeName, output);
+                            object InputValue = GetInputValue(TypeName, output);
                             cmdParam[i] = new SqlParameter(key, InputValue);
                             cmdParam[i].Direction = ParameterDirection.Output;
                             flag = true;
@@ -160,8 +159,7 @@ namespace DataLinkMesWork
                         }
                         if (output == "1")
                         {
-                            object InputValue = null;
-                            InputValue = GetInputValue(TypeName, output);
+                            object InputValue = GetInputValue(TypeName, output);
                             cmdParam[i] = new SqlParameter(key, InputValue);
                             cmdParam[i].Direction = ParameterDirection.Output;
                             flag = true;
@@ -329,8 +327,7 @@ namespace DataLinkMesWork
                     if (flag)
                     {
                         b = SQLCommon.GetOutputValue(cmdParam);
-                        string dt3 = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
-                        returnValue = dt3;
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
                     }
                 }
                 else
@@ -410,8 +407,7 @@ namespace DataLinkMesWork
                     if (flag)
                     {
                         b = SQLCommon.GetOutputValue(cmdParam);
-                        string dt3 = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
-                        returnValue = dt3;
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
                     }
                 }
                 else
@@ -457,8 +453,7 @@ namespace DataLinkMesWork
                     if (flag)
                     {
                         outputvalue = SQLCommon.GetOutputValue(cmdParam);
-                        string a = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
-                        returnValue = a;
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
@@ -816,8 +811,7 @@ namespace DataLinkMesWork
                                 if (json3[i]["type"] != null)
                                 {
                                     TypeName = json3[i]["type"].ToString();
-                                    object InputValue = null;
-                                    InputValue = GetInputValue(TypeName, value);
+                                    object InputValue = GetInputValue(TypeName, value);
                                     cmdParam = new SqlParameter(key, InputValue);
                                 }
                             }
@@ -851,8 +845,7 @@ namespace DataLinkMesWork
                     if (flag)
                     {
                         returnvalue2 = MesWorkID.ToString();
-                        string a = "{\"result\":" + returnValue + ",\"output\":" + returnvalue2 + "}";
-                        returnValue = a;
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + returnvalue2 + "}";
                     }
                 }
                 else
@@ -930,8 +923,7 @@ namespace DataLinkMesWork
                             if (json2[i]["type"] != null)
                             {
                                 TypeName = json2[i]["type"].ToString();
-                                object InputValue = null;
-                                InputValue = GetInputValue(TypeName, value);
+                                object InputValue = GetInputValue(TypeName, value);
                                 cmdParam[i] = new SqlParameter(key, InputValue);
                             }
                         }
@@ -974,8 +966,7 @@ namespace DataLinkMesWork
                     if (flag)
                     {
                         outputvalue = SQLCommon.GetOutputValue(cmdParam);
-                        string jsonString = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
-                        returnValue = jsonString;
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
@@ -1101,8 +1092,7 @@ namespace DataLinkMesWork
                     if (flag)
                     {
                         outputvalue = SQLCommon.GetOutputValue(cmdParam);
-                        string jsonString = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
-                        returnValue = jsonString;
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
@@ -1184,8 +1174,7 @@ namespace DataLinkMesWork
                         }
                         if (output == "1")
                         {
-                            object InputValue = null;
-                            InputValue = GetInputValue(TypeName, output);
+                            object InputValue = GetInputValue(TypeName, output);
                             cmdParam[i] = new SqlParameter(key, InputValue);
                             cmdParam[i].Direction = ParameterDirection.Output;
                             flag = true;
@@ -1222,8 +1211,7 @@ namespace DataLinkMesWork
                     if (flag)
                     {
                         outputvalue = itemCount ? SQLCommon.GetOutputValue111(cmdParam) : SQLCommon.GetOutputValue(cmdParam);
-                        string jsonString = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
-                        returnValue = jsonString;
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
