@@ -323,11 +323,11 @@ namespace DataLinkMesWork
                             returnValue = JsonHelper.CreateJsonParameters(pagedDataTable, true, initDt.Rows.Count);
                         }
                     }
-                    string b = "";
+                    string outputvalue = "";
                     if (flag)
                     {
-                        b = SQLCommon.GetOutputValue(cmdParam);
-                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
+                        outputvalue = SQLCommon.GetOutputValue(cmdParam);
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
@@ -403,11 +403,11 @@ namespace DataLinkMesWork
                             returnValue = JsonHelper.CreateJsonParameters(pagedDataTable, true, dt.Rows.Count);
                         }
                     }
-                    string b = "";
+                    string outputvalue = "";
                     if (flag)
                     {
-                        b = SQLCommon.GetOutputValue(cmdParam);
-                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + b + "}";
+                        outputvalue = SQLCommon.GetOutputValue(cmdParam);
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
@@ -745,7 +745,7 @@ namespace DataLinkMesWork
             bool flag = false;
             long MesWorkID = 0;
             SqlParameter[] SqlParam = null;
-            string PramMes;
+            string errorMessage;
             List<SqlParameter> cmdParamArr = new List<SqlParameter>();
             try
             {
@@ -765,7 +765,7 @@ namespace DataLinkMesWork
                 var json3 = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
-                    success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out PramMes);
+                    success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out errorMessage);
                 }
                 else
                 {
@@ -830,22 +830,22 @@ namespace DataLinkMesWork
                     }
                     if (flag)
                     {
-                        success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out MesWorkID, out PramMes);
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out MesWorkID, out errorMessage);
                     }
                     else
                     { 
-                        success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out PramMes);
+                        success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out errorMessage);
                     }
                 }
 
                 if (success)
                 {
                     returnValue = "[{ \"result\":\"1\"}]";
-                    string returnvalue2 = "";
+                    string outputvalue = "";
                     if (flag)
                     {
-                        returnvalue2 = MesWorkID.ToString();
-                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + returnvalue2 + "}";
+                        outputvalue = MesWorkID.ToString();
+                        returnValue = "{\"result\":" + returnValue + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
@@ -881,8 +881,8 @@ namespace DataLinkMesWork
                 var json2 = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
-                    string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
+                    string errorMessage;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out errorMessage);
                 }
                 else
                 {
@@ -933,8 +933,8 @@ namespace DataLinkMesWork
                             flag = true;
                         }
                     }
-                    string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
+                    string errorMessage;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out errorMessage);
                 }
 
                 if (success)
@@ -1007,8 +1007,8 @@ namespace DataLinkMesWork
                 var json2 = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
-                    string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
+                    string errorMessage;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out errorMessage);
                 }
                 else
                 {
@@ -1059,8 +1059,8 @@ namespace DataLinkMesWork
                             flag = true;
                         }
                     }
-                    string DataJson;
-                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out DataJson);
+                    string errorMessage;
+                    success = SQLCommon.ExecuteSelectMesWork(sqlname, ref cmdParam, connString, out dt, out errorMessage);
                 }
 
                 if (success)
