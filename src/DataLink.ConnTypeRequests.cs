@@ -271,8 +271,8 @@ namespace DataLinkMesWork
         public static string ExePROCEDURE_Type1(string connType,BasicData.jsonobj json)
         {
 
-            string[] array ;
-            string[] isarry;
+            string[] paramParts ;
+            string[] nameParts;
             SqlParameter[] cmdParam = null;
             string returnValue = "";
             bool success;
@@ -284,17 +284,17 @@ namespace DataLinkMesWork
             {
 
                 string connString = GetConnectionStringByConnType(connType);
-                isarry = json.Name.Split('&');
+                nameParts = json.Name.Split('&');
 
-                string sqlname = isarry[0];
+                string sqlname = nameParts[0];
                 if (json.Param == "" || json.Param == null)
                 {
                     success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
                 else
                 {
-                     array = json.Param.Split('&');
-                     cmdParam = new SqlParameter[array.Length];
+                     paramParts = json.Param.Split('&');
+                     cmdParam = new SqlParameter[paramParts.Length];
                     SQLCommon.GetCmdParam(json, ref cmdParam, out flag);
                     success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
@@ -347,8 +347,8 @@ namespace DataLinkMesWork
         /// </summary>
         public static string ExePROCEDURE_Type1(string connType, BasicData.jsonobj json, out DataTable dt)
         {
-            string[] array;
-            string[] isarry;
+            string[] paramParts;
+            string[] nameParts;
             SqlParameter[] cmdParam = null;
             string returnValue = "";
             bool success;
@@ -359,17 +359,17 @@ namespace DataLinkMesWork
             try
             {
                 string connString = GetConnectionStringByConnType(connType);
-                isarry = json.Name.Split('&');
+                nameParts = json.Name.Split('&');
 
-                string sqlname = isarry[0];
+                string sqlname = nameParts[0];
                 if (json.Param == "" || json.Param == null)
                 {
                     success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
                 else
                 {
-                    array = json.Param.Split('&');
-                    cmdParam = new SqlParameter[array.Length];
+                    paramParts = json.Param.Split('&');
+                    cmdParam = new SqlParameter[paramParts.Length];
                     SQLCommon.GetCmdParam(json, ref cmdParam, out flag);
                     success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
                 }
@@ -427,7 +427,7 @@ namespace DataLinkMesWork
         /// </summary>
         public static string ExePROCEDURE_Type2(string connType,BasicData.jsonobj json)
         {
-            string[] isarry;
+            string[] paramParts;
             SqlParameter[] cmdParam = null;
             string returnValue = "";
             bool success;
@@ -441,8 +441,8 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    isarry = json.Param.Split('&');
-                    cmdParam = new SqlParameter[isarry.Length];
+                    paramParts = json.Param.Split('&');
+                    cmdParam = new SqlParameter[paramParts.Length];
                    SQLCommon.GetCmdParam(json, ref cmdParam, out flag);
                     success = SQLCommon.ExecuteStoredProcedure(json.Name, connString, ref cmdParam, out returnValue);
                 }
