@@ -585,31 +585,31 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    string[] arry;
+                    string[] paramItems;
                     SqlParameter[] cmdParam;
                     try
                     {
-                        arry = json.Param.Split('|');
-                        cmdParam = new SqlParameter[arry.Length];
-                        for (int i = 0; i < arry.Length; i++)
+                        paramItems = json.Param.Split('|');
+                        cmdParam = new SqlParameter[paramItems.Length];
+                        for (int i = 0; i < paramItems.Length; i++)
                         {
-                            string[] S = arry[i].Split('&');
+                            string[] itemParts = paramItems[i].Split('&');
                             object DBValue = null;
-                            if (S.Length == 3)
+                            if (itemParts.Length == 3)
                             {
-                                switch (S[2])
+                                switch (itemParts[2])
                                 {
-                                    case "Int": DBValue = Convert.ToInt32(S[1]); break;
-                                    case "String": DBValue = S[1]; break;
-                                    case "Boolean": DBValue = Convert.ToBoolean(S[1]); break;
-                                    case "DateTime": DBValue = Convert.ToDateTime(S[1]); break;
-                                    default: DBValue = S[1]; break;
+                                    case "Int": DBValue = Convert.ToInt32(itemParts[1]); break;
+                                    case "String": DBValue = itemParts[1]; break;
+                                    case "Boolean": DBValue = Convert.ToBoolean(itemParts[1]); break;
+                                    case "DateTime": DBValue = Convert.ToDateTime(itemParts[1]); break;
+                                    default: DBValue = itemParts[1]; break;
                                 }
-                                cmdParam[i] = new SqlParameter(S[0], DBValue);
+                                cmdParam[i] = new SqlParameter(itemParts[0], DBValue);
                             }
-                            else if (S.Length == 2)
+                            else if (itemParts.Length == 2)
                             {
-                                cmdParam[i] = new SqlParameter(S[0], S[1]);
+                                cmdParam[i] = new SqlParameter(itemParts[0], itemParts[1]);
                             }
                         }
                     }
