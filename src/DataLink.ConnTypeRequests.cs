@@ -679,10 +679,10 @@ namespace DataLinkMesWork
                             oCmdx.ExecuteNonQuery();
 
 
-                            JsonData ps;
+                            JsonData row;
                             for (int i = 0; i < param.Count; i++)
                             {
-                                ps = param[i];
+                                row = param[i];
                                 string addCmd;
                                 string filedNames = null;
                                 string filedValues = null;
@@ -690,11 +690,11 @@ namespace DataLinkMesWork
                                 oCmdx.Parameters.Clear();
 
                                 addCmd = "INSERT INTO " + quotedTable + "(";
-                                foreach (KeyValuePair<string, JsonData> p in ps)
+                                foreach (KeyValuePair<string, JsonData> field in row)
                                 {
-                                    filedNames = filedNames + "[" + p.Key.Replace("]", "]]") + "],";
+                                    filedNames = filedNames + "[" + field.Key.Replace("]", "]]") + "],";
                                     filedValues = filedValues + "@v" + index + ",";
-                                    oCmdx.Parameters.AddWithValue("@v" + index, p.Value.ToString());
+                                    oCmdx.Parameters.AddWithValue("@v" + index, field.Value.ToString());
                                     index++;
                                 }
                                 filedNames = filedNames.TrimEnd(',');
