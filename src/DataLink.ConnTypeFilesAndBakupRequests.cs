@@ -27,17 +27,12 @@ namespace DataLinkMesWork
             {
                 JsonData item;
                 string connectionString = GetConnectionStringByConnType(connType);
-                string fncType, fncName, fncParaStr, fncOutput, fncKey;
-                bool fncFlag;
-                string fncExt1, fncExt2;
-                GetString_JsonData(json, out fncType, out fncName, out fncParaStr, out fncOutput, out fncKey, out fncFlag, out fncExt1, out fncExt2);
-                JsonData spname = (JsonData)fncName;
-                JsonData param1 = (JsonData)fncParaStr;
-                item = JsonMapper.ToObject(param1.ToString());
-                if (param1.ToString() == "" || param1.ToString() == null)
+                GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
+                item = JsonMapper.ToObject(strParameter);
+                if (strParameter == "" || strParameter == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
-                             spname.ToString(),
+                             spname,
                              connectionString,
                              ref param,
                              out ds, out retString
@@ -89,7 +84,7 @@ namespace DataLinkMesWork
                     }
 
                     flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -120,18 +115,13 @@ namespace DataLinkMesWork
             DataTable dt = new DataTable();
             try
             {
-                JsonData param1, item;
+                JsonData item;
                 string connectionString = GetConnectionStringByConnType(connType);
-                string fncType, fncName, fncParaStr, fncOutput, fncKey;
-                bool fncFlag;
-                string fncExt1, fncExt2;
-                GetString_JsonData(json, out fncType, out fncName, out fncParaStr, out fncOutput, out fncKey, out fncFlag, out fncExt1, out fncExt2);
-                JsonData spname = (JsonData)fncName;
-                param1 = (JsonData)fncParaStr;
-                if (param1 == null)
+                GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
+                if (strParameter == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -139,10 +129,10 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    if (param1.ToString() == "" || param1.ToString() == null)
+                    if (strParameter == "" || strParameter == null)
                     {
                         flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -150,7 +140,7 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        item = JsonMapper.ToObject(param1.ToString());
+                        item = JsonMapper.ToObject(strParameter);
                         param = new SqlParameter[item.Count];
                         for (int i = 0; i < item.Count; i++)
                         {
@@ -194,7 +184,7 @@ namespace DataLinkMesWork
                             }
                         }
                         flag = SQLCommon.ExecuteStoredProcedure(
-                                spname.ToString(),
+                                spname,
                                 connectionString,
                                 ref param,
                                 out ds, out retString
@@ -246,18 +236,13 @@ namespace DataLinkMesWork
             DataTable dt = new DataTable();
             try
             {
-                JsonData param1, item;
+                JsonData item;
                 string connectionString = GetConnectionStringByConnType(connType);
-                string fncType, fncName, fncParaStr, fncOutput, fncKey;
-                bool fncFlag;
-                string fncExt1, fncExt2;
-                GetString_JsonData(json, out fncType, out fncName, out fncParaStr, out fncOutput, out fncKey, out fncFlag, out fncExt1, out fncExt2);
-                JsonData spname = (JsonData)fncName;
-                param1 = (JsonData)fncParaStr;
-                if (param1 == null)
+                GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
+                if (strParameter == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -265,10 +250,10 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    if (param1.ToString() == "" || param1.ToString() == null)
+                    if (strParameter == "" || strParameter == null)
                     {
                         flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -276,7 +261,7 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        item = JsonMapper.ToObject(param1.ToString());
+                        item = JsonMapper.ToObject(strParameter);
                         param = new SqlParameter[item.Count];
                         for (int i = 0; i < item.Count; i++)
                         {
@@ -323,7 +308,7 @@ namespace DataLinkMesWork
                         param[param.Length - 2].Value = suffix;
                         param[param.Length - 1].Value = bytes;
                         flag = SQLCommon.ExecuteStoredProcedure(
-                                spname.ToString(),
+                                spname,
                                 connectionString,
                                 ref param,
                                 out ds, out retString
@@ -378,18 +363,13 @@ namespace DataLinkMesWork
             DataTable dt = new DataTable();
             try
             {
-                JsonData param1, item;
+                JsonData item;
                 string connectionString = GetConnectionStringByConnType(connType);
-                string fncType, fncName, fncParaStr, fncOutput, fncKey;
-                bool fncFlag;
-                string fncExt1, fncExt2;
-                GetString_JsonData(json, out fncType, out fncName, out fncParaStr, out fncOutput, out fncKey, out fncFlag, out fncExt1, out fncExt2);
-                JsonData spname = (JsonData)fncName;
-                param1 = (JsonData)fncParaStr;
-                if (param1 == null)
+                GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
+                if (strParameter == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -397,10 +377,10 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    if (param1.ToString() == "" || param1.ToString() == null)
+                    if (strParameter == "" || strParameter == null)
                     {
                         flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -408,7 +388,7 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        item = JsonMapper.ToObject(param1.ToString());
+                        item = JsonMapper.ToObject(strParameter);
                         param = new SqlParameter[item.Count];
                         for (int i = 0; i < item.Count; i++)
                         {
@@ -452,7 +432,7 @@ namespace DataLinkMesWork
                             }
                         }
                         flag = SQLCommon.ExecuteStoredProcedure(
-                                spname.ToString(),
+                                spname,
                                 connectionString,
                                 ref param,
                                 out ds, out retString
@@ -536,15 +516,9 @@ namespace DataLinkMesWork
             dt = new DataTable();
             try
             {
-                JsonData param1;
                 string connectionString = GetConnectionStringByConnType(connType);
-                string fncType, fncName, fncParaStr, fncOutput, fncKey;
-                bool fncFlag;
-                string fncExt1, fncExt2;
-                GetString_JsonData(json, out fncType, out fncName, out fncParaStr, out fncOutput, out fncKey, out fncFlag, out fncExt1, out fncExt2);
-                JsonData spname = (JsonData)fncName;
-                param1 = (JsonData)fncParaStr;
-                JsonData item = JsonMapper.ToObject(param1.ToString());
+                GetString_JsonData(json, out _, out _, out string param, out _, out _, out _, out _, out _);
+                JsonData item = JsonMapper.ToObject(param);
                 if (item.Count > 0)
                 {
                     if (item[0]["tbname"] != null)
@@ -627,17 +601,12 @@ namespace DataLinkMesWork
             {
                 JsonData item;
                 string connectionString = GetConnectionStringByConnType(connType);
-                string fncType, fncName, fncParaStr, fncOutput, fncKey;
-                bool fncFlag;
-                string fncExt1, fncExt2;
-                GetString_JsonData(json, out fncType, out fncName, out fncParaStr, out fncOutput, out fncKey, out fncFlag, out fncExt1, out fncExt2);
-                JsonData spname = (JsonData)fncName;
-                JsonData param1 = (JsonData)fncParaStr;
-                item = JsonMapper.ToObject(param1.ToString());
-                if (param1.ToString() == "" || param1.ToString() == null)
+                GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
+                item = JsonMapper.ToObject(strParameter);
+                if (strParameter == "" || strParameter == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
-                             spname.ToString(),
+                             spname,
                              connectionString,
                              ref param,
                              out ds, out retString
@@ -689,7 +658,7 @@ namespace DataLinkMesWork
                     }
 
                     flag = SQLCommon.ExecuteStoredProcedure(
-                            spname.ToString(),
+                            spname,
                             connectionString,
                             ref param,
                             out ds, out retString
@@ -764,17 +733,12 @@ namespace DataLinkMesWork
             {
                 JsonData item;
                 string connectionString = GetConnectionStringByConnType(connType);
-                string fncType, fncName, fncParaStr, fncOutput, fncKey;
-                bool fncFlag;
-                string fncExt1, fncExt2;
-                GetString_JsonData(json, out fncType, out fncName, out fncParaStr, out fncOutput, out fncKey, out fncFlag, out fncExt1, out fncExt2);
-                JsonData spname = (JsonData)fncName;
-                JsonData param1 = (JsonData)fncParaStr;
-                item = JsonMapper.ToObject(param1.ToString());
-                if (param1.ToString() == "" || param1.ToString() == null)
+                GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
+                item = JsonMapper.ToObject(strParameter);
+                if (strParameter == "" || strParameter == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
-                             spname.ToString(),
+                             spname,
                              connectionString,
                              ref param,
                              out retString
@@ -831,7 +795,7 @@ namespace DataLinkMesWork
                         }
                     }
                     flag = SQLCommon.ExecuteStoredProcedure(
-                                spname.ToString(),
+                                spname,
                                 connectionString,
                                 ref param,
                                 out retString
