@@ -1241,40 +1241,31 @@ namespace DataLinkMesWork
 
             try
             {
-                JsonData value, values;
-                string spname, fieldname, fieldvalue;
-                JsonData values_fieldvalue;
-                bool isOutPut;
-                string output;
-                string type;
-                GetString_JsonData_Type7(json, out fieldname, out fieldvalue, out values, out spname, out output, out isOutPut, out type);
-                value = (JsonData)fieldvalue;
-                values_fieldvalue = values;
-                spname = value.ToString();
+                GetString_JsonData_Type7(json, out _, out string name, out JsonData values, out _, out _, out _, out _);
                 using (SqlConnection conn = new SqlConnection(connectionStringBakup))
                 {
                     try
                     {
                         conn.Open();
-                        using (SqlCommand comm = new SqlCommand(spname, conn))
+                        using (SqlCommand comm = new SqlCommand(name, conn))
                         {
                             comm.CommandTimeout = 0;
                             comm.CommandType = CommandType.Text;
                             string creatstr = "";
-                            foreach (KeyValuePair<string, JsonData> f in values_fieldvalue[0])
+                            foreach (KeyValuePair<string, JsonData> f in values[0])
                             {
                                 creatstr += "[" + f.Key.Replace("]", "]]") + "] nvarchar(max),";
                             }
                             creatstr = creatstr.TrimEnd(new char[] { ',' });
-                            string tableName = "[" + spname.Replace("]", "]]") + "]";
+                            string tableName = "[" + name.Replace("]", "]]") + "]";
                             string sql = " if exists(select * from sysobjects where id = object_id(@tableName) and OBJECTPROPERTY(id, N'IsUserTable') = 1) begin  DROP TABLE " + tableName + " CREATE TABLE " + tableName + "( TableId int identity(1,1), " + creatstr + ") end  else  begin  CREATE TABLE " + tableName + "( TableId int identity(1,1), " + creatstr + ") end ";
                             comm.CommandText = sql;
                             comm.Parameters.Clear();
                             comm.Parameters.AddWithValue("@tableName", tableName);
                             comm.ExecuteNonQuery();
-                            for (int i = 0; i < values_fieldvalue.Count; i++)
+                            for (int i = 0; i < values.Count; i++)
                             {
-                                JsonData fpa = values_fieldvalue[i];
+                                JsonData fpa = values[i];
                                 sql = "INSERT INTO " + tableName + "(";
                                 string fieldd = null;
                                 string valued = null;
