@@ -75,8 +75,7 @@ namespace DataLinkMesWork
                         }
                         if (output == "1")
                         {
-                            object objParam = null;
-                            objParam = GetInputValue(pType, output);
+                            object objParam = GetInputValue(pType, output);
                             param[i] = new SqlParameter(itemname, objParam);
                             param[i].Direction = ParameterDirection.Output;
                             isOutPut = true;
@@ -176,8 +175,7 @@ namespace DataLinkMesWork
                             }
                             if (output == "1")
                             {
-                                object objParam = null;
-                                objParam = GetInputValue(pType, output);
+                                object objParam = GetInputValue(pType, output);
                                 param[i] = new SqlParameter(itemname, objParam);
                                 param[i].Direction = ParameterDirection.Output;
                                 isOutPut = true;
@@ -202,8 +200,7 @@ namespace DataLinkMesWork
                     {
 
                         output2 = SQLCommon.GetOutputValue(param);
-                        string str3 = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
-                        retString = str3;
+                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
 
                     }
                 }
@@ -297,8 +294,7 @@ namespace DataLinkMesWork
                             }
                             if (output == "1")
                             {
-                                object objParam = null;
-                                objParam = GetInputValue(pType, output);
+                                object objParam = GetInputValue(pType, output);
                                 param[i] = new SqlParameter(itemname, objParam);
                                 param[i].Direction = ParameterDirection.Output;
                                 isOutPut = true;
@@ -326,8 +322,7 @@ namespace DataLinkMesWork
                     {
 
                         output2 = SQLCommon.GetOutputValue(param);
-                        string str3 = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
-                        retString = str3;
+                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
 
                     }
                 }
@@ -424,8 +419,7 @@ namespace DataLinkMesWork
                             }
                             if (output == "1")
                             {
-                                object objParam = null;
-                                objParam = GetInputValue(pType, output);
+                                object objParam = GetInputValue(pType, output);
                                 param[i] = new SqlParameter(itemname, objParam);
                                 param[i].Direction = ParameterDirection.Output;
                                 isOutPut = true;
@@ -564,8 +558,7 @@ namespace DataLinkMesWork
                         output2 = output2 + "\"pagecount\":\"" + pagecount.ToString() + "\"";
                         output2 = output2 + ",\"itemcount\":\"" + itemcount.ToString() + "\"";
                         output2 = "[{" + output2 + "}]";
-                        string str3 = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
-                        retString = str3;
+                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
                     }
 
                 }
@@ -649,8 +642,7 @@ namespace DataLinkMesWork
                         }
                         if (output == "1")
                         {
-                            object objParam = null;
-                            objParam = GetInputValue(pType, output);
+                            object objParam = GetInputValue(pType, output);
                             param[i] = new SqlParameter(itemname, objParam);
                             param[i].Direction = ParameterDirection.Output;
                             isOutPut = true;
@@ -699,8 +691,7 @@ namespace DataLinkMesWork
                     {
 
                         output2 = SQLCommon.GetOutputValue(param);
-                        string str3 = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
-                        retString = str3;
+                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
 
                     }
                 }
@@ -787,8 +778,7 @@ namespace DataLinkMesWork
                         }
                         if (output == "1")
                         {
-                            object objParam = null;
-                            objParam = GetInputValue(pType, output);
+                            object objParam = GetInputValue(pType, output);
                             param[i] = new SqlParameter(itemname, objParam);
                             param[i].Direction = ParameterDirection.Output;
                             isOutPut = true;
@@ -808,8 +798,7 @@ namespace DataLinkMesWork
                     if (isOutPut)
                     {
                         str2 = SQLCommon.GetOutputValue(param);
-                        string str3 = "{\"result\":" + retString + ",\"output\":" + str2 + "}";
-                        retString = str3;
+                        retString = "{\"result\":" + retString + ",\"output\":" + str2 + "}";
                     }
                 }
                 else
@@ -1090,8 +1079,7 @@ namespace DataLinkMesWork
         public static string ExePROCEDURE_Type3_Bakup(jsonobj json, out DataTable dt)
         {
             string retString = "[{ \"result\":\"0\"}]";
-            DataTable dt1 = new DataTable();     
-            dt = dt1;
+            dt = new DataTable();
             if (json.Name != null)
             {
                 try
