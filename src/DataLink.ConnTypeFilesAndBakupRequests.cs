@@ -195,12 +195,12 @@ namespace DataLinkMesWork
                     {
                         retString = DatasetToJson(ds);
                     }
-                    string output2 = "";
+                    string outputvalue = "";
                     if (isOutPut)
                     {
 
-                        output2 = SQLCommon.GetOutputValue(param);
-                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
+                        outputvalue = SQLCommon.GetOutputValue(param);
+                        retString = "{\"result\":" + retString + ",\"output\":" + outputvalue + "}";
 
                     }
                 }
@@ -317,12 +317,12 @@ namespace DataLinkMesWork
                     {
                         retString = DatasetToJson(ds);
                     }
-                    string output2 = "";
+                    string outputvalue = "";
                     if (isOutPut)
                     {
 
-                        output2 = SQLCommon.GetOutputValue(param);
-                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
+                        outputvalue = SQLCommon.GetOutputValue(param);
+                        retString = "{\"result\":" + retString + ",\"output\":" + outputvalue + "}";
 
                     }
                 }
@@ -552,13 +552,13 @@ namespace DataLinkMesWork
                     {
                         retString = JsonHelper.DataTableToJson(dt);
                     }
-                    string output2 = "";
+                    string outputvalue = "";
                     if (isOutPut)
                     {
-                        output2 = output2 + "\"pagecount\":\"" + pagecount.ToString() + "\"";
-                        output2 = output2 + ",\"itemcount\":\"" + itemcount.ToString() + "\"";
-                        output2 = "[{" + output2 + "}]";
-                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
+                        outputvalue = outputvalue + "\"pagecount\":\"" + pagecount.ToString() + "\"";
+                        outputvalue = outputvalue + ",\"itemcount\":\"" + itemcount.ToString() + "\"";
+                        outputvalue = "[{" + outputvalue + "}]";
+                        retString = "{\"result\":" + retString + ",\"output\":" + outputvalue + "}";
                     }
 
                 }
@@ -686,12 +686,12 @@ namespace DataLinkMesWork
                             retString = JsonHelper.DataTableToJson(ds.Tables[0]);
                         }
                     }
-                    string output2 = "";
+                    string outputvalue = "";
                     if (isOutPut)
                     {
 
-                        output2 = SQLCommon.GetOutputValue(param);
-                        retString = "{\"result\":" + retString + ",\"output\":" + output2 + "}";
+                        outputvalue = SQLCommon.GetOutputValue(param);
+                        retString = "{\"result\":" + retString + ",\"output\":" + outputvalue + "}";
 
                     }
                 }
@@ -794,11 +794,11 @@ namespace DataLinkMesWork
                 if (flag)
                 {
                     retString = "[{ \"result\":\"1\"}]";
-                    string str2 = "";
+                    string outputvalue = "";
                     if (isOutPut)
                     {
-                        str2 = SQLCommon.GetOutputValue(param);
-                        retString = "{\"result\":" + retString + ",\"output\":" + str2 + "}";
+                        outputvalue = SQLCommon.GetOutputValue(param);
+                        retString = "{\"result\":" + retString + ",\"output\":" + outputvalue + "}";
                     }
                 }
                 else
