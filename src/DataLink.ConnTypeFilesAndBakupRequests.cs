@@ -1253,23 +1253,23 @@ namespace DataLinkMesWork
                             comm.ExecuteNonQuery();
                             for (int i = 0; i < values.Count; i++)
                             {
-                                JsonData fpa = values[i];
+                                JsonData item = values[i];
                                 sql = "INSERT INTO " + tableName + "(";
-                                string fieldd = null;
-                                string valued = null;
+                                string columnNames = null;
+                                string columnValues = null;
                                 comm.Parameters.Clear();
                                 int paramIndex = 0;
-                                foreach (KeyValuePair<string, JsonData> f in fpa)
+                                foreach (KeyValuePair<string, JsonData> f in item)
                                 {
-                                    fieldd += "[" + f.Key.Replace("]", "]]") + "],";
-                                    valued += "@p" + paramIndex + ",";
+                                    columnNames += "[" + f.Key.Replace("]", "]]") + "],";
+                                    columnValues += "@p" + paramIndex + ",";
                                     comm.Parameters.AddWithValue("@p" + paramIndex, f.Value.ToString());
                                     paramIndex++;
                                 }
-                                fieldd = fieldd.TrimEnd(new char[] { ',' });
-                                valued = valued.TrimEnd(new char[] { ',' });
-                                sql += fieldd + ")values(";
-                                sql += valued + ")";
+                                columnNames = columnNames.TrimEnd(new char[] { ',' });
+                                columnValues = columnValues.TrimEnd(new char[] { ',' });
+                                sql += columnNames + ")values(";
+                                sql += columnValues + ")";
                                 comm.CommandText = sql;
                                 comm.ExecuteNonQuery();
 
