@@ -864,7 +864,7 @@ namespace DataLinkMesWork
         public static string ExePROCEDURE_Type1_Bakup(jsonobj json)
         {
             string[] strArray;
-            string[] strparam;
+            string[] nameParts;
             SqlParameter[] param = null;
             string retString = "";
             bool flag;
@@ -873,8 +873,8 @@ namespace DataLinkMesWork
             DataTable dt = null;
             try
             {
-                strparam = json.Name.Split('&');
-                string spname = strparam[0];
+                nameParts = json.Name.Split('&');
+                string spname = nameParts[0];
                 if (json.Param == "" || json.Param == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
@@ -924,7 +924,7 @@ namespace DataLinkMesWork
         public static string ExePROCEDURE_Type1_Bakup(jsonobj json, out DataTable dt)
         {
             string[] strArray;
-            string[] strparam;
+            string[] nameParts;
             SqlParameter[] param = null;
             string retString = "";
             bool flag;
@@ -934,8 +934,8 @@ namespace DataLinkMesWork
             DataTable dtbak = null;
             try
             {
-                strparam = json.Name.Split('&');
-                string spname = strparam[0];
+                nameParts = json.Name.Split('&');
+                string spname = nameParts[0];
                 if (json.Param == "" || json.Param == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
