@@ -14,7 +14,7 @@ namespace DataLinkMesWork
 {
     public partial class DataLink
     {
-        public static string ExecuteInsertMesWork_Bakup(LitJSON.JsonData json)
+        public static string ExecuteInsertMesWork_Bakup(JsonData json)
         {
 
             SqlParameter param = null;
@@ -23,9 +23,9 @@ namespace DataLinkMesWork
             bool isOut = false;
 
 
-            LitJSON.JsonData jsparam;
-            LitJSON.JsonData jsSql;
-            LitJSON.JsonData jointSql;
+            JsonData jsparam;
+            JsonData jsSql;
+            JsonData jointSql;
 
 
             System.Int64 index = 0;
@@ -37,10 +37,10 @@ namespace DataLinkMesWork
             {
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
-                jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(jointSql.ToString());
 
 
 
@@ -152,7 +152,7 @@ namespace DataLinkMesWork
             return result;
         }
 
-        public static string ExecuteSelectMesWork_Bakup(LitJSON.JsonData json)
+        public static string ExecuteSelectMesWork_Bakup(JsonData json)
         {
 
             SqlParameter[] param = null;
@@ -166,16 +166,16 @@ namespace DataLinkMesWork
             {
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsSql;
+                JsonData jointSql;
 
 
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
-                LitJSON.JsonData jsparam;
-                jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                JsonData jsparam;
+                jsparam = JsonMapper.ToObject(jointSql.ToString());
 
 
 
@@ -265,7 +265,7 @@ namespace DataLinkMesWork
             return result;
         }
 
-        public static string ExecuteSelectMesWork_Bakup(LitJSON.JsonData json, out DataTable dt)
+        public static string ExecuteSelectMesWork_Bakup(JsonData json, out DataTable dt)
         {
 
             SqlParameter[] param = null;
@@ -277,18 +277,18 @@ namespace DataLinkMesWork
 
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
-                jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(jointSql.ToString());
 
 
 
@@ -376,7 +376,7 @@ namespace DataLinkMesWork
 
             return result;
         }
-        public static string ExePROCEDURE_Type11_Bakup(LitJSON.JsonData json)
+        public static string ExePROCEDURE_Type11_Bakup(JsonData json)
         {
 
             SqlParameter[] param = null;
@@ -388,17 +388,17 @@ namespace DataLinkMesWork
 
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
-                jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(jointSql.ToString());
 
 
 
@@ -481,7 +481,7 @@ namespace DataLinkMesWork
             return result;
         }
 
-        public static string ExePROCEDURE_Type13_Bakup(LitJSON.JsonData json)
+        public static string ExePROCEDURE_Type13_Bakup(JsonData json)
         {
 
             SqlParameter[] param = null;
@@ -493,15 +493,15 @@ namespace DataLinkMesWork
 
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
                 {
@@ -517,7 +517,7 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                        jsparam = JsonMapper.ToObject(jointSql.ToString());
 
                         param = new SqlParameter[jsparam.Count];
 
@@ -591,7 +591,7 @@ namespace DataLinkMesWork
 
             return result;
         }
-        public static string ExePROCEDURE_Type15_Bakup(LitJSON.JsonData json, string filename, string suffix, byte[] bytes)
+        public static string ExePROCEDURE_Type15_Bakup(JsonData json, string filename, string suffix, byte[] bytes)
         {
 
             SqlParameter[] param = null;
@@ -603,16 +603,16 @@ namespace DataLinkMesWork
 
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
                 {
@@ -628,7 +628,7 @@ namespace DataLinkMesWork
                     else
                     {
 
-                        jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                        jsparam = JsonMapper.ToObject(jointSql.ToString());
 
                         param = new SqlParameter[jsparam.Count];
 
@@ -707,7 +707,7 @@ namespace DataLinkMesWork
         }
 
 
-        public static string ExePROCEDURE_Type16_Bakup(LitJSON.JsonData json, out byte[] bytes, out string fileName, out string suffix)
+        public static string ExePROCEDURE_Type16_Bakup(JsonData json, out byte[] bytes, out string fileName, out string suffix)
         {
             bytes = null;
             fileName = "";
@@ -721,16 +721,16 @@ namespace DataLinkMesWork
 
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
                 {
@@ -746,7 +746,7 @@ namespace DataLinkMesWork
                     else
                     {
 
-                        jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                        jsparam = JsonMapper.ToObject(jointSql.ToString());
 
                         param = new SqlParameter[jsparam.Count];
 
@@ -840,7 +840,7 @@ namespace DataLinkMesWork
             if (success) dt = nullds.Tables[0];
             return success;
         }
-        public static string ExePROCEDURE_Type1003_Bakup(LitJSON.JsonData json, out DataTable dt, out int pagecount, out int itemcount)
+        public static string ExePROCEDURE_Type1003_Bakup(JsonData json, out DataTable dt, out int pagecount, out int itemcount)
         {
 
             string tbname = "";
@@ -863,17 +863,17 @@ namespace DataLinkMesWork
 
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
-                jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(jointSql.ToString());
 
                 if (jsparam.Count > 0)
                 {
@@ -937,7 +937,7 @@ namespace DataLinkMesWork
             return result;
         }
 
-        public static string ExePROCEDURE_Type11_Bakup(LitJSON.JsonData json, out DataTable dt)
+        public static string ExePROCEDURE_Type11_Bakup(JsonData json, out DataTable dt)
         {
 
             SqlParameter[] param = null;
@@ -951,17 +951,17 @@ namespace DataLinkMesWork
 
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
-                jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(jointSql.ToString());
 
 
 
@@ -1046,7 +1046,7 @@ namespace DataLinkMesWork
 
             return result;
         }
-        public static string ExePROCEDURE_Type12_Bakup(LitJSON.JsonData json)
+        public static string ExePROCEDURE_Type12_Bakup(JsonData json)
         {
 
             SqlParameter[] param = null;
@@ -1055,17 +1055,17 @@ namespace DataLinkMesWork
             bool isOut = false;
             try
             {
-                LitJSON.JsonData jsparam;
-                LitJSON.JsonData jsSql;
-                LitJSON.JsonData jointSql;
+                JsonData jsparam;
+                JsonData jsSql;
+                JsonData jointSql;
 
 
                 GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
 
-                jsSql = (LitJSON.JsonData)str_sql;
-                jointSql = (LitJSON.JsonData)str_param;
+                jsSql = (JsonData)str_sql;
+                jointSql = (JsonData)str_param;
 
-                jsparam = LitJSON.JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(jointSql.ToString());
 
 
 
