@@ -35,7 +35,7 @@ namespace DataLinkMesWork
 
             try
             {
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string str_sql, out string str_param, out _, out _, out _, out _, out _);
 
                 jsSql = (JsonData)str_sql;
                 jointSql = (JsonData)str_param;
@@ -164,7 +164,7 @@ namespace DataLinkMesWork
 
             try
             {
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string str_sql, out string str_param, out _, out _, out _, out _, out _);
 
                 JsonData jsSql;
                 JsonData jointSql;
@@ -282,7 +282,7 @@ namespace DataLinkMesWork
                 JsonData jointSql;
 
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string str_sql, out string str_param, out _, out _, out _, out _, out _);
 
 
                 jsSql = (JsonData)str_sql;
@@ -392,10 +392,10 @@ namespace DataLinkMesWork
                 JsonData jsSql;
                 JsonData jointSql;
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)str_sql;
+                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 jsparam = JsonMapper.ToObject(jointSql.ToString());
@@ -497,10 +497,10 @@ namespace DataLinkMesWork
                 JsonData jsSql;
                 JsonData jointSql;
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)str_sql;
+                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
@@ -608,10 +608,10 @@ namespace DataLinkMesWork
                 JsonData jointSql;
 
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)str_sql;
+                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
@@ -726,10 +726,10 @@ namespace DataLinkMesWork
                 JsonData jointSql;
 
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)str_sql;
+                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
@@ -864,13 +864,11 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
                 JsonData jointSql;
 
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out _, out string str_param, out _, out _, out _, out _, out _);
 
-                jsSql = (JsonData)str_sql;
                 jointSql = (JsonData)str_param;
 
                 jsparam = JsonMapper.ToObject(jointSql.ToString());
@@ -956,9 +954,9 @@ namespace DataLinkMesWork
                 JsonData jointSql;
 
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
-                jsSql = (JsonData)str_sql;
+                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 jsparam = JsonMapper.ToObject(jointSql.ToString());
@@ -1060,9 +1058,9 @@ namespace DataLinkMesWork
                 JsonData jointSql;
 
 
-                GetString_JsonData(json, out string str_token, out string str_sql, out string str_param, out string str_conntype, out string str_append, out bool int_append, out string str_tenantno, out string str_whereappend);
+                GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
-                jsSql = (JsonData)str_sql;
+                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 jsparam = JsonMapper.ToObject(jointSql.ToString());
