@@ -24,8 +24,6 @@ namespace DataLinkMesWork
 
 
             JsonData jsparam;
-            JsonData jsSql;
-            JsonData jointSql;
 
 
             System.Int64 index = 0;
@@ -37,16 +35,13 @@ namespace DataLinkMesWork
             {
                 GetString_JsonData(json, out _, out string str_sql, out string str_param, out _, out _, out _, out _, out _);
 
-                jsSql = (JsonData)str_sql;
-                jointSql = (JsonData)str_param;
-
-                jsparam = JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(str_param);
 
 
 
-                if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                if (str_param == "" || str_param == null)
                 {
-                    isSuccess = SQLCommon.ExecuteInsertMesWork(jsSql.ToString(), ref thisParms, DataLink.connectionStringBakup, out errorMessage);
+                    isSuccess = SQLCommon.ExecuteInsertMesWork(str_sql, ref thisParms, DataLink.connectionStringBakup, out errorMessage);
                 }
                 else
                 {
@@ -122,11 +117,11 @@ namespace DataLinkMesWork
                     }
                     if (isOut)
                     {
-                        isSuccess = SQLCommon.ExecuteInsertMesWork(jsSql.ToString(), ref thisParms, DataLink.connectionStringBakup, out index, out errorMessage);
+                        isSuccess = SQLCommon.ExecuteInsertMesWork(str_sql, ref thisParms, DataLink.connectionStringBakup, out index, out errorMessage);
                     }
                     else
                     {
-                        isSuccess = SQLCommon.ExecuteInsertMesWork(jsSql.ToString(), ref thisParms, DataLink.connectionStringBakup, out errorMessage);
+                        isSuccess = SQLCommon.ExecuteInsertMesWork(str_sql, ref thisParms, DataLink.connectionStringBakup, out errorMessage);
                     }
                 }
 
@@ -166,23 +161,17 @@ namespace DataLinkMesWork
             {
                 GetString_JsonData(json, out _, out string str_sql, out string str_param, out _, out _, out _, out _, out _);
 
-                JsonData jsSql;
-                JsonData jointSql;
 
-
-
-                jsSql = (JsonData)str_sql;
-                jointSql = (JsonData)str_param;
 
                 JsonData jsparam;
-                jsparam = JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(str_param);
 
 
 
 
-                if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                if (str_param == "" || str_param == null)
                 {
-                    isSuccess = SQLCommon.ExecuteSelectMesWork(jsSql.ToString(), ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteSelectMesWork(str_sql, ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
                 }
                 else
                 {
@@ -244,7 +233,7 @@ namespace DataLinkMesWork
 
                     }
 
-                    isSuccess = SQLCommon.ExecuteSelectMesWork(jsSql.ToString(), ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteSelectMesWork(str_sql, ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
 
                 }
 
@@ -278,23 +267,18 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
-                JsonData jointSql;
 
 
                 GetString_JsonData(json, out _, out string str_sql, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)str_sql;
-                jointSql = (JsonData)str_param;
-
-                jsparam = JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(str_param);
 
 
 
-                if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                if (str_param == "" || str_param == null)
                 {
-                    isSuccess = SQLCommon.ExecuteSelectMesWork(jsSql.ToString(), ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteSelectMesWork(str_sql, ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
                 }
                 else
                 {
@@ -356,7 +340,7 @@ namespace DataLinkMesWork
 
                     }
 
-                    isSuccess = SQLCommon.ExecuteSelectMesWork(jsSql.ToString(), ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteSelectMesWork(str_sql, ref param, DataLink.connectionStringBakup, out dt, out string errorMessage);
 
                 }
 
@@ -389,22 +373,17 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
-                JsonData jointSql;
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)name;
-                jointSql = (JsonData)str_param;
-
-                jsparam = JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(str_param);
 
 
 
-                if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                if (str_param == "" || str_param == null)
                 {
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 else
                 {
@@ -460,7 +439,7 @@ namespace DataLinkMesWork
 
                     }
 
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
 
                 }
 
@@ -494,18 +473,16 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
                 JsonData jointSql;
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
                 {
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 else
                 {
@@ -513,7 +490,7 @@ namespace DataLinkMesWork
 
                     if (jointSql.ToString() == "" || jointSql.ToString() == null)
                     {
-                        isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                        isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                     }
                     else
                     {
@@ -571,7 +548,7 @@ namespace DataLinkMesWork
 
                         }
 
-                        isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                        isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
 
                     }
                 }
@@ -604,26 +581,24 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
                 JsonData jointSql;
 
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
                 {
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 else
                 {
 
                     if (jointSql.ToString() == "" || jointSql.ToString() == null)
                     {
-                        isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                        isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                     }
                     else
                     {
@@ -685,7 +660,7 @@ namespace DataLinkMesWork
                         param[param.Length - 2].Value = suffix;
                         param[param.Length - 1].Value = bytes;
 
-                        isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                        isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
 
                     }
                 }
@@ -722,26 +697,24 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
                 JsonData jointSql;
 
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jsSql = (JsonData)name;
                 jointSql = (JsonData)str_param;
 
                 if (jointSql == null)
                 {
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 else
                 {
 
                     if (jointSql.ToString() == "" || jointSql.ToString() == null)
                     {
-                        isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                        isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                     }
                     else
                     {
@@ -799,7 +772,7 @@ namespace DataLinkMesWork
 
 
                         }
-                        isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                        isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
 
                     }
                 }
@@ -864,14 +837,11 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jointSql;
 
 
                 GetString_JsonData(json, out _, out _, out string str_param, out _, out _, out _, out _, out _);
 
-                jointSql = (JsonData)str_param;
-
-                jsparam = JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(str_param);
 
                 if (jsparam.Count > 0)
                 {
@@ -950,22 +920,17 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
-                JsonData jointSql;
 
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
-                jsSql = (JsonData)name;
-                jointSql = (JsonData)str_param;
-
-                jsparam = JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(str_param);
 
 
 
-                if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                if (str_param == "" || str_param == null)
                 {
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 else
                 {
@@ -1021,7 +986,7 @@ namespace DataLinkMesWork
 
                     }
 
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 if (ds != null && ds.Tables.Count > 0)
                 {
@@ -1054,22 +1019,17 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jsSql;
-                JsonData jointSql;
 
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
-                jsSql = (JsonData)name;
-                jointSql = (JsonData)str_param;
-
-                jsparam = JsonMapper.ToObject(jointSql.ToString());
+                jsparam = JsonMapper.ToObject(str_param);
 
 
 
-                if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                if (str_param == "" || str_param == null)
                 {
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out string errorMessage);
                 }
                 else
                 {
@@ -1131,7 +1091,7 @@ namespace DataLinkMesWork
 
                     }
 
-                    isSuccess = SQLCommon.ExecuteStoredProcedure(jsSql.ToString(), DataLink.connectionStringBakup, ref param, out string errorMessage);
+                    isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out string errorMessage);
 
                 }
 
