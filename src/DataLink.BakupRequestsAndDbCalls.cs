@@ -91,8 +91,7 @@ namespace DataLinkMesWork
                                 if (jsparam[i]["type"] != null)
                                 {
                                     tempType = jsparam[i]["type"].ToString();
-                                    object val = null;
-                                    val = GetInputValue(tempType, tempValue);
+                                    object val = GetInputValue(tempType, tempValue);
                                     param = new SqlParameter(tempName, val);
                                 }
                             }
@@ -218,8 +217,7 @@ namespace DataLinkMesWork
                             if (jsparam[i]["type"] != null)
                             {
                                 tempType = jsparam[i]["type"].ToString();
-                                object val = null;
-                                val = GetInputValue(tempType, tempValue);
+                                object val = GetInputValue(tempType, tempValue);
                                 param[i] = new SqlParameter(tempName, val);
                             }
 
@@ -429,8 +427,7 @@ namespace DataLinkMesWork
 
                         if (tempOutput == "1")
                         {
-                            object val = null;
-                            val = GetInputValue(tempType, tempOutput);
+                            object val = GetInputValue(tempType, tempOutput);
                             param[i] = new SqlParameter(tempName, val);
                             param[i].Direction = ParameterDirection.Output;
                             isOut = true;
@@ -538,8 +535,7 @@ namespace DataLinkMesWork
 
                             if (tempOutput == "1")
                             {
-                                object val = null;
-                                val = GetInputValue(tempType, tempOutput);
+                                object val = GetInputValue(tempType, tempOutput);
                                 param[i] = new SqlParameter(tempName, val);
                                 param[i].Direction = ParameterDirection.Output;
                                 isOut = true;
@@ -647,8 +643,7 @@ namespace DataLinkMesWork
 
                             if (tempOutput == "1")
                             {
-                                object val = null;
-                                val = GetInputValue(tempType, tempOutput);
+                                object val = GetInputValue(tempType, tempOutput);
                                 param[i] = new SqlParameter(tempName, val);
                                 param[i].Direction = ParameterDirection.Output;
                                 isOut = true;
@@ -763,8 +758,7 @@ namespace DataLinkMesWork
 
                             if (tempOutput == "1")
                             {
-                                object val = null;
-                                val = GetInputValue(tempType, tempOutput);
+                                object val = GetInputValue(tempType, tempOutput);
                                 param[i] = new SqlParameter(tempName, val);
                                 param[i].Direction = ParameterDirection.Output;
                                 isOut = true;
@@ -976,8 +970,7 @@ namespace DataLinkMesWork
 
                         if (tempOutput == "1")
                         {
-                            object val = null;
-                            val = GetInputValue(tempType, tempOutput);
+                            object val = GetInputValue(tempType, tempOutput);
                             param[i] = new SqlParameter(tempName, val);
                             param[i].Direction = ParameterDirection.Output;
                             isOut = true;
@@ -1081,8 +1074,7 @@ namespace DataLinkMesWork
 
                         if (tempOutput == "1")
                         {
-                            object val = null;
-                            val = GetInputValue(tempType, tempOutput);
+                            object val = GetInputValue(tempType, tempOutput);
                             param[i] = new SqlParameter(tempName, val);
                             param[i].Direction = ParameterDirection.Output;
                             isOut = true;
