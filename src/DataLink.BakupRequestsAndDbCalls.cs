@@ -470,14 +470,14 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jointSql;
+                JsonData paramJson;
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jointSql = (JsonData)str_param;
+                paramJson = (JsonData)str_param;
 
-                if (jointSql == null)
+                if (paramJson == null)
                 {
                     isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
@@ -485,13 +485,13 @@ namespace DataLinkMesWork
                 {
 
 
-                    if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                    if (paramJson.ToString() == "" || paramJson.ToString() == null)
                     {
                         isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                     }
                     else
                     {
-                        jsparam = JsonMapper.ToObject(jointSql.ToString());
+                        jsparam = JsonMapper.ToObject(paramJson.ToString());
 
                         param = new SqlParameter[jsparam.Count];
 
@@ -577,29 +577,29 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jointSql;
+                JsonData paramJson;
 
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jointSql = (JsonData)str_param;
+                paramJson = (JsonData)str_param;
 
-                if (jointSql == null)
+                if (paramJson == null)
                 {
                     isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 else
                 {
 
-                    if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                    if (paramJson.ToString() == "" || paramJson.ToString() == null)
                     {
                         isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                     }
                     else
                     {
 
-                        jsparam = JsonMapper.ToObject(jointSql.ToString());
+                        jsparam = JsonMapper.ToObject(paramJson.ToString());
 
                         param = new SqlParameter[jsparam.Count];
 
@@ -692,29 +692,29 @@ namespace DataLinkMesWork
             try
             {
                 JsonData jsparam;
-                JsonData jointSql;
+                JsonData paramJson;
 
 
                 GetString_JsonData(json, out _, out string name, out string str_param, out _, out _, out _, out _, out _);
 
 
-                jointSql = (JsonData)str_param;
+                paramJson = (JsonData)str_param;
 
-                if (jointSql == null)
+                if (paramJson == null)
                 {
                     isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                 }
                 else
                 {
 
-                    if (jointSql.ToString() == "" || jointSql.ToString() == null)
+                    if (paramJson.ToString() == "" || paramJson.ToString() == null)
                     {
                         isSuccess = SQLCommon.ExecuteStoredProcedure(name, DataLink.connectionStringBakup, ref param, out ds, out string errorMessage);
                     }
                     else
                     {
 
-                        jsparam = JsonMapper.ToObject(jointSql.ToString());
+                        jsparam = JsonMapper.ToObject(paramJson.ToString());
 
                         param = new SqlParameter[jsparam.Count];
 
@@ -800,11 +800,11 @@ namespace DataLinkMesWork
             //分页
             dt = new DataTable();
             itemcount = 0;
-            DataSet nullds;
+            DataSet ds;
             string errmsg;
             bool success = DataAccess.ExecPageQuery(tbname, DataLink.connectionStringBakup, fieldkey,
-                where, fieldshow, fieldorder, pagecurrent, pagesize, out pagecount, out itemcount, out nullds, out errmsg);
-            if (success) dt = nullds.Tables[0];
+                where, fieldshow, fieldorder, pagecurrent, pagesize, out pagecount, out itemcount, out ds, out errmsg);
+            if (success) dt = ds.Tables[0];
             return success;
         }
         public static string ExePROCEDURE_Type1003_Bakup(JsonData json, out DataTable dt, out int pagecount, out int itemcount)
