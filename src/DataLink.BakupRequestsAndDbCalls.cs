@@ -162,8 +162,7 @@ namespace DataLinkMesWork
 
 
 
-                JsonData jsparam;
-                jsparam = JsonMapper.ToObject(str_param);
+                JsonData jsparam = JsonMapper.ToObject(str_param);
 
 
 
