@@ -25,15 +25,9 @@ namespace DataLinkMesWork
             bool bResult = false;
             try
             {
-                string tableName;
                 string procName;
                 string strParameter;
-                string key;
-                string appName;
-                bool isHttps;
-                string certPath;
-                string certPwd;
-                DataLink.GetString_JsonData(json, out tableName, out procName, out strParameter, out key, out appName, out isHttps, out certPath, out certPwd);
+                DataLink.GetString_JsonData(json, out _, out procName, out strParameter, out _, out _, out _, out _, out _);
                 JsonData parameter = JsonMapper.ToObject(strParameter);
                 if (strParameter == "" || strParameter == null)
                 {
