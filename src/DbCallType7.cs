@@ -26,16 +26,10 @@ namespace DataLinkMesWork
             string sql = "";
             try
             {
-                string tableName;
-                string procName;
+                string name;
                 string strParameter;
-                string key;
-                string appName;
-                bool isHttps;
-                string certPath;
-                string certPwd;
-                DataLink.GetString_JsonData(json, out tableName, out procName, out strParameter, out key, out appName, out isHttps, out certPath, out certPwd);
-                headers = (JsonData)procName;
+                DataLink.GetString_JsonData(json, out _, out name, out strParameter, out _, out _, out _, out _, out _);
+                headers = (JsonData)name;
                 fields = JsonMapper.ToObject(strParameter);
                 sql =  headers.ToString();
                 using (SqlConnection conn = new SqlConnection(connectionString))
