@@ -21,7 +21,6 @@ namespace DataLinkMesWork
             string strResult = "";
             bool bResult = false;
             JsonData value=null;
-            JsonData headers = null;
             JsonData fields = null;
             string sql = "";
             try
@@ -29,9 +28,8 @@ namespace DataLinkMesWork
                 string name;
                 string strParameter;
                 DataLink.GetString_JsonData(json, out _, out name, out strParameter, out _, out _, out _, out _, out _);
-                headers = (JsonData)name;
                 fields = JsonMapper.ToObject(strParameter);
-                sql =  headers.ToString();
+                sql =  name;
                 using (SqlConnection conn = new SqlConnection(connectionString))
                 {
                     try
