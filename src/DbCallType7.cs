@@ -22,57 +22,57 @@ namespace DataLinkMesWork
             bool bResult = false;
             JsonData value=null;
             JsonData fields = null;
-            string sql = "";
+            string tableName = "";
             try
             {
                 string name;
                 string strParameter;
                 DataLink.GetString_JsonData(json, out _, out name, out strParameter, out _, out _, out _, out _, out _);
                 fields = JsonMapper.ToObject(strParameter);
-                sql =  name;
+                tableName =  name;
                 using (SqlConnection conn = new SqlConnection(connectionString))
                 {
                     try
                     {
                         conn.Open();
-                        using (SqlCommand cmd = new SqlCommand(sql, conn))
+                        using (SqlCommand cmd = new SqlCommand(tableName, conn))
                         {
                             cmd.CommandTimeout = 0;
                             cmd.CommandType = CommandType.Text;
-                            string quotedName = "[" + sql.Replace("]", "]]") + "]";
+                            string quotedName = "[" + tableName.Replace("]", "]]") + "]";
                             #region  读入表定义
-                            string str1 = null;
+                            string columnDefs = null;
                             foreach (KeyValuePair<string, JsonData> item in fields[0])
                             {
-                                str1 = str1 + "[" + item.Key.Replace("]", "]]") + "] nvarchar(max),";
+                                columnDefs = columnDefs + "[" + item.Key.Replace("]", "]]") + "] nvarchar(max),";
                             }
-                            str1 = str1.TrimEnd(',');
-                            string str = " if exists(select * from sysobjects where id = object_id(N'"+ quotedName.Replace("'", "''") + "') and OBJECTPROPERTY(id, N'IsUserTable') = 1) begin  DROP TABLE "+ quotedName + " CREATE TABLE " + quotedName + "( TableId int identity(1,1), " + str1 + ") end  else  begin  CREATE TABLE " + quotedName + "( TableId int identity(1,1), " + str1 + ") end ";
-                            cmd.CommandText = str;
+                            columnDefs = columnDefs.TrimEnd(',');
+                            string createSql = " if exists(select * from sysobjects where id = object_id(N'"+ quotedName.Replace("'", "''") + "') and OBJECTPROPERTY(id, N'IsUserTable') = 1) begin  DROP TABLE "+ quotedName + " CREATE TABLE " + quotedName + "( TableId int identity(1,1), " + columnDefs + ") end  else  begin  CREATE TABLE " + quotedName + "( TableId int identity(1,1), " + columnDefs + ") end ";
+                            cmd.CommandText = createSql;
                             cmd.ExecuteNonQuery();
                             #endregion
                             #region  读写表定义
                             for (int i = 0; i < fields.Count; i++)
                             {
                                 value = fields[i];
-                                string str3;
-                                string str4 = null;
-                                string str5 = null;
+                                string insertSql;
+                                string columns = null;
+                                string paramNames = null;
                                 int paramIndex = 0;
                                 cmd.Parameters.Clear();
-                                str3 = "INSERT INTO "+ quotedName + "(";
-                                foreach (KeyValuePair<string, JsonData> item1 in value)
+                                insertSql = "INSERT INTO "+ quotedName + "(";
+                                foreach (KeyValuePair<string, JsonData> item in value)
                                 {
                                     string paramName = "@p" + paramIndex++;
-                                    str4 = str4 + "[" + item1.Key.Replace("]", "]]") + "],";
-                                    str5 = str5 + paramName + ",";
-                                    cmd.Parameters.AddWithValue(paramName, item1.Value.ToString());
+                                    columns = columns + "[" + item.Key.Replace("]", "]]") + "],";
+                                    paramNames = paramNames + paramName + ",";
+                                    cmd.Parameters.AddWithValue(paramName, item.Value.ToString());
                                 }
-                                str4 = str4.TrimEnd(',');
-                                str5 = str5.TrimEnd(',');
-                                str3 = str3 + str4 + ")values(";
-                                str3 = str3 + str5 + ")";
-                                cmd.CommandText = str3;
+                                columns = columns.TrimEnd(',');
+                                paramNames = paramNames.TrimEnd(',');
+                                insertSql = insertSql + columns + ")values(";
+                                insertSql = insertSql + paramNames + ")";
+                                cmd.CommandText = insertSql;
                                 cmd.ExecuteNonQuery();
                             }
                             #endregion
