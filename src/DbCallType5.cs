@@ -36,19 +36,19 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    string[] str_paths = null;
+                    string[] str_params = null;
 
-                    SqlParameter[] paramss =null;
+                    SqlParameter[] parameters =null;
 
                     try
                     {
-                        str_paths = json.Param.Split('|');
+                        str_params = json.Param.Split('|');
 
 
-                        paramss = new SqlParameter[str_paths.Length];
-                        for (int i = 0; i < str_paths.Length; i++)
+                        parameters = new SqlParameter[str_params.Length];
+                        for (int i = 0; i < str_params.Length; i++)
                         {
-                            string[] str_list = str_paths[i].Split('&');
+                            string[] str_list = str_params[i].Split('&');
 
 
                             object value = null;
@@ -81,24 +81,24 @@ namespace DataLinkMesWork
 
                                 }
 
-                                paramss[i] = new SqlParameter(str_list[0], value);
+                                parameters[i] = new SqlParameter(str_list[0], value);
 
                             }
                             else if (str_list.Length == 2)
                             {
-                                paramss[i] = new SqlParameter(str_list[0], str_list[1]);
+                                parameters[i] = new SqlParameter(str_list[0], str_list[1]);
                             }
 
                         }
                     }
-                    catch (Exception E)
+                    catch (Exception ex)
                     {
                        return  str_Result = "参数有误,请检查参数的格式是否正确"  ;
                       
                     }
 
                   
-                    SQLCommon.ExecuteStoredProcedure(json.Name, connectionString,ref paramss , out ds_Result, out str_Result);
+                    SQLCommon.ExecuteStoredProcedure(json.Name, connectionString,ref parameters , out ds_Result, out str_Result);
                 }
 
                 if (ds_Result != null && ds_Result.Tables.Count > 0)
