@@ -33,9 +33,9 @@ namespace DataLinkMesWork
                     }
 
                 }
-                catch(Exception e)
+                catch(Exception ex)
                 {
-                    str_Result = e.Message;
+                    str_Result = ex.Message;
                 }
             }
             return str_Result;
