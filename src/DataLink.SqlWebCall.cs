@@ -1358,17 +1358,17 @@ namespace DataLinkMesWork {
             switch (type)
             {
                 case "int":
-                    int i;
-                    return int.TryParse(output, out i) ? i : 0;
+                    int intValue;
+                    return int.TryParse(output, out intValue) ? intValue : 0;
                 case "bigint":
-                    long l;
-                    return long.TryParse(output, out l) ? l : 0L;
+                    long longValue;
+                    return long.TryParse(output, out longValue) ? longValue : 0L;
                 case "float":
-                    double d;
-                    return double.TryParse(output, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0d;
+                    double doubleValue;
+                    return double.TryParse(output, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue) ? doubleValue : 0d;
                 case "datetime":
-                    DateTime t;
-                    return DateTime.TryParse(output, out t) ? t : DateTime.Now;
+                    DateTime timeValue;
+                    return DateTime.TryParse(output, out timeValue) ? timeValue : DateTime.Now;
                 case "bool":
                     return output == "1" || output == "true";
                 default:
