@@ -120,8 +120,6 @@ namespace DataLinkMesWork
 
             string strFieldOutput = "[{ \"ItemCount\":\"" + intItemCount.ToString() + "\",\"PageCount\":\"" + intPageCount.ToString() + "\"}]";
 
-            string strFields = "{\"result\":" + result + ",\"output\":" + strFieldOutput + "}";
-
             result = "{\"result\":" + result + ",\"output\":" + strFieldOutput + "}";
 
             return result;
@@ -164,8 +162,6 @@ namespace DataLinkMesWork
             result = JsonConvert.SerializeObject(dt);
 
             string strFieldOutput = "[{ \"ItemCount\":\"" + intItemCount.ToString() + "\",\"PageCount\":\"" + intPageCount.ToString() + "\"}]";
-
-            string strFields = "{\"result\":" + result + ",\"output\":" + strFieldOutput + "}";
 
             result = "{\"result\":" + result + ",\"output\":" + strFieldOutput + "}";
 
@@ -455,8 +451,7 @@ namespace DataLinkMesWork
             string strOrderBy, where;
 
 
-            string strField = "";
-            strField = Get_fieldshow(param.fieldshow);
+            string strField = Get_fieldshow(param.fieldshow);
 
 
             where = GetWhereString_check(param.where_check, param.WhereTime, parms);
@@ -506,15 +501,13 @@ namespace DataLinkMesWork
         private static string GetWhereString(List<Where> Where, List<WhereTime> WhereTime, List<SqlParameter> parms)
         {
             string where = " 1 = 1 ";
-            string strWhereTime = "";
             if (Where.Count > 0)
             {
                 where = where + GetWhere(Where, parms);
 
                 if (WhereTime.Count > 0)
                 {
-                    strWhereTime = GetWhereTime(WhereTime, parms);
-                    where = where + " AND " + strWhereTime;
+                    where = where + " AND " + GetWhereTime(WhereTime, parms);
                 }
             }
             else
