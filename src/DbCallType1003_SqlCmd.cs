@@ -470,13 +470,13 @@ namespace DataLinkMesWork
             return strSql;
         }
 
-        private static string GetOrder(List<string> item)
+        private static string GetOrder(List<string> fieldOrder)
         {
             string result = "";
 
-            foreach (var _item in item)
+            foreach (var item in fieldOrder)
             {
-                result += _item + ",";
+                result += item + ",";
                 
             }
 
@@ -485,13 +485,13 @@ namespace DataLinkMesWork
             return result;
         }
 
-        private static string GetOrderPage(List<string> item)
+        private static string GetOrderPage(List<string> fieldOrder)
         {
             string result = "";
 
-            foreach (var _item in item)
+            foreach (var item in fieldOrder)
             {
-                result += _item + ",";
+                result += item + ",";
             }
 
             result = result.TrimEnd(',');
