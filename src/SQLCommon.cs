@@ -557,7 +557,6 @@ namespace DataLinkMesWork
                     {
                         pp = parms[i].Split('=');
                     }
-                    object v = null;
 
 
                     if (pp.Length == 4)
@@ -566,18 +565,16 @@ namespace DataLinkMesWork
                         if (pp[3] == "output")
                         {
                             //这是输出参数
-                            v = GetInputValue(pp);
                             // The converted value sets the parameter's inferred type and is the
                             // value an output parameter starts with.
-                            thisParms[i] = new SqlParameter(pp[0], v);
+                            thisParms[i] = new SqlParameter(pp[0], GetInputValue(pp));
                             thisParms[i].Direction = ParameterDirection.Output;
                             isOutput = true;
                         }
                     }
                     else if (pp.Length == 3)
                     {
-                        v = GetInputValue(pp);
-                        thisParms[i] = new SqlParameter(pp[0], v);
+                        thisParms[i] = new SqlParameter(pp[0], GetInputValue(pp));
                     }
                     else if (pp.Length == 2)
                     {
