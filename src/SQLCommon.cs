@@ -526,18 +526,18 @@ namespace DataLinkMesWork
                 // array shrinks. Example: "a=1&b==string&c=undefined" keeps only "a=1".
                 for (int i = (parms.Length - 1); i >= 0; i--)
                 {
-                    string p = parms[i];
+                    string piece = parms[i];
                     //验证是不是包含==
                     string linkStr = "==";
                     string nullStr = "null";
                     string undefinedStr = "undefined";
-                    if (p.IndexOf(linkStr) > -1 || p.IndexOf(nullStr) > -1 || p.IndexOf(undefinedStr) > -1)
+                    if (piece.IndexOf(linkStr) > -1 || piece.IndexOf(nullStr) > -1 || piece.IndexOf(undefinedStr) > -1)
                     {
-                        ArrayList a = new ArrayList(parms);
+                        ArrayList pieceList = new ArrayList(parms);
                         // ArrayList.Remove takes out the first equal string; with duplicate pieces
                         // that is an identical text, so the resulting array is the same.
-                        a.Remove(parms[i]);
-                        parms = (string[])a.ToArray(typeof(string));
+                        pieceList.Remove(parms[i]);
+                        parms = (string[])pieceList.ToArray(typeof(string));
                     }
                 }
                 // thisParms is replaced before the pieces are parsed, so after a failure the
@@ -763,7 +763,7 @@ namespace DataLinkMesWork
         {
             // One attempt only, with no retry, no log entry and no change to
             // SqlServerConnectionStatus; the return value is the only report.
-            bool bo = true;
+            bool results = true;
             if (!VerifyExpireDay())
             {
                 return false;
@@ -777,13 +777,13 @@ namespace DataLinkMesWork
             {
                 cnn.Open();
                 cmd.ExecuteNonQuery();
-                return bo;
+                return results;
             }
             catch
             {
                 //连接失败
-                bo = false;
-                return bo;
+                results = false;
+                return results;
             }
             finally
             {
