@@ -645,7 +645,6 @@ namespace DataLinkMesWork
                 return result;
             }
             result = "";
-            int cnt = 0;
             for (int i = 0; i < thisParms.Length; i++)
             {
                 if (thisParms[i].Direction == ParameterDirection.Output && thisParms[i].ParameterName == "ItemCount")
