@@ -114,10 +114,11 @@ namespace DataLinkMesWork
             DataTable dt = new DataTable();
             try
             {
-                JsonData item;
+                JsonData param1, item;
                 string connectionString = GetConnectionStringByConnType(connType);
                 GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
-                if (strParameter == null)
+                param1 = (JsonData)strParameter;
+                if (param1 == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
                             spname,
@@ -128,7 +129,7 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    if (strParameter == "" || strParameter == null)
+                    if (param1.ToString() == "" || param1.ToString() == null)
                     {
                         flag = SQLCommon.ExecuteStoredProcedure(
                             spname,
@@ -139,7 +140,7 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        item = JsonMapper.ToObject(strParameter);
+                        item = JsonMapper.ToObject(param1.ToString());
                         param = new SqlParameter[item.Count];
                         for (int i = 0; i < item.Count; i++)
                         {
@@ -233,10 +234,11 @@ namespace DataLinkMesWork
             DataTable dt = new DataTable();
             try
             {
-                JsonData item;
+                JsonData param1, item;
                 string connectionString = GetConnectionStringByConnType(connType);
                 GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
-                if (strParameter == null)
+                param1 = (JsonData)strParameter;
+                if (param1 == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
                             spname,
@@ -247,7 +249,7 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    if (strParameter == "" || strParameter == null)
+                    if (param1.ToString() == "" || param1.ToString() == null)
                     {
                         flag = SQLCommon.ExecuteStoredProcedure(
                             spname,
@@ -258,7 +260,7 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        item = JsonMapper.ToObject(strParameter);
+                        item = JsonMapper.ToObject(param1.ToString());
                         param = new SqlParameter[item.Count];
                         for (int i = 0; i < item.Count; i++)
                         {
@@ -358,10 +360,11 @@ namespace DataLinkMesWork
             DataTable dt = new DataTable();
             try
             {
-                JsonData item;
+                JsonData param1, item;
                 string connectionString = GetConnectionStringByConnType(connType);
                 GetString_JsonData(json, out _, out string spname, out string strParameter, out _, out _, out _, out _, out _);
-                if (strParameter == null)
+                param1 = (JsonData)strParameter;
+                if (param1 == null)
                 {
                     flag = SQLCommon.ExecuteStoredProcedure(
                             spname,
@@ -372,7 +375,7 @@ namespace DataLinkMesWork
                 }
                 else
                 {
-                    if (strParameter == "" || strParameter == null)
+                    if (param1.ToString() == "" || param1.ToString() == null)
                     {
                         flag = SQLCommon.ExecuteStoredProcedure(
                             spname,
@@ -383,7 +386,7 @@ namespace DataLinkMesWork
                     }
                     else
                     {
-                        item = JsonMapper.ToObject(strParameter);
+                        item = JsonMapper.ToObject(param1.ToString());
                         param = new SqlParameter[item.Count];
                         for (int i = 0; i < item.Count; i++)
                         {
