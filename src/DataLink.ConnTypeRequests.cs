@@ -271,7 +271,7 @@ namespace DataLinkMesWork
         public static string ExePROCEDURE_Type1(string connType,BasicData.jsonobj json)
         {
 
-            string[] paramParts ;
+            string[] paramParts;
             string[] nameParts;
             SqlParameter[] cmdParam = null;
             string returnValue = "";
@@ -646,8 +646,7 @@ namespace DataLinkMesWork
 
                 string tableName;
                 JsonData param;
-                GetString_JsonData_Type7(json, out _, out tableName,
-                    out param, out _, out _, out _, out _);
+                GetString_JsonData_Type7(json, out _, out tableName, out param, out _, out _, out _, out _);
 
                 string quotedTable = "[" + tableName.Replace("]", "]]") + "]";
 
@@ -753,14 +752,7 @@ namespace DataLinkMesWork
 
                 string connString = GetConnectionStringByConnType(connType);
                 string sqlname, param;
-                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
-                    out _, out _);
-
-
-
-
-
-
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
 
                 var json3 = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
@@ -872,11 +864,7 @@ namespace DataLinkMesWork
             {
                 string connString = GetConnectionStringByConnType(connType);
                 string sqlname, param;
-                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
-                    out _, out _);
-                
-
-
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
 
                 var json2 = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
@@ -1000,8 +988,7 @@ namespace DataLinkMesWork
                 string connString = GetConnectionStringByConnType(connType);
                 string sqlname, param;
 
-                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
-                    out _, out _);
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
 
 
                 var json2 = JsonMapper.ToObject(param);
@@ -1123,8 +1110,7 @@ namespace DataLinkMesWork
             {
 
                 string sqlname, param;
-                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _,
-                    out _, out _);
+                GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
                 string connString = GetConnectionStringByConnType(connType);
 
 

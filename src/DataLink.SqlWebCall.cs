@@ -1358,17 +1358,17 @@ namespace DataLinkMesWork {
             switch (type)
             {
                 case "int":
-                    int intValue;
-                    return int.TryParse(output, out intValue) ? intValue : 0;
+                    int i;
+                    return int.TryParse(output, out i) ? i : 0;
                 case "bigint":
-                    long longValue;
-                    return long.TryParse(output, out longValue) ? longValue : 0L;
+                    long l;
+                    return long.TryParse(output, out l) ? l : 0L;
                 case "float":
-                    double doubleValue;
-                    return double.TryParse(output, NumberStyles.Float, CultureInfo.InvariantCulture, out doubleValue) ? doubleValue : 0d;
+                    double d;
+                    return double.TryParse(output, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0d;
                 case "datetime":
-                    DateTime timeValue;
-                    return DateTime.TryParse(output, out timeValue) ? timeValue : DateTime.Now;
+                    DateTime t;
+                    return DateTime.TryParse(output, out t) ? t : DateTime.Now;
                 case "bool":
                     return output == "1" || output == "true";
                 default:

@@ -91,7 +91,7 @@ namespace DataLinkMesWork
 
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception E)
                     {
                        return  str_Result = "参数有误,请检查参数的格式是否正确"  ;
                       

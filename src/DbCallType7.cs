@@ -25,11 +25,9 @@ namespace DataLinkMesWork
             string tableName = "";
             try
             {
-                string name;
                 string strParameter;
-                DataLink.GetString_JsonData(json, out _, out name, out strParameter, out _, out _, out _, out _, out _);
+                DataLink.GetString_JsonData(json, out _, out tableName, out strParameter, out _, out _, out _, out _, out _);
                 fields = JsonMapper.ToObject(strParameter);
-                tableName =  name;
                 using (SqlConnection conn = new SqlConnection(connectionString))
                 {
                     try

@@ -33,9 +33,9 @@ namespace DataLinkMesWork
                     }
 
                 }
-                catch(Exception ex)
+                catch(Exception e)
                 {
-                    str_Result = ex.Message;
+                    str_Result = e.Message;
                 }
             }
             return str_Result;
