@@ -340,33 +340,33 @@ namespace DataLinkMesWork
                         parms = new SqlParameter[parmvalues.Length];
                         for (int j = 0; j < parmvalues.Length; j++)
                         {
-                            string[] value = parmvalues[j].Split('&');
-                            object param = null;
-                            if (value.Length == 3)//看是否提供参数类型
+                            string[] itemParts = parmvalues[j].Split('&');
+                            object DBValue = null;
+                            if (itemParts.Length == 3)//看是否提供参数类型
                             {
-                                switch (value[2])//参数类型的判断
+                                switch (itemParts[2])//参数类型的判断
                                 {
                                     case "Int":
-                                        param = Convert.ToInt32(value[1]);
+                                        DBValue = Convert.ToInt32(itemParts[1]);
                                         break;
                                     case "String":
-                                        param = value[1];
+                                        DBValue = itemParts[1];
                                         break;
                                     case "Boolean":
-                                        param = Convert.ToBoolean(value[1]);
+                                        DBValue = Convert.ToBoolean(itemParts[1]);
                                         break;
                                     case "DateTime":
-                                        param = Convert.ToDateTime(value[1]);
+                                        DBValue = Convert.ToDateTime(itemParts[1]);
                                         break;
                                     default:
-                                        param = value[1];
+                                        DBValue = itemParts[1];
                                         break;
                                 }
-                                parms[j] = new SqlParameter(value[0], param);//最终把参数装载到sql语句中
+                                parms[j] = new SqlParameter(itemParts[0], DBValue);//最终把参数装载到sql语句中
                             }
-                            else if (value.Length == 2)
+                            else if (itemParts.Length == 2)
                             {
-                                parms[j] = new SqlParameter(value[0], value[1]);
+                                parms[j] = new SqlParameter(itemParts[0], itemParts[1]);
                             }
                         }
                     }
