@@ -20,14 +20,14 @@ namespace DataLinkMesWork
         {
             string strResult = "";
             bool bResult = false;
-            JsonData value=null;
-            JsonData fields = null;
+            JsonData row=null;
+            JsonData rows = null;
             string tableName = "";
             try
             {
                 string strParameter;
                 DataLink.GetString_JsonData(json, out _, out tableName, out strParameter, out _, out _, out _, out _, out _);
-                fields = JsonMapper.ToObject(strParameter);
+                rows = JsonMapper.ToObject(strParameter);
                 using (SqlConnection conn = new SqlConnection(connectionString))
                 {
                     try
@@ -40,7 +40,7 @@ namespace DataLinkMesWork
                             string quotedName = "[" + tableName.Replace("]", "]]") + "]";
                             #region  读入表定义
                             string columnDefs = null;
-                            foreach (KeyValuePair<string, JsonData> item in fields[0])
+                            foreach (KeyValuePair<string, JsonData> item in rows[0])
                             {
                                 columnDefs = columnDefs + "[" + item.Key.Replace("]", "]]") + "] nvarchar(max),";
                             }
@@ -50,16 +50,16 @@ namespace DataLinkMesWork
                             cmd.ExecuteNonQuery();
                             #endregion
                             #region  读写表定义
-                            for (int i = 0; i < fields.Count; i++)
+                            for (int i = 0; i < rows.Count; i++)
                             {
-                                value = fields[i];
+                                row = rows[i];
                                 string insertSql;
                                 string columns = null;
                                 string paramNames = null;
                                 int paramIndex = 0;
                                 cmd.Parameters.Clear();
                                 insertSql = "INSERT INTO "+ quotedName + "(";
-                                foreach (KeyValuePair<string, JsonData> item in value)
+                                foreach (KeyValuePair<string, JsonData> item in row)
                                 {
                                     string paramName = "@p" + paramIndex++;
                                     columns = columns + "[" + item.Key.Replace("]", "]]") + "],";
