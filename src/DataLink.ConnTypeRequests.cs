@@ -28,7 +28,7 @@ namespace DataLinkMesWork
 
 
 
-                var o = JsonMapper.ToObject(param);
+                var jsparam = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
                     success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out ds, out returnValue);
@@ -36,21 +36,21 @@ namespace DataLinkMesWork
                 else
                 {
                     // JSON参数转换sql参数
-                    cmdParam = new SqlParameter[o.Count];
-                    for (int i = 0; i < o.Count; i++)
+                    cmdParam = new SqlParameter[jsparam.Count];
+                    for (int i = 0; i < jsparam.Count; i++)
                     {
-                        string key = o[i]["name"].ToString();
+                        string key = jsparam[i]["name"].ToString();
                         string value = null;
                         try
                         {
-                            if (o[i]["value"].IsArray)
+                            if (jsparam[i]["value"].IsArray)
                             {
-                                value = o[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = jsparam[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
                                 value = DeUnicode(value);
                             }
                             else
                             {
-                                value = o[i]["value"].ToString();
+                                value = jsparam[i]["value"].ToString();
                             }
                         }
                         catch (Exception)
@@ -60,13 +60,13 @@ namespace DataLinkMesWork
                         string output = null;
                         string TypeName = null;
                         cmdParam[i] = new SqlParameter(key, value);
-                        if (o[i].ContainsKey("output"))
+                        if (jsparam[i].ContainsKey("output"))
                         {
-                            output = o[i]["output"].ToString();
+                            output = jsparam[i]["output"].ToString();
                         }
-                        if (o[i].ContainsKey("type"))
+                        if (jsparam[i].ContainsKey("type"))
                         {
-                            TypeName = o[i]["type"].ToString();
+                            TypeName = jsparam[i]["type"].ToString();
                         }
                         if (output == "1")
                         {
@@ -105,13 +105,13 @@ namespace DataLinkMesWork
             bool flag = false;
             try
             {
-                JsonData o;
+                JsonData jsparam;
                 string param;
                 string sqlname;
                 GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
                 string connString = GetConnectionStringBakupByConnType(connType);
 
-                o = JsonMapper.ToObject(param);
+                jsparam = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
                     success = SQLCommon.ExecuteStoredProcedure(sqlname, connString, ref cmdParam, out returnValue);
@@ -119,21 +119,21 @@ namespace DataLinkMesWork
                 else
                 {
                     // JSON参数转换sql参数
-                    cmdParam = new SqlParameter[o.Count];
-                    for (int i = 0; i < o.Count; i++)
+                    cmdParam = new SqlParameter[jsparam.Count];
+                    for (int i = 0; i < jsparam.Count; i++)
                     {
-                        string key = o[i]["name"].ToString();
+                        string key = jsparam[i]["name"].ToString();
                         string value = null;
                         try
                         {
-                            if (o[i]["value"].IsArray)
+                            if (jsparam[i]["value"].IsArray)
                             {
-                                value = o[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = jsparam[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
                                 value = DeUnicode(value);
                             }
                             else
                             {
-                                value = o[i]["value"].ToString();
+                                value = jsparam[i]["value"].ToString();
                             }
                         }
                         catch (Exception)
@@ -143,18 +143,18 @@ namespace DataLinkMesWork
                         string output = null;
                         string TypeName = null;
                         cmdParam[i] = new SqlParameter(key, value);
-                        if (o[i].ContainsKey("output"))
+                        if (jsparam[i].ContainsKey("output"))
                         {
-                            if (o[i]["output"] != null)
+                            if (jsparam[i]["output"] != null)
                             {
-                                output = o[i]["output"].ToString();
+                                output = jsparam[i]["output"].ToString();
                             }
                         }
-                        if (o[i].ContainsKey("type"))
+                        if (jsparam[i].ContainsKey("type"))
                         {
-                            if (o[i]["type"] != null)
+                            if (jsparam[i]["type"] != null)
                             {
-                                TypeName = o[i]["type"].ToString();
+                                TypeName = jsparam[i]["type"].ToString();
                             }
                         }
                         if (output == "1")
@@ -754,27 +754,27 @@ namespace DataLinkMesWork
                 string sqlname, param;
                 GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
 
-                var json3 = JsonMapper.ToObject(param);
+                var jsparam = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
                     success = SQLCommon.ExecuteInsertMesWork(sqlname, ref SqlParam, connString, out errorMessage);
                 }
                 else
                 {
-                    for (int i = 0; i < json3.Count; i++)
+                    for (int i = 0; i < jsparam.Count; i++)
                     {
-                        string key = json3[i]["name"].ToString();
+                        string key = jsparam[i]["name"].ToString();
                         string value = null;
                         try
                         {
-                            if (json3[i]["value"].IsArray)
+                            if (jsparam[i]["value"].IsArray)
                             {
-                                value = json3[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = jsparam[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
                                 value = DeUnicode(value);
                             }
                             else
                             {
-                                value = json3[i]["value"].ToString();
+                                value = jsparam[i]["value"].ToString();
                             }
                         }
                         catch (Exception)
@@ -791,18 +791,18 @@ namespace DataLinkMesWork
                         else
                         {
                             cmdParam = new SqlParameter(key, value);
-                            if (json3[i].ContainsKey("output"))
+                            if (jsparam[i].ContainsKey("output"))
                             {
-                                if (json3[i]["output"] != null)
+                                if (jsparam[i]["output"] != null)
                                 {
-                                    output = json3[i]["output"].ToString();
+                                    output = jsparam[i]["output"].ToString();
                                 }
                             }
-                            if (json3[i].ContainsKey("type"))
+                            if (jsparam[i].ContainsKey("type"))
                             {
-                                if (json3[i]["type"] != null)
+                                if (jsparam[i]["type"] != null)
                                 {
-                                    TypeName = json3[i]["type"].ToString();
+                                    TypeName = jsparam[i]["type"].ToString();
                                     object InputValue = GetInputValue(TypeName, value);
                                     cmdParam = new SqlParameter(key, InputValue);
                                 }
@@ -866,7 +866,7 @@ namespace DataLinkMesWork
                 string sqlname, param;
                 GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
 
-                var json2 = JsonMapper.ToObject(param);
+                var jsparam = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
                     string errorMessage;
@@ -875,21 +875,21 @@ namespace DataLinkMesWork
                 else
                 {
                     // JSON参数转换sql参数
-                    cmdParam = new SqlParameter[json2.Count];
-                    for (int i = 0; i < json2.Count; i++)
+                    cmdParam = new SqlParameter[jsparam.Count];
+                    for (int i = 0; i < jsparam.Count; i++)
                     {
-                        string key = json2[i]["name"].ToString();
+                        string key = jsparam[i]["name"].ToString();
                         string value = null;
                         try
                         {
-                            if (json2[i]["value"].IsArray)
+                            if (jsparam[i]["value"].IsArray)
                             {
-                                value = json2[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = jsparam[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
                                 value = DeUnicode(value);
                             }
                             else
                             {
-                                value = json2[i]["value"].ToString();
+                                value = jsparam[i]["value"].ToString();
                             }
                         }
                         catch (Exception)
@@ -899,18 +899,18 @@ namespace DataLinkMesWork
                         string output = null;
                         string TypeName = null;
                         cmdParam[i] = new SqlParameter(key, value);
-                        if (json2[i].ContainsKey("output"))
+                        if (jsparam[i].ContainsKey("output"))
                         {
-                            if (json2[i]["output"] != null)
+                            if (jsparam[i]["output"] != null)
                             {
-                                output = json2[i]["output"].ToString();
+                                output = jsparam[i]["output"].ToString();
                             }
                         }
-                        if (json2[i].ContainsKey("type"))
+                        if (jsparam[i].ContainsKey("type"))
                         {
-                            if (json2[i]["type"] != null)
+                            if (jsparam[i]["type"] != null)
                             {
-                                TypeName = json2[i]["type"].ToString();
+                                TypeName = jsparam[i]["type"].ToString();
                                 object InputValue = GetInputValue(TypeName, value);
                                 cmdParam[i] = new SqlParameter(key, InputValue);
                             }
@@ -931,12 +931,12 @@ namespace DataLinkMesWork
                     {
                         if (json.ContainsKey("pageSize") && json.ContainsKey("pageList"))
                         {
-                            int Pagin = int.Parse(json["pageSize"].ToString());
-                            int Limit = int.Parse(json["pageList"].ToString());
+                            int Limit = int.Parse(json["pageSize"].ToString());
+                            int Pagin = int.Parse(json["pageList"].ToString());
                             DataTable initDt = dt;
                             DataTable pagedDataTable = initDt.Copy();
                             pagedDataTable.Rows.Clear();
-                            for (int i = (Limit - 1) * Pagin; i < Limit * Pagin; i++)
+                            for (int i = (Pagin - 1) * Limit; i < Pagin * Limit; i++)
                             {
                                 if (i < initDt.Rows.Count)
                                 {
@@ -991,7 +991,7 @@ namespace DataLinkMesWork
                 GetString_JsonData(json, out _, out sqlname, out param, out _, out _, out _, out _, out _);
 
 
-                var json2 = JsonMapper.ToObject(param);
+                var jsparam = JsonMapper.ToObject(param);
                 if (param == "" || param == null)
                 {
                     string errorMessage;
@@ -1000,21 +1000,21 @@ namespace DataLinkMesWork
                 else
                 {
                     // JSON参数转换sql参数
-                    cmdParam = new SqlParameter[json2.Count];
-                    for (int i = 0; i < json2.Count; i++)
+                    cmdParam = new SqlParameter[jsparam.Count];
+                    for (int i = 0; i < jsparam.Count; i++)
                     {
-                        string key = json2[i]["name"].ToString();
+                        string key = jsparam[i]["name"].ToString();
                         string value = null;
                         try
                         {
-                            if (json2[i]["value"].IsArray)
+                            if (jsparam[i]["value"].IsArray)
                             {
-                                value = json2[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = jsparam[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
                                 value = DeUnicode(value);
                             }
                             else
                             {
-                                value = json2[i]["value"].ToString();
+                                value = jsparam[i]["value"].ToString();
                             }
                         }
                         catch (Exception)
@@ -1024,18 +1024,18 @@ namespace DataLinkMesWork
                         string output = null;
                         string TypeName = null;
                         cmdParam[i] = new SqlParameter(key, value);
-                        if (json2[i].ContainsKey("output"))
+                        if (jsparam[i].ContainsKey("output"))
                         {
-                            if (json2[i]["output"] != null)
+                            if (jsparam[i]["output"] != null)
                             {
-                                output = json2[i]["output"].ToString();
+                                output = jsparam[i]["output"].ToString();
                             }
                         }
-                        if (json2[i].ContainsKey("type"))
+                        if (jsparam[i].ContainsKey("type"))
                         {
-                            if (json2[i]["type"] != null)
+                            if (jsparam[i]["type"] != null)
                             {
-                                TypeName = json2[i]["type"].ToString();
+                                TypeName = jsparam[i]["type"].ToString();
                                 object InputValue = GetInputValue(TypeName, value);
                                 cmdParam[i].Value = InputValue;
                             }
@@ -1056,12 +1056,12 @@ namespace DataLinkMesWork
                     {
                         if (json.ContainsKey("pageSize") && json.ContainsKey("pageList"))
                         {
-                            int Pagin = int.Parse(json["pageSize"].ToString());
-                            int Limit = int.Parse(json["pageList"].ToString());
+                            int Limit = int.Parse(json["pageSize"].ToString());
+                            int Pagin = int.Parse(json["pageList"].ToString());
                             DataTable initDt = dt;
                             DataTable pagedDataTable = initDt.Copy();
                             pagedDataTable.Rows.Clear();
-                            for (int i = (Limit - 1) * Pagin; i < Limit * Pagin; i++)
+                            for (int i = (Pagin - 1) * Limit; i < Pagin * Limit; i++)
                             {
                                 if (i < initDt.Rows.Count)
                                 {
@@ -1114,7 +1114,7 @@ namespace DataLinkMesWork
                 string connString = GetConnectionStringByConnType(connType);
 
 
-                var json2 = JsonMapper.ToObject(param);
+                var jsparam = JsonMapper.ToObject(param);
 
                 
 
@@ -1126,21 +1126,21 @@ namespace DataLinkMesWork
                 else
                 {
                     // JSON参数转换sql参数
-                    cmdParam = new SqlParameter[json2.Count];
-                    for (int i = 0; i < json2.Count; i++)
+                    cmdParam = new SqlParameter[jsparam.Count];
+                    for (int i = 0; i < jsparam.Count; i++)
                     {
-                        string key = json2[i]["name"].ToString();
+                        string key = jsparam[i]["name"].ToString();
                         string value = null;
                         try
                         {
-                            if (json2[i]["value"].IsArray)
+                            if (jsparam[i]["value"].IsArray)
                             {
-                                value = json2[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
+                                value = jsparam[i]["value"].ToJson().ToString().Replace("[", "").Replace("]", "").Replace("\"", "");
                                 value = DeUnicode(value);
                             }
                             else
                             {
-                                value = json2[i]["value"].ToString();
+                                value = jsparam[i]["value"].ToString();
                             }
                         }
                         catch (Exception)
@@ -1150,13 +1150,13 @@ namespace DataLinkMesWork
                         string output = null;
                         string TypeName = null;
                         cmdParam[i] = new SqlParameter(key, value);
-                        if (json2[i].ContainsKey("output"))
+                        if (jsparam[i].ContainsKey("output"))
                         {
-                            output = json2[i]["output"].ToString();
+                            output = jsparam[i]["output"].ToString();
                         }
-                        if (json2[i].ContainsKey("type"))
+                        if (jsparam[i].ContainsKey("type"))
                         {
-                            TypeName = json2[i]["type"].ToString();
+                            TypeName = jsparam[i]["type"].ToString();
                         }
                         if (output == "1")
                         {
@@ -1174,12 +1174,12 @@ namespace DataLinkMesWork
                     {
                         if (json.ContainsKey("pageSize") && json.ContainsKey("pageList"))
                         {
-                            int Pagin = int.Parse(json["pageSize"].ToString());
-                            int Limit = int.Parse(json["pageList"].ToString());
+                            int Limit = int.Parse(json["pageSize"].ToString());
+                            int Pagin = int.Parse(json["pageList"].ToString());
                             DataTable initDt = ds.Tables[0];
                             DataTable pagedDataTable = initDt.Copy();
                             pagedDataTable.Rows.Clear();
-                            for (int i = (Limit - 1) * Pagin; i < Limit * Pagin; i++)
+                            for (int i = (Pagin - 1) * Limit; i < Pagin * Limit; i++)
                             {
                                 if (i < initDt.Rows.Count)
                                 {
